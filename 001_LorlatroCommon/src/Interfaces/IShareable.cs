@@ -1,0 +1,7 @@
+namespace Lorlatro.Common.Interfaces
+{
+    public interface IShareable
+    {
+        string Message { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Lorlatro.Common.Models
+{
+    public enum FeatureItemType
+    {
+        Undefined = 0,
+        Asset = 1,
+        Collection = 2,
+        Taxonomy = 3
+    }
+}

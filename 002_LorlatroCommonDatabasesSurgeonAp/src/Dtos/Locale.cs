@@ -1,0 +1,28 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using SQLite;
+using Lorlatro.Common.Models;
+using Lorlatro.Common.Dtos;
+
+namespace Lorlatro.Common.Databases.SurgeonApp.Dtos
+{
+	/// <summary>
+	/// Locale records, with the fields limited to id, label and countryid.
+	/// </summary>
+	[TableAttribute("Locales")]
+	public class Locale : BaseDto<string>
+	{
+		public string Id { get; set; }
+		public string Label { get; set; }
+		public string CountryId { get; set; }
+
+		public override string RequestJSONString()
+		{
+			// The string ends in "&'", so the last character becomes part of the query text.
+			return "locales?select=id,label,countryid&'";
+		}
+
+		public Locale()
+		{ }
+	}
+}

@@ -1,0 +1,5 @@
+using Lorlatro.Common.Interfaces;
+
+namespace Lorlatro.Common.Databases.SurgeonApp
+{
+}

@@ -1,0 +1,13 @@
+namespace SurgeonApp.Droid.Fragments
+{
+    enum ViewModelType
+    {
+        ViewAllAssetListViewModel,
+        BrowseAssetListViewModel,
+        ViewAllAssetsByFileTypeViewModel,
+        ViewAllAssetsByAssetTypeViewModel,
+        ViewAllAssetsByAssetTypesViewModel,
+        TaxaAssetListViewModel,
+        ViewCollections,
+    }
+}

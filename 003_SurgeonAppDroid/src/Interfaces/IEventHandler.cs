@@ -1,0 +1,9 @@
+namespace SurgeonApp.Droid.Interfaces
+{
+    public interface IEventHandler
+    {
+        void AddEventHandlers();
+
+        void RemoveEventHandlers();
+    }
+}

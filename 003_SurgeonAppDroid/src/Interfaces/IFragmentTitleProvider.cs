@@ -1,0 +1,7 @@
+namespace SurgeonApp.Droid.Interfaces
+{
+    public interface IFragmentTitleProvider
+    {
+        string NavigationTitle { get; }
+    }
+}

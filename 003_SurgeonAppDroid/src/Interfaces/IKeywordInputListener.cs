@@ -1,0 +1,9 @@
+namespace SurgeonApp.Droid.Interfaces
+{
+    public interface IKeywordInputListener
+    {
+        void OnKeywordInput(string keywords);
+
+        int ItemCount();
+    }
+}

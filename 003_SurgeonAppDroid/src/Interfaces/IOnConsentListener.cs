@@ -1,0 +1,10 @@
+namespace SurgeonApp.Droid.Interfaces
+{
+    public interface IOnConsentListener
+    {
+        void OnConsentChanged(bool accepted);
+        void OnBackCalled();
+
+
+    }
+}

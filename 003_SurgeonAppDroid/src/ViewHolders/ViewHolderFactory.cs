@@ -1,0 +1,34 @@
+using System;
+using Android.Support.V7.Widget;
+using Android.Views;
+using Lorlatro.Common.Helpers;
+using Lorlatro.Common.Models;
+using SurgeonApp.Common.Models;
+
+namespace SurgeonApp.Droid.ViewHolders
+{
+    /// <summary>
+    /// Chooses the holder class from the layout resource id used to inflate the row.
+    /// </summary>
+    public static class ViewHolderFactory
+    {
+        public static RecyclerView.ViewHolder GetFeatureViewHolder(int layout, View view, Action<Feature, ActionType> clickListener)
+        {
+            switch (layout)
+            {
+                // Both research layouts share one holder type.
+                case Resource.Layout.featurelist_research:
+                case Resource.Layout.featurelist_research_tall:
+                    return new FeatureViewHolder(view, clickListener);
+
+                case Resource.Layout.featurelist_newsitem:
+                    return new SosResearchViewHolder(view, clickListener);
+
+                default:
+                    // Any layout not listed here throws, so a new feature layout has to be added
+                    // to this switch.
+                    throw new NotSupportedException();
+            }
+        }
+    }
+}
