@@ -2,7 +2,7 @@ using Lorlatro.Common.Databases.SurgeonApp.Scripts;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SQLite;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ using Lorlatro.Common.Databases.SurgeonApp.Helpers.Logging;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Newtonsoft.Json;
 using SQLite;
 using SurgeonApp.Common;

@@ -6,7 +6,7 @@ using Lorlatro.Common.Extensions;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Models;
 using Lorlatro.Common.Interfaces;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SQLite;
 using System;
 using System.Collections.Generic;

@@ -10,7 +10,7 @@ using SQLite;
 using Newtonsoft.Json;
 using Lorlatro.Common.Interfaces;
 using SurgeonApp.Common.Interfaces;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Lorlatro.Common.Helpers;
 
 namespace SurgeonApp.Common

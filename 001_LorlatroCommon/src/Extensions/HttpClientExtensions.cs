@@ -3,7 +3,7 @@ using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;
 using Lorlatro.Common.Services;
 using System.Threading.Tasks;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Diagnostics;
 using Refit;

@@ -8,6 +8,10 @@ namespace Lorlatro.Common.Extensions
 {
 	public class HttpResponseHeaderHandler : DelegatingHandler, IHttpResponseHeader, IHttpTimeOut
 	{
+		public HttpResponseHeaderHandler(HttpMessageHandler innerHandler) : base(innerHandler ?? new HttpClientHandler())
+		{
+		}
+
 		public Action<Exception, string> OnTimeOut { get; set; }
 
         public Action<Dictionary<string,string>> UpdateHeaders { get; set; }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using Range = Lorlatro.Common.Helpers.Range;
 
 namespace Lorlatro.Common.Extensions
 {

@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using Lorlatro.Common.Interfaces;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Lorlatro.Common.Extensions
 {

@@ -31,7 +31,7 @@ namespace Lorlatro.Common.Helpers
         /// </summary>
         public static string StringForDownloadStatus(DownloadStatus downloadStatus)
         {
-            var device = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<Interfaces.IDevice>();
+            var device = CommonServiceLocator.ServiceLocator.Current.GetInstance<Interfaces.IDevice>();
             string status = "";
             switch (downloadStatus)
             {

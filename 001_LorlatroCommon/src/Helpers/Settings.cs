@@ -4,7 +4,7 @@ using Plugin.Settings.Abstractions;
 using System.Collections.Generic;
 using Lorlatro.Common.Models;
 using Newtonsoft.Json;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Lorlatro.Common.Helpers
 {

@@ -44,7 +44,7 @@ namespace Lorlatro.Common.Interfaces
 
         string GetString(string id);
 
-        bool Email(string[] recipients, string subject, string body);
+        bool Email(string[] recipients, string subject, string body = null);
 
         bool Browse(string websiteUrl);
 

@@ -4,7 +4,7 @@ namespace Lorlatro.Common.Interfaces
 {
     public interface ISQLite
     {
-        SQLiteAsyncConnection GetAsyncConnection(string databaseName, string attachedDatabaseName);
+        SQLiteAsyncConnection GetAsyncConnection(string databaseName, string attachedDatabaseName = null);
 
         string GetPath();
         bool Exists(string database);

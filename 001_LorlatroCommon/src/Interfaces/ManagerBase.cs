@@ -1,4 +1,4 @@
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 namespace Lorlatro.Common.Interfaces
 {
     /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using SQLite;
 using Lorlatro.Common.Interfaces;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Lorlatro.Common.Helpers;
 
 namespace Lorlatro.Common.Models

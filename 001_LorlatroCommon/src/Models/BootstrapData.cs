@@ -1,7 +1,7 @@
 using System;
 using Newtonsoft.Json;
 
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Helpers;
 

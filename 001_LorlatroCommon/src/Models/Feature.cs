@@ -1,7 +1,7 @@
 using System;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SQLite;
 
 namespace Lorlatro.Common.Models

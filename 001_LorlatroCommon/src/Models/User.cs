@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Lorlatro.Common.Interfaces;
 
 namespace Lorlatro.Common.Models

@@ -9,9 +9,10 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Lorlatro.Common.Extensions;
+using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Lorlatro.Common.Extensions;
 using Lorlatro.Common.Interfaces;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SQLite;
 
 namespace Lorlatro.Common.Databases.SurgeonApp.Helpers

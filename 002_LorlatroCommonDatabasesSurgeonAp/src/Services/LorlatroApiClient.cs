@@ -13,7 +13,7 @@ using Lorlatro.Common.Databases.SurgeonApp.Dtos;
 using Refit;
 using Lorlatro.Common.Extensions;
 using Lorlatro.Common.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Lorlatro.Common.Interfaces;
 using System.Runtime.CompilerServices;
 using Lorlatro.Common.Models.Consts;

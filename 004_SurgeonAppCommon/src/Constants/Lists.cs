@@ -44,7 +44,7 @@ namespace SurgeonApp.Common.Constants
                 if (localizable == null)
                 {
                     localizable =
-                        global::Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IDevice>();
+                        global::CommonServiceLocator.ServiceLocator.Current.GetInstance<IDevice>();
                 }
                 return localizable;
             }

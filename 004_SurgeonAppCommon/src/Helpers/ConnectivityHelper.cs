@@ -1,5 +1,5 @@
 using Plugin.Connectivity;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Lorlatro.Common.Interfaces;
 
 namespace SurgeonApp.Common.Helpers

@@ -5,7 +5,7 @@ using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
 using Autofac;
 using Autofac.Extras.CommonServiceLocator;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SurgeonApp.Common.Interfaces;
 using SurgeonApp.Common.Managers;
 using System;

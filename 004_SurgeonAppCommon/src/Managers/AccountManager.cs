@@ -13,7 +13,7 @@ using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;
 using Lorlatro.Common.Services;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Newtonsoft.Json;
 using PCLStorage;
 using SurgeonApp.Common.Constants;

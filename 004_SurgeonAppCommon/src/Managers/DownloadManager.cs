@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using PCLStorage;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Lorlatro.Common.Models;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Databases.SurgeonApp;

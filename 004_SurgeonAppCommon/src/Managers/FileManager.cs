@@ -11,7 +11,7 @@ namespace SurgeonApp.Common.Managers
     using PCLStorage;
     using SurgeonApp.Common.Helpers;
 
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     /// <summary>
     /// Downloads files into per-type folders and reuses recent copies and downloads already in

@@ -5,7 +5,7 @@ namespace SurgeonApp.Common.Managers {
     using Lorlatro.Common.Helpers;
     using Lorlatro.Common.Interfaces;
     using Lorlatro.Common.ViewModels;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using Lorlatro.Common.Models;
     using System.Runtime.CompilerServices;
     using Microsoft.HockeyApp;

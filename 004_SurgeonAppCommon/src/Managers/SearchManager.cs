@@ -11,7 +11,7 @@ namespace SurgeonApp.Common.Managers
     using SurgeonApp.Common.Interfaces;
 
     using GalaSoft.MvvmLight.Ioc;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     public class SearchManager : ManagerBase<SearchManager>, ISearchManager
     {

@@ -1,7 +1,7 @@
 using System;
 using Data;
 using Lorlatro.Common.Extensions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Threading;
 using System.Collections.Generic;
 using Lorlatro.Common.Models;

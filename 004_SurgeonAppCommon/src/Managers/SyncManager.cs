@@ -11,7 +11,7 @@ using Lorlatro.Common.Extensions;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using ModernHttpClient;
 using SQLite;
 using SurgeonApp.Common.Constants;

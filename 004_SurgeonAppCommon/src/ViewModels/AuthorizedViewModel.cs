@@ -3,7 +3,7 @@ using System.Windows.Input;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SurgeonApp.Common.Constants;
 using SurgeonApp.Common.Helpers;
 using SurgeonApp.Common.Interfaces;

@@ -1,7 +1,7 @@
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Plugin.Connectivity.Abstractions;
 using SurgeonApp.Common.Constants;
 using SurgeonApp.Common.Helpers;

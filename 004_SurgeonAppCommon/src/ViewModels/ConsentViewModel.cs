@@ -1,7 +1,7 @@
 using System.Text;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SurgeonApp.Common.Helpers;
 using SurgeonApp.Common.Interfaces;
 using Lorlatro.Common.Helpers;

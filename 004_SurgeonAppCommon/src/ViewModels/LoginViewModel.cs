@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Lorlatro.Common.Helpers;
 using SurgeonApp.Common.Models;
 using SurgeonApp.Common.Constants;

@@ -1,6 +1,6 @@
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace SurgeonApp.Common.ViewModels
 {

@@ -1,7 +1,7 @@
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;
 using GalaSoft.MvvmLight.Ioc;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace SurgeonApp.Common.ViewModels
 {
