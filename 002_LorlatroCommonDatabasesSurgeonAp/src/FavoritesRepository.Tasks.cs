@@ -1,5 +1,5 @@
 using Lorlatro.Common.Databases.SurgeonApp.Dtos;
-using Lorlatro.Common.Databases.SurgeonApp.Helpers.Logging;
+using static Lorlatro.Common.Databases.SurgeonApp.Helpers.Logging;
 using Lorlatro.Common.Databases.SurgeonApp.Scripts;
 using Lorlatro.Common.Databases.SurgeonApp.Services;
 using SQLite;

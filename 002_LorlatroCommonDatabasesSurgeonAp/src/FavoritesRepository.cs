@@ -1,4 +1,4 @@
-using Lorlatro.Common.Databases.SurgeonApp.Helpers.Logging;
+using static Lorlatro.Common.Databases.SurgeonApp.Helpers.Logging;
 using Lorlatro.Common.Databases.SurgeonApp.Scripts;
 using Lorlatro.Common.Databases.SurgeonApp.Services;
 using Lorlatro.Common.Interfaces;

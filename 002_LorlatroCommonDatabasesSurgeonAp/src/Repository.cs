@@ -13,7 +13,6 @@ using System.Threading.Tasks;
 using Lorlatro.Common.Extensions;
 using System.Text;
 using System.Runtime.CompilerServices;
-using Lorlatro.Common.Interfaces.DTO;
 
 namespace Lorlatro.Common.Databases.SurgeonApp
 {
@@ -41,6 +40,11 @@ namespace Lorlatro.Common.Databases.SurgeonApp
             public string id { get; set; }
             public string title { get; set; }
             public int count { get; set; }
+        }
+
+        public Repository()
+            : this((CancellationTokenSource)null)
+        {
         }
 
         public Repository(CancellationTokenSource cts)
@@ -210,22 +214,22 @@ namespace Lorlatro.Common.Databases.SurgeonApp
             var assetListFilters = new AssetListFilters();
             switch (filterType)
             {
-                case FilterType.All:
+                case FilterType.AssetTypeAndLocales:
                     assetListFilters.AssetTypeFilters = await AssetTypeFiltersAsync(viewType).ConfigureAwait(false);
                     assetListFilters.LocaleFilters = await LocaleFiltersAsync(viewType).ConfigureAwait(false);
                     break;
-                case FilterType.Search:
+                case FilterType.Complete:
                     assetListFilters.AssetTypeFilters = await AssetTypeFiltersAsync(viewType).ConfigureAwait(false);
                     assetListFilters.LocaleFilters = await LocaleFiltersAsync(viewType).ConfigureAwait(false);
                     assetListFilters.TaxaFilters = await TaxaFilterAsync(viewType).ConfigureAwait(false);
                     break;
-                case FilterType.Locale:
+                case FilterType.Locales:
                     assetListFilters.LocaleFilters = await LocaleFiltersAsync(viewType).ConfigureAwait(false);
                     break;
                 case FilterType.Taxa:
                     assetListFilters.TaxaFilters = await TaxaFilterAsync(viewType).ConfigureAwait(false);
                     break;
-                case FilterType.LocaleAndTaxa:
+                case FilterType.TaxaAndLocales:
                     assetListFilters.LocaleFilters = await LocaleFiltersAsync(viewType).ConfigureAwait(false);
                     assetListFilters.TaxaFilters = await TaxaFilterAsync(viewType).ConfigureAwait(false);
                     break;
@@ -357,7 +361,7 @@ namespace Lorlatro.Common.Databases.SurgeonApp
         {
             try
             {
-                if (downloadStatus == null || downloadStatus.Count() < 1) downloadStatus = new List<DownloadStatus> { DownloadStatus.Download, DownloadStatus.Downloading, DownloadStatus.Pause };
+                if (downloadStatus == null || downloadStatus.Count() < 1) downloadStatus = new List<DownloadStatus> { DownloadStatus.Downloaded, DownloadStatus.Downloading, DownloadStatus.Paused };
                 string queryString = Sql.sa_downloadedAssets(string.Join(",", from d in downloadStatus select (int)d));
                 var result = await ASYNC_CONNECTION.QueryAsync<AssetItem>(queryString).ConfigureAwait(false);
                 return result;

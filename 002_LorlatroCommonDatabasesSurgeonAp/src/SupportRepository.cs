@@ -1,4 +1,4 @@
-using Lorlatro.Common.Databases.SurgeonApp.Helpers.Logging;
+using static Lorlatro.Common.Databases.SurgeonApp.Helpers.Logging;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;

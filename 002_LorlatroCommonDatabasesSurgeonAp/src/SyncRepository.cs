@@ -18,6 +18,8 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using SurgeonApp.Common;
+using AssetType = Lorlatro.Common.Databases.SurgeonApp.Dtos.AssetType;
+using Feature = Lorlatro.Common.Databases.SurgeonApp.Dtos.Feature;
 
 namespace Lorlatro.Common.Databases.SurgeonApp
 {

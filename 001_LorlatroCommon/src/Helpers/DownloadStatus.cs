@@ -20,7 +20,9 @@ namespace Lorlatro.Common.Helpers
 
         Caching = 6,
 
-        Canceled = 7
+        Canceled = 7,
+
+        Paused = 8
 
 	}
 }

@@ -49,5 +49,9 @@ namespace Lorlatro.Common.Helpers
         DataSync = 30, //30
 
         Search = 16,
+
+        AllLibrary = 31,
+
+        MyResources = 32,
 	}
 }

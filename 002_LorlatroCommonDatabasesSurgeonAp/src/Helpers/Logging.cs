@@ -84,3 +84,24 @@ namespace Lorlatro.Common.Databases.SurgeonApp.Helpers
         }
     }
 }
+
+namespace Lorlatro.Common.Databases.SurgeonApp
+{
+    using Lorlatro.Common.Databases.SurgeonApp.Helpers;
+
+    /// <summary>
+    /// Lets the repositories report a caught exception as exc.Error(), through the shared logger.
+    /// </summary>
+    internal static class LoggingExtensions
+    {
+        public static void Error(this Exception ex, [CallerMemberName] string methodName = null, [CallerFilePath] string sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
+        {
+            Logging.Shared.Error(ex, methodName, sourceFilePath, sourceLineNumber);
+        }
+
+        public static void Error(this SQLiteException ex, string sql, [CallerMemberName] string methodName = null, [CallerFilePath] string sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
+        {
+            Logging.Shared.Error(ex, sql, methodName, sourceFilePath, sourceLineNumber);
+        }
+    }
+}
