@@ -205,6 +205,28 @@ namespace Lorlatro.Common.Databases.SurgeonApp
             return collections.Take(rows).ToList();
         }
 
+        /// <summary>
+        /// Adds the collection, or replaces the one that has its id, where GetCollectionsAsync
+        /// reads them.
+        /// </summary>
+        public async Task SaveCollectionAsync(Collection collection)
+        {
+            using (await Mutex.LockAsync().ConfigureAwait(false))
+            {
+                await DbAsync.ExecuteAsync("INSERT OR REPLACE INTO collections (id, title, content, creationdate, editdate, url, thumbnail, image) VALUES (?, ?, ?, ?, ?, ?, ?, ?)",
+                    collection.Id, collection.Title, collection.Content, collection.CreationDate, collection.EditDate, collection.Url, collection.Thumbnail, collection.Image).ConfigureAwait(false);
+            }
+        }
+
+        public async Task DeleteCollectionAsync(Collection collection)
+        {
+            using (await Mutex.LockAsync().ConfigureAwait(false))
+            {
+                await DbAsync.ExecuteAsync("DELETE FROM collectionassets WHERE collectionid = ?", collection.Id).ConfigureAwait(false);
+                await DbAsync.ExecuteAsync("DELETE FROM collections WHERE id = ?", collection.Id).ConfigureAwait(false);
+            }
+        }
+
         public bool RunUpdateScript(string sqlFileName)
 		{
 			try

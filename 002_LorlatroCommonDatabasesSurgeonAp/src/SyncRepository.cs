@@ -356,6 +356,17 @@ namespace Lorlatro.Common.Databases.SurgeonApp
                 throw;
             }
         }
+
+        /// <summary>
+        /// With overwrite false, an asset type that already has an order keeps it, so the default
+        /// entry of the settings plist leaves the orders of a matching group entry alone.
+        /// </summary>
+        public async Task<bool> SetAssetTypeFilterOrderAsync(string assetTypeId, int filterOrder, bool overwrite = true)
+        {
+            if (!overwrite && await TempDbAsync.ExecuteScalarAsync<int>("SELECT COUNT(*) FROM AssetTypes WHERE Id = ? AND filterorder IS NOT NULL", assetTypeId).ConfigureAwait(false) > 0)
+                return false;
+            return await SetAssetTypeFilterOrderAsync(assetTypeId, filterOrder).ConfigureAwait(false);
+        }
         #endregion Filters Methods
 
         #region Retreive Methods

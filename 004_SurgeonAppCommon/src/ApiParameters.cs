@@ -1,6 +1,5 @@
 using Lorlatro.Common;
 using Lorlatro.Common.Databases.SurgeonApp;
-using Lorlatro.Common.Exceptions;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;

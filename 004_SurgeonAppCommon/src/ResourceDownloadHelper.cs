@@ -12,6 +12,7 @@ using Lorlatro.Common.Interfaces;
 using SurgeonApp.Common.Interfaces;
 using CommonServiceLocator;
 using Lorlatro.Common.Helpers;
+using SurgeonApp.Common.Helpers;
 
 namespace SurgeonApp.Common
 {

@@ -10,6 +10,10 @@ namespace Lorlatro.Common.Helpers
         WhatSurgeonsAreSearchingFor,
         SOSResearch,
         SOSTestimonial,
-        OITestimonial
+        OITestimonial,
+        Latest,
+        Animated,
+        Upcoming,
+        Banner
     }
 }

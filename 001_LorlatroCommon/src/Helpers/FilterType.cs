@@ -17,6 +17,10 @@ namespace Lorlatro.Common.Helpers
 
 		TaxaAndLocales = 5, 
 
-		Taxa = 6
+		Taxa = 6,
+
+		Collection = 7,
+
+		WhatsNewPopularAssetType = 8
 	}
 }

@@ -53,5 +53,37 @@ namespace Lorlatro.Common.Helpers
         AllLibrary = 31,
 
         MyResources = 32,
+
+        AllAssets = 33,
+
+        CollectionDetail = 34,
+
+        Feature = 36,
+
+        LatestList = 37,
+
+        Library = 38,
+
+        Mobile = 39,
+
+        ObsoleteAssets = 40,
+
+        ProcedureList = 41,
+
+        ResourceDetail = 42,
+
+        SearchResults = 43,
+
+        SurgeonApp = 44,
+
+        ViewAllAssetsByAssetType = 45,
+
+        ViewAllAssetsByFileType = 46,
+
+        ViewAllLatest = 47,
+
+        ViewAllWhatsNew = 48,
+
+        WhatsNewList = 49,
 	}
 }

@@ -190,12 +190,12 @@ namespace SurgeonApp.Common.Constants
                 // "Whats_New_Asset_List".
                 case ViewType.Feature:
                     return string.Format("{0}_Asset_List", AnalyticsScreenWhatsNew);
-                case ViewType.VideoPlayer:
+                case ViewType.DiscoverVideos:
                     return AnalyticsCategoryDiscoverVideos;
-                case ViewType.Download:
+                case ViewType.Downloads:
                     name = AnalyticsScreenDownload;
                     break;
-                case ViewType.Favorites:
+                case ViewType.Favorite:
                     name = AnalyticsScreenFavorites;
                     break;
                 case ViewType.Search:
@@ -203,7 +203,7 @@ namespace SurgeonApp.Common.Constants
                     break;
                 case ViewType.LatestTechniqueGuides:
                     return AnalyticsCategoryLatestTechniqueGuides;
-                case ViewType.LatestVideoMaterial:
+                case ViewType.LatestVideos:
                     return AnalyticsCategoryLatestVideos;
                 case ViewType.PatientEducation:
                     return AnalyticsCategoryPatientEducation;
@@ -213,13 +213,13 @@ namespace SurgeonApp.Common.Constants
                     return AnalyticsCategoryDiscoverAssetTypes;
                 // ImplantList maps to "Collection_Details" and ImplantDetail maps to
                 // "Collection_List". Reports already group screens by these texts.
-                case ViewType.ImplantList:
+                case ViewType.Collection:
                     return AnalyticsScreenCollection;
-                case ViewType.ImplantDetail:
+                case ViewType.CollectionList:
                     return AnalyticsScreenCollectionList;
                 // FavoritesList and any view type not listed above (DownloadQueue, QuickLinks,
                 // Update, ResourceDetail) all give "Unknown_Asset_List".
-                case ViewType.FavoritesList:
+                case ViewType.FavoriteTitle:
                 default:
                     name = "Unknown";
                     break;
@@ -348,22 +348,22 @@ namespace SurgeonApp.Common.Constants
                     break;
                 // ImplantList gives "Collection_Detail" and ImplantDetail gives "Collection_List".
                 // These follow the same pairing that ScreenName uses.
-                case ViewType.ImplantList:
+                case ViewType.Collection:
                     analyticsCategory = AnalyticsCategoryCollection;
                     break;
-                case ViewType.ImplantDetail:
+                case ViewType.CollectionList:
                     analyticsCategory = AnalyticsCategoryCollectionList;
                     break;
                 case ViewType.DownloadQueue:
                     analyticsCategory = AnalyticsCategoryDownloadQueue;
                     break;
-                case ViewType.Download:
+                case ViewType.Downloads:
                     analyticsCategory = AnalyticsCategoryDownload;
                     break;
-                case ViewType.Favorites:
+                case ViewType.Favorite:
                     analyticsCategory = AnalyticsCategoryFavorites;
                     break;
-                case ViewType.FavoritesList:
+                case ViewType.FavoriteTitle:
                     analyticsCategory = AnalyticsCategoryFavoritesTitle;
                     break;
                 case ViewType.QuickLinks:
@@ -372,16 +372,16 @@ namespace SurgeonApp.Common.Constants
                 case ViewType.Search:
                     analyticsCategory = AnalyticsCategorySearch;
                     break;
-                case ViewType.Update:
+                case ViewType.UpdatesAvailable:
                     analyticsCategory = AnalyticsCategoryAvailableUpdates;
                     break;
                 // These six view types all report under "Discover_Section" as one category, while
                 // ScreenName gives each of them its own screen name.
                 case ViewType.LatestTechniqueGuides:
-                case ViewType.LatestVideoMaterial:
+                case ViewType.LatestVideos:
                 case ViewType.PatientEducation:
                 case ViewType.Feature:
-                case ViewType.VideoPlayer:
+                case ViewType.DiscoverVideos:
                 case ViewType.Discover:
                     analyticsCategory = AnalyticsCategoryDiscoverAssetTypes;
                     break;
@@ -463,7 +463,7 @@ namespace SurgeonApp.Common.Constants
         /// A null or empty description selects the shorter format without a Description part. The
         /// asset must not be null, because its members are read in both branches.
         /// </summary>
-        public static string LabelForAssetDetails(IAnalyticsResourceAsset asset, string description)
+        public static string LabelForAssetDetails(IAnalyticsResourceAsset asset, string description = null)
         {
             if (!string.IsNullOrEmpty(description))
                 return String.Format(AnalyticsLabelAssetDetailsWithDescription, asset.Id, asset.DisplayTitle, asset.AssetTypes, description);
@@ -474,7 +474,7 @@ namespace SurgeonApp.Common.Constants
         /// <summary>
         /// This produces exactly the same label as LabelForAssetDetails for the same arguments.
         /// </summary>
-        public static string LabelForDelete(IAnalyticsResourceAsset asset, string description)
+        public static string LabelForDelete(IAnalyticsResourceAsset asset, string description = null)
         {
             if (!string.IsNullOrEmpty(description))
                 return String.Format(AnalyticsLabelAssetDetailsWithDescription, asset.Id, asset.DisplayTitle, asset.AssetTypes, description);

@@ -11,7 +11,7 @@ namespace Data
 	/// Property list loaded as a dictionary; nested dicts become PList and arrays become
 	/// List&lt;object&gt;.
 	/// </summary>
-	public class PList : Dictionary<string, object> {
+	public class PList : Dictionary<string, dynamic> {
 		public PList()
 		{
 		}

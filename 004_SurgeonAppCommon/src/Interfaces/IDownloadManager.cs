@@ -37,7 +37,7 @@ namespace SurgeonApp.Common.Interfaces
         /// <param name="asssetItem">the asset to delete</param>
         /// <param name="viewType">the ViewType for background handling</param>
         /// <param name="progessReporter">progess reporter for updating delegates</param>
-        Task DeleteAssetAsync(IDownloadable asssetItem, ViewType viewType, CancellationToken token, IProgress<DownloadProgress> progessReporter = null, bool sendAnalytic = true);
+        Task DeleteAssetAsync(IDownloadable asssetItem, ViewType viewType, CancellationToken token = default, IProgress<DownloadProgress> progessReporter = null, bool sendAnalytic = true);
 
         /// <summary>
         /// Deletes the downloaded asset items from the application. This does not call upload on the asset manager.

@@ -464,6 +464,74 @@ namespace SurgeonApp.Common.Managers
     }
     #endregion
 
+    #region Validate, Create and Update User
+    public async Task<AsyncResponse<string>> ValidateNewUserNameAsync(string username)
+    {
+      try
+      {
+        // The service answers a free name with an empty body, and a taken or invalid one with an
+        // API error.
+        var responseContent = await SendUserRequestAsync(HttpMethod.Get,
+          $"users/validate?username={Uri.EscapeDataString(username ?? string.Empty)}", null).ConfigureAwait(false);
+        return new AsyncResponse<string> { ResponseObject = responseContent };
+      }
+      catch (ApiException ex)
+      {
+        return new AsyncResponse<string>(ex);
+      }
+      catch (Exception)
+      {
+        return new AsyncResponse<string>(new ApiException(device.GetString("ERROR"), device.GetString("GENERIC_ERROR")));
+      }
+    }
+
+    public Task<AsyncResponse<User>> CreateUserAsync(User user) => SendUserAsync(HttpMethod.Post, "users", user);
+
+    public Task<AsyncResponse<User>> UpdateUserAsync(User user) => SendUserAsync(HttpMethod.Put, $"users/{user.id}", user);
+
+    private async Task<AsyncResponse<User>> SendUserAsync(HttpMethod method, string url, User user)
+    {
+      try
+      {
+        var responseContent = await SendUserRequestAsync(method, url, JsonConvert.SerializeObject(user)).ConfigureAwait(false);
+        return new AsyncResponse<User> { ResponseObject = JsonConvert.DeserializeObject<User>(responseContent) };
+      }
+      catch (ApiException ex)
+      {
+        return new AsyncResponse<User>(ex);
+      }
+      catch (Exception)
+      {
+        return new AsyncResponse<User>(new ApiException(device.GetString("ERROR"), device.GetString("GENERIC_ERROR")));
+      }
+    }
+
+    /// <summary>
+    /// Sends a user request with the client credentials, as the password update does, and returns
+    /// the body of a successful answer; a failed one throws the API error it carries.
+    /// </summary>
+    private async Task<string> SendUserRequestAsync(HttpMethod method, string url, string json)
+    {
+      var apiParameters = ServiceLocator.Current.GetInstance<IApiParameters>().Get();
+      using (var client = new HttpClient().BasicConection(apiParameters))
+      using (var request = new HttpRequestMessage(method, url))
+      {
+        if (json != null)
+          request.Content = new StringContent(json, Encoding.UTF8, "application/json");
+        using (var response = await client.SendAsync(request).ConfigureAwait(false))
+        {
+          var responseContent = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+          if (response.IsSuccessStatusCode)
+            return responseContent;
+          var error = JsonConvert.DeserializeObject<ApiError>(responseContent);
+          if (error == null)
+            throw new ApiException(device.GetString("ERROR"), device.GetString("GENERIC_ERROR"));
+          throw new ApiException(device, error, "");
+        }
+      }
+    }
+    #endregion
+
     #region UpdatePassword
     private async Task<string> UpdatePasswordAsync(string userId,
                                                    string newPassword)

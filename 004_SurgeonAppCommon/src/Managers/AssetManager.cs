@@ -12,6 +12,7 @@ using System.Threading.Tasks;
 using SurgeonApp.Common.Interfaces;
 using Lorlatro.Common.Extensions;
 using Plugin.Connectivity;
+using Akavache;
 
 namespace SurgeonApp.Common.Managers
 {
@@ -579,7 +580,7 @@ namespace SurgeonApp.Common.Managers
 
         public async Task ClearWhatsNewFeatureCache() {
             // Must match the key format used in Features for the Hero feature on Discover.
-            string fullkey = string.Format("{0}-{1}-{2}", Whats_New_cacheKey, (int)FeatureType.Hero, (int)ViewType.Discover);
+            string fullkey = string.Format("{0}-{1}-{2}", Whats_New_cacheKey, (int)FeatureType.WhatsNew, (int)ViewType.Discover);
             await cache.Invalidate(fullkey).FirstOrDefaultAsync();
         }
 
@@ -593,7 +594,7 @@ namespace SurgeonApp.Common.Managers
                              Curated_Collections_cacheKey,
                              Sales_Resource_Sections_cacheKey,
                              Prioritized_Subset_Of_Video_cacheKey,
-                             string.Format("{0}-{1}-{2}", Whats_New_cacheKey, (int)FeatureType.Hero, (int)ViewType.Discover),
+                             string.Format("{0}-{1}-{2}", Whats_New_cacheKey, (int)FeatureType.WhatsNew, (int)ViewType.Discover),
                              string.Format("{0}-{1}-{2}", Whats_New_cacheKey, (int)FeatureType.Latest, (int)ViewType.Discover),
                              string.Format("{0}-{1}-{2}", Whats_New_cacheKey, (int)FeatureType.Animated, (int)ViewType.Discover),
                              string.Format("{0}-{1}-{2}", Whats_New_cacheKey, (int)FeatureType.Upcoming, (int)ViewType.Discover),
@@ -844,7 +845,7 @@ namespace SurgeonApp.Common.Managers
             var result = new List<SalesResourceSectionItem>();
             foreach (var section in Settings.DiscoverQuickLinkSections.Items)
             {
-                if (section.SectionType == ResourceType.CuratedCollections)
+                if (section.SectionType == ResourceType.Collection)
                 {
                     // A section of curated collections is kept only if at least one collection
                     // exists. Calling with count 1 also overwrites the cached curated-collections
@@ -934,7 +935,7 @@ namespace SurgeonApp.Common.Managers
                 AssetListFilters result = await assetRepository.GetAssetListFiltersAsync(viewType, filterType).ConfigureAwait(false);
                 switch (filterType)
                 {
-                    case FilterType.All:
+                    case FilterType.AssetTypeAndLocales:
                         var all = AllAssetTypeFilter(viewType);
                         // FirstOrDefault returns null when no filter is on, which turns "All" on.
                         all.On = result.AssetTypeFilters.FirstOrDefault(f => f.On) == null;
@@ -943,7 +944,7 @@ namespace SurgeonApp.Common.Managers
                         alllo.On = result.LocaleFilters.FirstOrDefault(f => f.On) == null;
                         result.LocaleFilters.Insert(0, alllo);
                         break;
-                    case FilterType.Document:
+                    case FilterType.Complete:
                         var docall = AllAssetTypeFilter(viewType);
                         docall.On = result.AssetTypeFilters.FirstOrDefault(f => f.On) == null;
                         result.AssetTypeFilters.Insert(0, docall);
@@ -954,7 +955,7 @@ namespace SurgeonApp.Common.Managers
                         alltxs.On = result.TaxaFilters.FirstOrDefault(f => f.On) == null;
                         result.TaxaFilters.Insert(0, alltxs);
                         break;
-                    case FilterType.Locale:
+                    case FilterType.Locales:
                         var alllocall = AllLocaleFilter(viewType);
                         alllocall.On = result.LocaleFilters.FirstOrDefault(f => f.On) == null;
                         result.LocaleFilters.Insert(0, alllocall);
@@ -964,7 +965,7 @@ namespace SurgeonApp.Common.Managers
                         alltaxa.On = result.TaxaFilters.FirstOrDefault(f => f.On) == null;
                         result.TaxaFilters.Insert(0, alltaxa);
                         break;
-                    case FilterType.TaxaAndLocale:
+                    case FilterType.TaxaAndLocales:
                         var taxaAndLocaleall = AllLocaleFilter(viewType);
                         taxaAndLocaleall.On = result.LocaleFilters.FirstOrDefault(f => f.On) == null;
                         result.LocaleFilters.Insert(0, taxaAndLocaleall);

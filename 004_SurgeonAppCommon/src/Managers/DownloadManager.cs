@@ -138,7 +138,7 @@ namespace SurgeonApp.Common.Managers
             }
         }
 
-		public async Task DeleteAssetAsync(IDownloadable assetItem, ViewType viewType, CancellationToken token, IProgress<DownloadProgress> progessReporter = null, bool sendAnalytic = true)
+		public async Task DeleteAssetAsync(IDownloadable assetItem, ViewType viewType, CancellationToken token = default, IProgress<DownloadProgress> progessReporter = null, bool sendAnalytic = true)
         {
             try
             {
@@ -170,7 +170,7 @@ namespace SurgeonApp.Common.Managers
 					// 100 % done and deleted and no longer on file
 				progessReporter?.Report(new DownloadProgress(assetItem.Id, 100, 100));
                     
-				ManagerBase<NotificationManager>.Shared.OnAssetDownloadStatusChanged(new ResourceStatusChangedEventArgs { Id = assetItem.Id, Item = assetItem, DownloadStatus = DownloadStatus.None });
+				ManagerBase<NotificationManager>.Shared.OnAssetDownloadStatusChanged(new ResourceStatusChangedEventArgs { Id = assetItem.Id, Item = assetItem, DownloadStatus = DownloadStatus.Unknown });
 				// Callers that delete as part of another action pass false here. This stops a
 				// second analytics delete event from being sent.
 				if ((assetItem is IAnalyticsResourceAsset) && sendAnalytic)
@@ -253,7 +253,7 @@ namespace SurgeonApp.Common.Managers
 					}
 						
 					await DeleteDownloadedItem(asset.Id);
-                    ManagerBase<NotificationManager>.Shared.OnAssetDownloadStatusChanged(new ResourceStatusChangedEventArgs { Id = asset.Id, Item = asset, DownloadStatus = DownloadStatus.None});
+                    ManagerBase<NotificationManager>.Shared.OnAssetDownloadStatusChanged(new ResourceStatusChangedEventArgs { Id = asset.Id, Item = asset, DownloadStatus = DownloadStatus.Unknown});
 
                     if (asset is IAnalyticsResourceAsset)
                         ManagerBase<LogManager>.Shared?.SendEvent(Strings.AnalyticsCategoryFromViewType(viewType), Strings.AnalyticsActionClear, Strings.LabelForAssetDetails(asset as IAnalyticsResourceAsset, description));
@@ -271,7 +271,7 @@ namespace SurgeonApp.Common.Managers
         /// </summary>
         public Lorlatro.Common.Helpers.DownloadStatus DownloadStatusForAsset(string id, string hash)
         {
-            DownloadStatus retVal = DownloadStatus.None;
+            DownloadStatus retVal = DownloadStatus.Unknown;
 			if (id == null)
 				return retVal;
 
@@ -282,7 +282,7 @@ namespace SurgeonApp.Common.Managers
                 switch (helper.State)
                 {
                     case ResourceDownloadHelper.DownloadState.Errored:
-                        return DownloadStatus.Error;
+                        return DownloadStatus.Errored;
                     case ResourceDownloadHelper.DownloadState.Downloading:
                         return DownloadStatus.Downloading;
                     case ResourceDownloadHelper.DownloadState.Caching:
@@ -479,7 +479,7 @@ namespace SurgeonApp.Common.Managers
                         break;
 
                     case ResourceDownloadHelper.DownloadState.Errored:
-                        await UpdateOrAddDownloadedItemAsync(downloadItem, DownloadStatus.Error).ConfigureAwait(false);
+                        await UpdateOrAddDownloadedItemAsync(downloadItem, DownloadStatus.Errored).ConfigureAwait(false);
                         // A failed cache-only fetch also removes the partial file and its record.
                         if (cached)
                         {
@@ -487,7 +487,7 @@ namespace SurgeonApp.Common.Managers
                         }
                         // Here the state was already Errored when this branch was entered, so this
                         // normally reports Error.
-                        ManagerBase<NotificationManager>.Shared.OnAssetDownloadStatusChanged(new ResourceStatusChangedEventArgs { Id = downloadItem.Id, Item = downloadItem, DownloadStatus = helper.State == ResourceDownloadHelper.DownloadState.Canceled ? DownloadStatus.None : DownloadStatus.Error });
+                        ManagerBase<NotificationManager>.Shared.OnAssetDownloadStatusChanged(new ResourceStatusChangedEventArgs { Id = downloadItem.Id, Item = downloadItem, DownloadStatus = helper.State == ResourceDownloadHelper.DownloadState.Canceled ? DownloadStatus.Unknown : DownloadStatus.Errored });
 
                         if (downloadItem is IAnalyticsResourceAsset)
                             ManagerBase<LogManager>.Shared?.SendEvent(Strings.AnalyticsCategoryFromViewType(viewType), Strings.ActionForFailure(Strings.AnalyticsActionDownload), Strings.LabelForFailureMessage(Strings.AnalyticsActionDownload, Strings.LabelForAssetDetails(downloadItem as IAnalyticsResourceAsset,String.Format(", Cached:{0}",cached))));

@@ -4,7 +4,6 @@ namespace SurgeonApp.Common.Managers {
     using System.Threading.Tasks;
     using Lorlatro.Common.Helpers;
     using Lorlatro.Common.Interfaces;
-    using Lorlatro.Common.ViewModels;
     using CommonServiceLocator;
     using Lorlatro.Common.Models;
     using System.Runtime.CompilerServices;
@@ -138,6 +137,9 @@ namespace SurgeonApp.Common.Managers {
             } catch (Exception) {}
         }
 
+        public void SendEvent(string analyticsCategoryResourcesDetail, string action) {
+            SendEvent(analyticsCategoryResourcesDetail, action, null);
+        }
         public void SendEvent(string analyticsCategoryResourcesDetail, string action, string label) {
             try {
                 this.googleAnalytics.SendEvent(analyticsCategoryResourcesDetail, action, label);

@@ -4,7 +4,6 @@ namespace SurgeonApp.Common.Managers {
     using Lorlatro.Common.Interfaces;
     using System.Reactive.Subjects;
     using SurgeonApp.Common.Helpers;
-    using Lorlatro.Common.ViewModels;
 
     public class NotificationManager : ManagerBase<NotificationManager>
     {

@@ -78,7 +78,7 @@ namespace SurgeonApp.Common.Managers
                     // Deletions run in parallel on the thread pool; the first failure surfaces
                     // from WhenAll and is rethrown to PromoteDatabase.
                     tasks.Add (Task.Run (async () => await ManagerBase<DownloadManager>.Shared.DeleteAssetAsync (
-                            asset, ViewType.ObsoleteAssets, ct, blockingAsyncModals: true)));
+                            asset, ViewType.ObsoleteAssets, ct)));
                 }
 
                 await Task.WhenAll (tasks).ConfigureAwait (false);

@@ -84,7 +84,7 @@ namespace SurgeonApp.Common.ViewModels
 			// Asks for at most 10 related assets, in English, for the current view type.
 			var result = await AssetManager.Shared.GetRelatedAssetsAsync(assetId,
 			                                                             "en",
-			                                                             limit: 10,
+			                                                             count: 10,
 			                                                             viewType: ViewType
 			                                                            ).ConfigureAwait(false);
 			// On failure the list is reported as empty and the previous items are left in

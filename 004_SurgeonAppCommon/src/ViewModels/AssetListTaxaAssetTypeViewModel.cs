@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using System.Linq;
 using Lorlatro.Common.Models;
 using SurgeonApp.Common.Helpers;
+using Lorlatro.Common.Helpers;
 using System;
 using Lorlatro.Common.Interfaces;
 using SurgeonApp.Common.Managers;

@@ -7,8 +7,6 @@ using CommonServiceLocator;
 using SurgeonApp.Common.Constants;
 using SurgeonApp.Common.Helpers;
 using SurgeonApp.Common.Interfaces;
-using C = SurgeonApp.Common.Constants.Constants;
-using FirstViewable = SurgeonApp.Common.Constants.Constants.FirstViewable;
 using Strings = SurgeonApp.Common.Constants.Strings;
 
 namespace SurgeonApp.Common.ViewModels

@@ -8,7 +8,6 @@ using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;
 using System.Reactive.Disposables;
 using SurgeonApp.Common.Managers;
-using Lorlatro.Common.Helpers.EventArgs;
 
 namespace SurgeonApp.Common.ViewModels
 {
@@ -45,7 +44,7 @@ namespace SurgeonApp.Common.ViewModels
 
 		Taxa _taxa;
 		AssetType _assetType;
-		FilterType _filterType = FilterType.None;
+		FilterType _filterType = FilterType.Unknown;
 		ViewType _viewType;
 
 		protected AssetListFilters _assetListFilters { get; set; }
@@ -273,7 +272,7 @@ namespace SurgeonApp.Common.ViewModels
 		/// <summary>
 		/// Observable object for the Item field
 		/// </summary>
-		protected BehaviorSubject<Tuple<DownloadStatus, AssetItem, bool>> UpdatedItemsSubject { get; private set; } = new BehaviorSubject<Tuple<DownloadStatus, AssetItem, bool>>(new Tuple<DownloadStatus, AssetItem, bool>(DownloadStatus.None, null, false));
+		protected BehaviorSubject<Tuple<DownloadStatus, AssetItem, bool>> UpdatedItemsSubject { get; private set; } = new BehaviorSubject<Tuple<DownloadStatus, AssetItem, bool>>(new Tuple<DownloadStatus, AssetItem, bool>(DownloadStatus.Unknown, null, false));
 
 		/// <summary>
 		/// Returns the observable object
@@ -418,7 +417,7 @@ namespace SurgeonApp.Common.ViewModels
 		/// </summary>
 		/// <param name="type">Type.</param>
 		/// <param name="filterRequired">If set to <c>true</c> filter required.</param>
-		public void Init(ViewType type, FilterType filterType, bool filterRequired)
+		public void Init(ViewType type, FilterType filterType, bool filterRequired = true)
 		{
 			ViewType = type;
 			FilterType = filterType;

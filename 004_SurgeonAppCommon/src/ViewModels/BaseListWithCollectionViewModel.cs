@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using SurgeonApp.Common.Managers;
-using Lorlatro.Common.ViewModels;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;
 using System.Linq;

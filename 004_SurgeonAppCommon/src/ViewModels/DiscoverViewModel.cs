@@ -286,7 +286,7 @@ namespace SurgeonApp.Common.ViewModels
         {
             int numberOfItemsToDisplay = 7;
             mIsWhatsNewItemsBusy.OnNext(true);
-            var featuredItemsResponse = await AssetManager.Shared.Features(GroupType.Home_Select, ViewType.Downloaded, numberOfItemsToDisplay, cacheFirst: true).ConfigureAwait(false);
+            var featuredItemsResponse = await AssetManager.Shared.Features((int)FeatureType.WhatsNew, ViewType.Discover, numberOfItemsToDisplay).ConfigureAwait(false);
             mShowWhatsNewListViewViewMoreSubject.OnNext(featuredItemsResponse.Count() > numberOfItemsToDisplay);
             mIsWhatsNewItemsEmptySubject.OnNext(!featuredItemsResponse.Any());
             // On an empty result the previous featured item and list stay in their subjects; only
@@ -371,7 +371,7 @@ namespace SurgeonApp.Common.ViewModels
         {
             int itemsToDisplay = 1;
             mIsSosResearchBusySubject.OnNext(true);
-            var sOSResearch = await AssetManager.Shared.Features(GroupType.Home_SOS_Research, ViewType.Downloaded, itemsToDisplay, forceRefreshing: false).ConfigureAwait(false);
+            var sOSResearch = await AssetManager.Shared.Features((int)FeatureType.SOSResearch, ViewType.Discover, itemsToDisplay, supportViewMore: false).ConfigureAwait(false);
             mIsSosResearchEmptySubject.OnNext(!sOSResearch.Any());
             if (sOSResearch.Any())
             {
@@ -387,7 +387,7 @@ namespace SurgeonApp.Common.ViewModels
         {
             int maximun = 3;
             mIsWPSATAItemsBusy.OnNext(true);
-            var wPSATA = await AssetManager.Shared.Features(GroupType.Home_WPSTATA, ViewType.Downloaded, maximun, forceRefreshing: false).ConfigureAwait(false);
+            var wPSATA = await AssetManager.Shared.Features((int)FeatureType.WhatSurgeonsAreTalkingAbout, ViewType.Discover, maximun, supportViewMore: false).ConfigureAwait(false);
             mIsWPSATAItemsEmptySubject.OnNext(!wPSATA.Any());
             if (wPSATA.Any())
             {                

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Lorlatro.Common.Interfaces;
-using SurgeonApp.Common.Databases;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Models;
 using SurgeonApp.Common.Helpers;

@@ -196,7 +196,7 @@ namespace SurgeonApp.Common.ViewModels
 		protected async Task refreshData()
 		{
 			// Nothing loads unless both a filter type and a view type are set.
-			if (FilterType != FilterType.None && ViewType != ViewType.None)
+			if (FilterType != FilterType.Unknown && ViewType != ViewType.Unknown)
 			{
 				mIsBusySubject.OnNext(true);
 				try

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Lorlatro.Common.Extensions;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
-using Lorlatro.Common.Interfaces.Collection;
 using Lorlatro.Common.Models;
 using SurgeonApp.Common.Helpers;
 using SurgeonApp.Common.Interfaces;

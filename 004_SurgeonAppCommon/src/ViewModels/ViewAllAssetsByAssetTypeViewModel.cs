@@ -8,7 +8,6 @@ using Lorlatro.Common.Models;
 using SurgeonApp.Common.Helpers;
 using SurgeonApp.Common.Interfaces;
 using SurgeonApp.Common.Managers;
-using SurgeonApp.Common.Resources;
 
 namespace SurgeonApp.Common.ViewModels
 {

@@ -5,7 +5,6 @@ using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;
 using SurgeonApp.Common.Managers;
-using SurgeonApp.Common.Resources;
 
 namespace SurgeonApp.Common.ViewModels
 {

@@ -18,7 +18,7 @@ namespace SurgeonApp.Common.ViewModels
         {
             // Pointing the common service locator at SimpleIoc.Default means code resolving
             // through ServiceLocator.Current shares this container and its cached instances.
-            ServiceLocator.SetLocatorProvider(() => SimpleIoc.Default);
+            ServiceLocator.SetLocatorProvider(() => new SimpleIocServiceLocator(SimpleIoc.Default));
             
             //
             // View Model Registrations
