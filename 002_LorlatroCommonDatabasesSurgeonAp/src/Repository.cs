@@ -1036,7 +1036,7 @@ namespace Lorlatro.Common.Databases.SurgeonApp
 
                 var httpClient = new HttpClient(new HttpResponseHeaderHandler(null) { UpdateHeaders = updateHeaders }).JWTConection(parameters, strLanguageFilter);
 
-                var searchApi = Refit.RestService.For<global::SurgeonApp.Common.Services.ISearchApi>(httpClient);
+                var searchApi = Refit.RestService.For<global::SurgeonApp.Common.Services.ISearchApi>(httpClient, new Refit.RefitSettings(new Refit.NewtonsoftJsonContentSerializer()));
 
                 var items = await searchApi.Suggestions(parameters.Country, keywords, page.ToString(), perPage.ToString()).ConfigureAwait(false);
 
@@ -1092,7 +1092,7 @@ namespace Lorlatro.Common.Databases.SurgeonApp
 
                 var httpClient = new HttpClient(new HttpResponseHeaderHandler(null) { UpdateHeaders = updateHeaders }).JWTConection(parameters, strLanguageFilter);
 
-                var searchApi = Refit.RestService.For<global::SurgeonApp.Common.Services.ISearchApi>(httpClient);
+                var searchApi = Refit.RestService.For<global::SurgeonApp.Common.Services.ISearchApi>(httpClient, new Refit.RefitSettings(new Refit.NewtonsoftJsonContentSerializer()));
 
                 IList<global::SurgeonApp.Common.Services.dto.SearchResponse> items;
                 if (string.IsNullOrWhiteSpace(strAssetTypeFilter))

@@ -89,7 +89,7 @@ namespace Lorlatro.Common.Extensions
                         {
                             try
                             {
-                                var jwtApi = RestService.For<IJwtAuthApi>(JWTAuthConection(new HttpClient(), parameters));
+                                var jwtApi = RestService.For<IJwtAuthApi>(JWTAuthConection(new HttpClient(), parameters), new RefitSettings(new NewtonsoftJsonContentSerializer()));
                                 var loginResponse = await jwtApi.Authenticate(
                                     parameters.AuthenticationToken,
                                     parameters.LorlatroSearchAuthConsumerCustomId,
