@@ -448,7 +448,7 @@ namespace Lorlatro.Common.Databases.SurgeonApp
         /// <param name="rows">Rows.</param>
         public async Task<IList<Feature>> GetWhatsNewAsync(int rows, ViewType viewType)
         {
-            string queryString = Sql.sa_featuredItemsForFeatureType((int)viewType, 1, 1, rows, "F.date DESC");
+            string queryString = Sql.sa_featuredItemsForFeatureType((int)viewType, 1, rows, 0, "F.date DESC");
             return await ASYNC_CONNECTION.QueryAsync<Feature>(queryString).ConfigureAwait(false);
         }
 
@@ -792,14 +792,14 @@ namespace Lorlatro.Common.Databases.SurgeonApp
                 var assetGroups = await ASYNC_CONNECTION.QueryAsync<AssetGroup>(queryString).ConfigureAwait(false);
                 foreach (AssetGroup assetGroup in assetGroups)
                 {
-                    queryString = Sql.sa_filteredAssetsForSearchStringAndAssetType(assetGroup.Id, keywords, (int)viewType, 0, countPerGroup, "A.revisiondate", "DESC");
+                    queryString = Sql.sa_filteredAssetsForSearchStringAndAssetType(assetGroup.Id, keywords, (int)viewType, countPerGroup, 0, "A.revisiondate", "DESC");
                     assetGroup.Items = await ASYNC_CONNECTION.QueryAsync<AssetItem>(queryString).ConfigureAwait(false);
                 }
                 return assetGroups;
             }
             else if (!string.IsNullOrWhiteSpace(assetType.Id))
             {
-                string queryString = Sql.sa_filteredAssetsForSearchStringAndAssetType(assetType.Id, keywords, (int)viewType, 0, countPerGroup, "A.revisiondate", "DESC");
+                string queryString = Sql.sa_filteredAssetsForSearchStringAndAssetType(assetType.Id, keywords, (int)viewType, countPerGroup, 0, "A.revisiondate", "DESC");
                 var assets = await ASYNC_CONNECTION.QueryAsync<AssetItem>(queryString).ConfigureAwait(false);
 
                 var assetGroup = new AssetGroup
@@ -970,7 +970,7 @@ namespace Lorlatro.Common.Databases.SurgeonApp
             switch (viewType)
             {
                 case ViewType.AllLibrary:
-                    queryString = Sql.sa_curatedCollections((int)viewType, count, "c.weight DESC, c.editdate DESC");
+                    queryString = Sql.sa_curatedCollections(count, 0, "c.weight DESC, c.editdate DESC");
                     return await ASYNC_CONNECTION.QueryAsync<Collection>(queryString).ConfigureAwait(false);
 
                 case ViewType.Search:

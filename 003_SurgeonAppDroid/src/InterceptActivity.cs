@@ -234,7 +234,7 @@ namespace SurgeonApp.Droid
 										  new AndroidDevice().Browse(url);
 										  Finish();
 									  });
-			builder.SetNeutralButton(Resources.GetString(Resource.String.login),
+			builder.SetNeutralButton(Resources.GetString(Resource.String.LOGIN),
 									 (sender, e) =>
 									 {
 										 LogManager.Shared?.SendEvent(Strings.AnalyticsCategoryIntercept, Strings.AnalyticsActionLogin, String.Format(Strings.AnalyticsLabelUrlSelected, url));

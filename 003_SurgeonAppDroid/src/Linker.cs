@@ -2,7 +2,7 @@ using System;
 using Akavache;
 using Akavache.Sqlite3;
 using Android.Webkit;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace SurgeonApp.Droid
 {

@@ -1200,6 +1200,196 @@ namespace SurgeonApp.Droid {
 			public const int search_menu_title = 2131230756;
 			
 			public const int status_bar_notification_info_overflow = 2131230777;
+			
+			public const int actionClear = 2131231318;
+			
+			public const int actionRemove = 2131231319;
+			
+			public const int alert_button_title_ok = 2131231320;
+			
+			public const int alert_popup_title_logout = 2131231321;
+			
+			public const int alertview_ok = 2131231322;
+			
+			public const int animate_to_item = 2131231323;
+			
+			public const int ApiBaseUrl_Prod = 2131231324;
+			
+			public const int app_title_weblinks = 2131231325;
+			
+			public const int asset_date_label = 2131231326;
+			
+			public const int asset_detail_network_loading_error = 2131231327;
+			
+			public const int asset_list_item_date_modified_label = 2131231328;
+			
+			public const int asset_list_item_presenter_label = 2131231329;
+			
+			public const int asset_type_label = 2131231330;
+			
+			public const int btn_text_cancel = 2131231331;
+			
+			public const int ButtonClearRecents = 2131231332;
+			
+			public const int close_drawer = 2131231333;
+			
+			public const int collection_item_label = 2131231334;
+			
+			public const int collection_items_label = 2131231335;
+			
+			public const int COLLECTION_LIBRARY = 2131231336;
+			
+			public const int collections_navigation_title_collections = 2131231337;
+			
+			public const int Common_ConnectionRequiredMessage = 2131231338;
+			
+			public const int Common_ConnectionRequiredTitle = 2131231339;
+			
+			public const int Common_FileSize = 2131231340;
+			
+			public const int Common_Presenter = 2131231341;
+			
+			public const int content_update_complete_message = 2131231342;
+			
+			public const int content_update_error_message = 2131231343;
+			
+			public const int content_update_progress_message = 2131231344;
+			
+			public const int content_video_provider_progress_message = 2131231345;
+			
+			public const int discover_view_all_latest_Vids = 2131231346;
+			
+			public const int discover_view_all_patient_educatin_animations = 2131231347;
+			
+			public const int discover_view_all_technique_guides = 2131231348;
+			
+			public const int discover_view_all_whats_new = 2131231349;
+			
+			public const int ErrorMessage_ConnectionRequired = 2131231350;
+			
+			public const int ErrorMessage_NoInternetConnection = 2131231351;
+			
+			public const int ErrorMessage_Required = 2131231352;
+			
+			public const int ErrorRemoveSearch = 2131231353;
+			
+			public const int FEATURE_ITEM_COUNT_LABEL = 2131231354;
+			
+			public const int FEATURE_ITEMS_COUNT_LABEL = 2131231355;
+			
+			public const int featured_collection_showing_label = 2131231356;
+			
+			public const int file_date = 2131231357;
+			
+			public const int FilteringBarTitle = 2131231358;
+			
+			public const int ga_campaign_trackingId = 2131231359;
+			
+			public const int ga_trackingId = 2131231360;
+			
+			public const int grouped_asset_header_item_showing_label = 2131231361;
+			
+			public const int interceptActivityNegativeButton = 2131231362;
+			
+			public const int interceptActivityOpenUrlInBrowserPositiveButton = 2131231363;
+			
+			public const int interceptActivityResourceNotFoundMessage = 2131231364;
+			
+			public const int interceptActivityUserUnauthorizedMessage = 2131231365;
+			
+			public const int internet_connection_required_message = 2131231366;
+			
+			public const int internet_connection_required_title = 2131231367;
+			
+			public const int InvalidUsernameErrorText = 2131231368;
+			
+			public const int InvalidUsernameTitle = 2131231369;
+			
+			public const int item_details = 2131231370;
+			
+			public const int live_event_featured_date = 2131231371;
+			
+			public const int MENU_SALES_TOOLS_LIBRARY = 2131231372;
+			
+			public const int message_logged_out = 2131231373;
+			
+			public const int message_wait = 2131231374;
+			
+			public const int NetworkConnectionIsRequired = 2131231375;
+			
+			public const int NetworkConnectionRequiredTitle = 2131231376;
+			
+			public const int no_email_error = 2131231377;
+			
+			public const int no_network_connection_message = 2131231378;
+			
+			public const int no_network_connection_title = 2131231379;
+			
+			public const int open_drawer = 2131231380;
+			
+			public const int PDFAppNotFound = 2131231381;
+			
+			public const int resource = 2131231382;
+			
+			public const int ResourcePicker_ResourceType = 2131231383;
+			
+			public const int revised = 2131231384;
+			
+			public const int search_type_collections = 2131231385;
+			
+			public const int SEND_RESET_PASSWORD_EMAIL_SUCCESS = 2131231386;
+			
+			public const int settings_edit_account_details_alert_text_edit = 2131231387;
+			
+			public const int settings_network_connection_required_lb_logout_alert_text = 2131231388;
+			
+			public const int settings_network_connection_required_sc_Message = 2131231389;
+			
+			public const int settings_network_connection_required_sc_Title = 2131231390;
+			
+			public const int share_message_dialog_tile = 2131231391;
+			
+			public const int share_message_subject = 2131231392;
+			
+			public const int showing = 2131231393;
+			
+			public const int support_ticket = 2131231394;
+			
+			public const int surgeon_settings_VideoQuality_SelectionWarning = 2131231395;
+			
+			public const int surgeonapp_asset_dateLabel = 2131231396;
+			
+			public const int surgeonapp_asset_durationLabel = 2131231397;
+			
+			public const int surgeonapp_asset_fileSizeLabel = 2131231398;
+			
+			public const int surgeonapp_asset_madePossibleBy = 2131231399;
+			
+			public const int surgeonapp_asset_presenterLabel = 2131231400;
+			
+			public const int surgeonapp_asset_readMore = 2131231401;
+			
+			public const int surgeonapp_asset_relatedItems = 2131231402;
+			
+			public const int surgeonapp_asset_sos = 2131231403;
+			
+			public const int surgeonapp_asset_sosDisclaimer = 2131231404;
+			
+			public const int surgeonapp_button_cancel = 2131231405;
+			
+			public const int surgeonapp_button_ok = 2131231406;
+			
+			public const int surgeonapp_resource_abstract = 2131231407;
+			
+			public const int taxonomy = 2131231408;
+			
+			public const int TermsConditionsButton_Agree = 2131231409;
+			
+			public const int TermsConditionsButton_Cancel = 2131231410;
+			
+			public const int webmastermd_email = 2131231411;
+			
+			public const int WelcomeScreenMessage_ContinueCreateAccount = 2131231412;
 		}
 	}
 }

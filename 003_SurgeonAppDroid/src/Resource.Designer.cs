@@ -8,7 +8,7 @@ namespace SurgeonApp.Droid {
 	/// </summary>
 	public partial class Resource {
 		
-		public class Id {
+		public partial class Id {
 			
 			public const int ALT = 2131492937;
 			
@@ -978,6 +978,420 @@ namespace SurgeonApp.Droid {
 			
 			public const int wrapper_messages_buttons = 2131493256;
 			
+			public const int Action_Add_To_Favorites = 2131493348;
+			
+			public const int action_filters = 2131493349;
+			
+			public const int Action_Remove_Downloaded_File = 2131493350;
+			
+			public const int Action_Remove_From_Favorites = 2131493351;
+			
+			public const int activity_view = 2131493352;
+			
+			public const int AlertMessage = 2131493353;
+			
+			public const int animateToItem = 2131493354;
+			
+			public const int app_bar_layout = 2131493355;
+			
+			public const int appMenuFilter = 2131493356;
+			
+			public const int asset_list_item_duration = 2131493357;
+			
+			public const int asset_list_item_imageview = 2131493358;
+			
+			public const int asset_list_item_presenter = 2131493359;
+			
+			public const int asset_list_item_title = 2131493360;
+			
+			public const int asset_recycler_view = 2131493361;
+			
+			public const int assetListProgressbar = 2131493362;
+			
+			public const int assetListRecyclerView = 2131493363;
+			
+			public const int assetListTextView = 2131493364;
+			
+			public const int assetMenu = 2131493365;
+			
+			public const int assetMenuClear = 2131493366;
+			
+			public const int assetMenuDelete = 2131493367;
+			
+			public const int assetMenuDownload = 2131493368;
+			
+			public const int assetMenuFavorite = 2131493369;
+			
+			public const int assetMenuShare = 2131493370;
+			
+			public const int assetMenuUnfavorite = 2131493371;
+			
+			public const int button1 = 2131493372;
+			
+			public const int captionTextView = 2131493373;
+			
+			public const int ClearStatusAction = 2131493374;
+			
+			public const int Closed = 2131493375;
+			
+			public const int collection_asset_count = 2131493376;
+			
+			public const int collection_header_label = 2131493377;
+			
+			public const int collection_header_layout = 2131493378;
+			
+			public const int collection_header_subtitle = 2131493379;
+			
+			public const int collection_header_title = 2131493380;
+			
+			public const int collection_title_textView = 2131493381;
+			
+			public const int collection_view_all_textView = 2131493382;
+			
+			public const int collectionListRecyclerView = 2131493383;
+			
+			public const int consent_webview = 2131493384;
+			
+			public const int content_frame = 2131493385;
+			
+			public const int contentUpdate_textview = 2131493386;
+			
+			public const int createAccount = 2131493387;
+			
+			public const int dateLabel = 2131493388;
+			
+			public const int DateTextView = 2131493389;
+			
+			public const int dateTextView = 2131493390;
+			
+			public const int day_text = 2131493391;
+			
+			public const int delete_image = 2131493392;
+			
+			public const int DeleteAction = 2131493393;
+			
+			public const int discover_featured = 2131493394;
+			
+			public const int discover_featured_image_view = 2131493395;
+			
+			public const int discover_featured_text_content = 2131493396;
+			
+			public const int discover_featured_text_day = 2131493397;
+			
+			public const int discover_featured_text_duration = 2131493398;
+			
+			public const int discover_featured_text_item_count = 2131493399;
+			
+			public const int discover_featured_text_month = 2131493400;
+			
+			public const int discover_featured_text_title = 2131493401;
+			
+			public const int DownloadAction = 2131493402;
+			
+			public const int downloaded_asset_list_favorite_button = 2131493403;
+			
+			public const int downloaded_asset_list_localSave_button = 2131493404;
+			
+			public const int downloaded_asset_list_share_button = 2131493405;
+			
+			public const int downloadProgress = 2131493406;
+			
+			public const int DownloadProgressContainer = 2131493407;
+			
+			public const int downloadProgressContainer = 2131493408;
+			
+			public const int DownloadStatusTextView = 2131493409;
+			
+			public const int drawer_layout = 2131493410;
+			
+			public const int duration_text = 2131493411;
+			
+			public const int durationLabel = 2131493412;
+			
+			public const int durationLayout = 2131493413;
+			
+			public const int DurationTextView = 2131493414;
+			
+			public const int durationTextView = 2131493415;
+			
+			public const int error_asset_list_item_error_search_again = 2131493416;
+			
+			public const int fileSizeLabel = 2131493417;
+			
+			public const int fileSizeLayout = 2131493418;
+			
+			public const int FileSizeTextView = 2131493419;
+			
+			public const int fileSizeTextView = 2131493420;
+			
+			public const int filter_list = 2131493421;
+			
+			public const int filter_text_item_subtext_view = 2131493422;
+			
+			public const int filter_text_item_text_view = 2131493423;
+			
+			public const int forgot_password_input_field = 2131493424;
+			
+			public const int forgot_password_progress_bar = 2131493425;
+			
+			public const int forgot_password_reset_button = 2131493426;
+			
+			public const int forgot_password_scroll_view = 2131493427;
+			
+			public const int forgot_password_text_web_view = 2131493428;
+			
+			public const int forgotPassword = 2131493429;
+			
+			public const int fragment_activity_list_progress = 2131493430;
+			
+			public const int fragment_discover_message = 2131493431;
+			
+			public const int fragment_discover_sales_content = 2131493432;
+			
+			public const int fragment_discover_sales_resources_grid = 2131493433;
+			
+			public const int fragment_discover_sales_resources_text = 2131493434;
+			
+			public const int fragment_discover_section_patient_education_recycle_view = 2131493435;
+			
+			public const int fragment_discover_section_patient_education_view_all = 2131493436;
+			
+			public const int fragment_discover_section_recent_recycle_view = 2131493437;
+			
+			public const int fragment_discover_section_recent_view_all = 2131493438;
+			
+			public const int fragment_discover_section_sos_content = 2131493439;
+			
+			public const int fragment_discover_section_sos_recycle_view = 2131493440;
+			
+			public const int fragment_discover_section_technique_guide_recycle_view = 2131493441;
+			
+			public const int fragment_discover_section_technique_guide_view_all = 2131493442;
+			
+			public const int fragment_discover_section_video_recycle_view = 2131493443;
+			
+			public const int fragment_discover_section_video_view_all = 2131493444;
+			
+			public const int fragment_discover_section_wpsata_content = 2131493445;
+			
+			public const int fragment_discover_section_wpsata_recycle_view = 2131493446;
+			
+			public const int fragment_settings_account_details = 2131493447;
+			
+			public const int fragment_settings_app_version = 2131493448;
+			
+			public const int fragment_settings_button_logout = 2131493449;
+			
+			public const int fragment_settings_click_account_details = 2131493450;
+			
+			public const int fragment_settings_click_contact = 2131493451;
+			
+			public const int fragment_settings_click_privacy = 2131493452;
+			
+			public const int fragment_settings_click_update_content = 2131493453;
+			
+			public const int fragment_settings_click_video_quality = 2131493454;
+			
+			public const int fragment_settings_contact = 2131493455;
+			
+			public const int fragment_settings_content_update = 2131493456;
+			
+			public const int fragment_settings_video_quality = 2131493457;
+			
+			public const int fragment_taxon_group_tabs = 2131493458;
+			
+			public const int fragment_taxon_group_view_pager = 2131493459;
+			
+			public const int fragment_taxonGroup_recyclerview = 2131493460;
+			
+			public const int fragmentTitle_ClearAllButton = 2131493461;
+			
+			public const int frameLayout = 2131493462;
+			
+			public const int grouped_asset_header_subTitle = 2131493463;
+			
+			public const int grouped_asset_header_title = 2131493464;
+			
+			public const int grouped_asset_header_view_all = 2131493465;
+			
+			public const int header_text = 2131493466;
+			
+			public const int home_toolbar = 2131493467;
+			
+			public const int imageView_thumbnail = 2131493468;
+			
+			public const int item_count_text = 2131493469;
+			
+			public const int item_text_view = 2131493470;
+			
+			public const int itemDetails1 = 2131493471;
+			
+			public const int left_fragment = 2131493472;
+			
+			public const int list_item_line1 = 2131493473;
+			
+			public const int list_progress_bar = 2131493474;
+			
+			public const int loading_indicator = 2131493475;
+			
+			public const int loginWhiteBg = 2131493476;
+			
+			public const int madePossibleByTextView = 2131493477;
+			
+			public const int menu_action_delete = 2131493478;
+			
+			public const int menu_action_download = 2131493479;
+			
+			public const int menu_action_retry = 2131493480;
+			
+			public const int menu_action_share = 2131493481;
+			
+			public const int menu_close = 2131493482;
+			
+			public const int menu_filter = 2131493483;
+			
+			public const int menuButtonFrame = 2131493484;
+			
+			public const int menuFilter = 2131493485;
+			
+			public const int month_text = 2131493486;
+			
+			public const int nav_browse_specialties = 2131493487;
+			
+			public const int nav_check_user_info = 2131493488;
+			
+			public const int nav_downloads = 2131493489;
+			
+			public const int nav_refresh_data = 2131493490;
+			
+			public const int nav_search = 2131493491;
+			
+			public const int nav_update = 2131493492;
+			
+			public const int nav_View = 2131493493;
+			
+			public const int no_results_text = 2131493494;
+			
+			public const int okButton = 2131493495;
+			
+			public const int parentView = 2131493496;
+			
+			public const int passwordTextInputLayout = 2131493497;
+			
+			public const int pdfImageView = 2131493498;
+			
+			public const int placeholderImageView = 2131493499;
+			
+			public const int playImageView = 2131493500;
+			
+			public const int presenterLabel = 2131493501;
+			
+			public const int presenterLayout = 2131493502;
+			
+			public const int presenterTextView = 2131493503;
+			
+			public const int progress_bar = 2131493504;
+			
+			public const int progressBar = 2131493505;
+			
+			public const int progressBar_loading = 2131493506;
+			
+			public const int progressBarWeb = 2131493507;
+			
+			public const int readMoreButton = 2131493508;
+			
+			public const int recyclerView_list = 2131493509;
+			
+			public const int related_items_recycler = 2131493510;
+			
+			public const int relatedItemsTitleTextView = 2131493511;
+			
+			public const int relativeLayout_content = 2131493512;
+			
+			public const int resource_list_item_menu_cancel = 2131493513;
+			
+			public const int resource_list_item_menu_download = 2131493514;
+			
+			public const int resource_list_item_menu_remove = 2131493515;
+			
+			public const int resource_list_item_menu_share = 2131493516;
+			
+			public const int revisionDateLayout = 2131493517;
+			
+			public const int right_fragment = 2131493518;
+			
+			public const int root_view = 2131493519;
+			
+			public const int searchView_general = 2131493520;
+			
+			public const int share_book_menu_share = 2131493521;
+			
+			public const int share_download_book_menu_download = 2131493522;
+			
+			public const int share_download_book_menu_remove = 2131493523;
+			
+			public const int share_download_book_menu_retry = 2131493524;
+			
+			public const int signIn = 2131493525;
+			
+			public const int sosTextView = 2131493526;
+			
+			public const int specialtyListContainer = 2131493527;
+			
+			public const int sub_title_text = 2131493528;
+			
+			public const int SurgeryListItemViewActionButton = 2131493529;
+			
+			public const int SurgeryListItemViewActionButtonContainer = 2131493530;
+			
+			public const int SurgeryListItemViewDateTextView = 2131493531;
+			
+			public const int SurgeryListItemViewDurationTextView = 2131493532;
+			
+			public const int SurgeryListItemViewPresenterTextView = 2131493533;
+			
+			public const int SurgeryListItemViewResourceTypeTextView = 2131493534;
+			
+			public const int SurgeryListItemViewSizeTextView = 2131493535;
+			
+			public const int SurgeryListItemViewThumbnailImageView = 2131493536;
+			
+			public const int SurgeryListItemViewTitleTextView = 2131493537;
+			
+			public const int SurgeryMenuActionShare = 2131493538;
+			
+			public const int taxaList = 2131493539;
+			
+			public const int textInputLayout1 = 2131493540;
+			
+			public const int textView_CollectionTitle = 2131493541;
+			
+			public const int textView_content = 2131493542;
+			
+			public const int textView_readMore = 2131493543;
+			
+			public const int textView_revisionDate = 2131493544;
+			
+			public const int textView_title = 2131493545;
+			
+			public const int textView_viewAll = 2131493546;
+			
+			public const int title_text = 2131493547;
+			
+			public const int TitleTextView = 2131493548;
+			
+			public const int titleTextView = 2131493549;
+			
+			public const int txtEmail = 2131493550;
+			
+			public const int txtPassword = 2131493551;
+			
+			public const int videoView = 2131493552;
+			
+			public const int view_all_text = 2131493553;
+			
+			public const int viewAllTextView = 2131493554;
+			
 			static Id() {
 				Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -986,7 +1400,7 @@ namespace SurgeonApp.Droid {
 			}
 		}
 		
-		public class Integer {
+		public partial class Integer {
 			
 			public const int abc_config_activityDefaultDur = 2131296257;
 			
@@ -1012,6 +1426,8 @@ namespace SurgeonApp.Droid {
 			
 			public const int wpsata_grid_column_count = 2131296267;
 			
+			public const int wpsata_column_count = 2131296268;
+			
 			static Integer() {
 				Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -1020,7 +1436,7 @@ namespace SurgeonApp.Droid {
 			}
 		}
 		
-		public class Layout {
+		public partial class Layout {
 			
 			public const int abc_action_bar_title_item = 2130903040;
 			
@@ -1326,6 +1742,114 @@ namespace SurgeonApp.Droid {
 			
 			public const int whats_new_asset_list_media = 2130903191;
 			
+			public const int activity_age_gate = 2130903192;
+			
+			public const int activity_asset_group_header = 2130903193;
+			
+			public const int activity_asset_list_cell = 2130903194;
+			
+			public const int activity_asset_list_video_cell = 2130903195;
+			
+			public const int activity_collection_list_row = 2130903196;
+			
+			public const int activity_content_update = 2130903197;
+			
+			public const int activity_feature_list_row = 2130903198;
+			
+			public const int alert_dialog_webview = 2130903199;
+			
+			public const int AssetDetail = 2130903200;
+			
+			public const int element_collection_card = 2130903201;
+			
+			public const int element_filter_text = 2130903202;
+			
+			public const int element_filter_type = 2130903203;
+			
+			public const int element_search = 2130903204;
+			
+			public const int element_view_more = 2130903205;
+			
+			public const int favorite_item = 2130903206;
+			
+			public const int FavoritesFragment = 2130903207;
+			
+			public const int featurelist_newsitem = 2130903208;
+			
+			public const int featurelist_research = 2130903209;
+			
+			public const int featurelist_research_tall = 2130903210;
+			
+			public const int filter_list_fragment = 2130903211;
+			
+			public const int forgot_password_activity = 2130903212;
+			
+			public const int fragment_asset_detail_metadata = 2130903213;
+			
+			public const int fragment_asset_list = 2130903214;
+			
+			public const int Fragment_BaseDisplayList = 2130903215;
+			
+			public const int Fragment_CollectionGroupList = 2130903216;
+			
+			public const int fragment_content_specialty = 2130903217;
+			
+			public const int fragment_content_temp = 2130903218;
+			
+			public const int fragment_list2 = 2130903219;
+			
+			public const int fragment_listassets = 2130903220;
+			
+			public const int fragment_listsearchassets = 2130903221;
+			
+			public const int fragment_search_results_w_collections = 2130903222;
+			
+			public const int fragment_taxongroups = 2130903223;
+			
+			public const int GroupedAssetListLayout = 2130903224;
+			
+			public const int HtmlContentDialog = 2130903225;
+			
+			public const int list_fragment_v2 = 2130903226;
+			
+			public const int list_item_discover_technique_guide = 2130903227;
+			
+			public const int list_item_discover_video = 2130903228;
+			
+			public const int list_item_feature_view = 2130903229;
+			
+			public const int list_item_sos_feature_view = 2130903230;
+			
+			public const int list_item_wpsata_feature_view = 2130903231;
+			
+			public const int MediaController = 2130903232;
+			
+			public const int ProgressBarLayout = 2130903233;
+			
+			public const int recyclerview_list_fragment = 2130903234;
+			
+			public const int row_assetgroup_header = 2130903235;
+			
+			public const int row_discoverguide = 2130903236;
+			
+			public const int row_discoversalesresourceguide = 2130903237;
+			
+			public const int row_sticker = 2130903238;
+			
+			public const int row_taxa = 2130903239;
+			
+			public const int row_videosticker = 2130903240;
+			
+			public const int SettingsFragment = 2130903241;
+			
+			public const int taxa_browse_fragment = 2130903242;
+			
+			public const int TaxonGroupFragment = 2130903243;
+			
+			public const int view_terms_conditions = 2130903244;
+			
+			public const int WaitingScreen = 2130903245;
+			
 			static Layout() {
 				Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -1334,7 +1858,7 @@ namespace SurgeonApp.Droid {
 			}
 		}
 		
-		public class Menu {
+		public partial class Menu {
 			
 			public const int asset_detail_menu = 2131755008;
 			
@@ -1367,6 +1891,32 @@ namespace SurgeonApp.Droid {
 			public const int share_menu = 2131755022;
 			
 			public const int WhatsNewMenu = 2131755023;
+			
+			public const int appbar_normal = 2131755024;
+			
+			public const int asset = 2131755025;
+			
+			public const int AssetDetail = 2131755026;
+			
+			public const int fragment_assetdetail = 2131755027;
+			
+			public const int list_fragment_menu = 2131755028;
+			
+			public const int menu_asset_options = 2131755029;
+			
+			public const int menu_filter = 2131755030;
+			
+			public const int menu_filter_overlap = 2131755031;
+			
+			public const int menu_resource_options = 2131755032;
+			
+			public const int resource_list_item_menu = 2131755033;
+			
+			public const int resource_list_item_menu_share = 2131755034;
+			
+			public const int share_book_menu = 2131755035;
+			
+			public const int share_download_book_menu = 2131755036;
 			
 			static Menu() {
 				Android.Runtime.ResourceIdManager.UpdateIdValues();

@@ -19,7 +19,7 @@ using Lorlatro.Common;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SurgeonApp.Common.Constants;
 using SurgeonApp.Common.Helpers;
 using SurgeonApp.Common.Managers;
@@ -311,7 +311,7 @@ namespace SurgeonApp.Droid.Activities
 			video_view_progress_bar = FindViewById<ProgressBar>(Resource.Id.video_view_progress_bar);
 			asset_detail_pdf_loading_progress_bar = FindViewById<ProgressBar>(Resource.Id.asset_detail_pdf_loading_progress_bar);
 			downloadProgressContainer = (RelativeLayout)LayoutInflater.Inflate(Resource.Layout.ProgressBarLayout, null);
-			downloadProgressBar = downloadProgressContainer.FindViewById<ProgressBar>(Resource.Id.downloadProgressBar);
+			downloadProgressBar = downloadProgressContainer.FindViewById<ProgressBar>(Resource.Id.download_progress_bar);
 			downloadProgressContainer.Click += (sender, e) =>
 			{
 				ManagerBase<DownloadManager>.Shared.CancelDownload(ViewModel.Asset.Id, ViewModel.ViewType);
@@ -524,7 +524,7 @@ namespace SurgeonApp.Droid.Activities
 		{
 			MenuInflater.Inflate(Resource.Menu.AssetDetail, menu);
 
-			downloadMenuItem = menu.FindItem(Resource.Id.Action_Download);
+			downloadMenuItem = menu.FindItem(Resource.Id.action_download);
 			removeDownloadMenuItem = menu.FindItem(Resource.Id.Action_Remove_Downloaded_File);
 
 			IMenuItem favoriteMenuItem = menu.FindItem(Resource.Id.Action_Add_To_Favorites);
@@ -540,7 +540,7 @@ namespace SurgeonApp.Droid.Activities
 			var itemId = item.ItemId;
 			switch (itemId)
 			{
-				case Resource.Id.Action_Share:
+				case Resource.Id.action_share:
 					sendAssetInteractionBroadcast(Strings.AnalyticsActionShare);
 					ManagerBase<LogManager>.Shared?.SendEvent(Strings.AnalyticsCategoryFromViewType(ViewModel.ViewType), Strings.AnalyticsActionMenuItemSelected, Strings.LabelForMenuAction(Strings.AnalyticsActionShare));
 					ViewModel.ShareCommand?.Execute(null);
@@ -549,7 +549,7 @@ namespace SurgeonApp.Droid.Activities
 				case Resource.Id.Action_Remove_From_Favorites:
 					ManagerBase<LogManager>.Shared?.SendEvent(Strings.AnalyticsCategoryFromViewType(ViewModel.ViewType), Strings.AnalyticsActionMenuItemSelected, Strings.LabelForMenuAction(Strings.AnalyticsActionAddToFavorites));
 					break;
-				case Resource.Id.Action_Download:
+				case Resource.Id.action_download:
 					sendAssetInteractionBroadcast(Strings.AnalyticsActionDownload);
 					if (ViewModel.CanConnectToAPI())
 					{

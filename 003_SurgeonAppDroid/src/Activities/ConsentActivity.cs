@@ -102,7 +102,7 @@ namespace SurgeonApp.Droid.Activities
             // A weak reference keeps the loading subscription from holding the progress bar alive
             // after the activity is gone.
             var weakProgressbar = new WeakReference(progressBar);
-            CloseButton = FindViewById<Button>(Resource.Id.closeButton);
+            CloseButton = FindViewById<Button>(Resource.Id.CloseButton);
             CloseButton.Click += (sender, e) => OnConsentChanged(false);
             // The busy flag is observed on the UI thread because it comes from web view client
             // callbacks and it changes a view.

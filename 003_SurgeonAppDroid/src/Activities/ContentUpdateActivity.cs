@@ -131,7 +131,7 @@ namespace SurgeonApp.Droid.Activities
                         SetResult(Result.Ok);
                         Finish();
                     } else {
-                        Constant.DisplayNotification(this, Resources.GetText(Resource.String.app_name), Resources.GetText(Resource.String.content_update_error_message), null);
+                        Constant.DisplayNotification(this, Resources.GetText(Resource.String.APP_NAME), Resources.GetText(Resource.String.content_update_error_message), null);
                         contentUpdateFinishedInBackground = true;
                     }
                 }
@@ -150,7 +150,7 @@ namespace SurgeonApp.Droid.Activities
                         Intent intent = new Intent(this, typeof(StartPage)); 
                         intent.SetAction(Intent.ActionMain);
                         intent.AddCategory(Intent.CategoryLauncher);
-                        Constant.DisplayNotification(this, Resources.GetText(Resource.String.app_name), Resources.GetText(Resource.String.content_update_complete_message), intent);
+                        Constant.DisplayNotification(this, Resources.GetText(Resource.String.APP_NAME), Resources.GetText(Resource.String.content_update_complete_message), intent);
                         contentUpdateFinishedInBackground = true;
                     }
                 }
@@ -177,7 +177,7 @@ namespace SurgeonApp.Droid.Activities
                         SetResult(Result.Ok);
                         Finish();
                     } else {
-                        Constant.DisplayNotification(this, Resources.GetText(Resource.String.app_name), Resources.GetText(Resource.String.content_update_complete_message), null);
+                        Constant.DisplayNotification(this, Resources.GetText(Resource.String.APP_NAME), Resources.GetText(Resource.String.content_update_complete_message), null);
                         contentUpdateFinishedInBackground = true;
                     }
                 }

@@ -14,7 +14,7 @@ using GalaSoft.MvvmLight.Helpers;
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Views;
 using MvvmHelpers;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SurgeonApp.Common.Managers;
 using SurgeonApp.Common.ViewModels;
 using SurgeonApp.Common.Constants;

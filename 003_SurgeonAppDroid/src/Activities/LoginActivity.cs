@@ -14,7 +14,7 @@ using SupportV4 = Android.Support.V4.App;
 using SupportV7 = Android.Support.V7.App;
 using Android.Support.Design.Widget;
 using GalaSoft.MvvmLight.Helpers;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;

@@ -485,7 +485,7 @@ namespace SurgeonApp.Droid.Activities
                     fragment = GroupedAssetListFragment.NewInstance(viewType, new AssetType { Id = assetType }, sectionName);
                     break;
                 case ViewType.Collection:
-                    fragment = CollectionListFragment2.NewInstance(2, viewType);
+                    fragment = CollectionListFragment2.NewInstance(2, viewType, null, null);
                     break;
                 default:
                     fragment = GroupedAssetListFragment.NewInstance(viewType, new AssetType { Id = assetType }, sectionName);

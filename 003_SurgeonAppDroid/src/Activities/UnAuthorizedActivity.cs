@@ -9,7 +9,7 @@ using SupportV7 = Android.Support.V7.App;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Helpers;
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
 using SurgeonApp.Common.Constants;

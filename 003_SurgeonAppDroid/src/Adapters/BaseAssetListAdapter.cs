@@ -4,7 +4,7 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using SurgeonApp.Droid.ViewHolders;
 using Lorlatro.Common.Interfaces;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Linq;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Models;

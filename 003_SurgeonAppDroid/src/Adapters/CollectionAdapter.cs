@@ -2,7 +2,7 @@ using System;
 using Android.Support.V7.Widget;
 using Lorlatro.Common.Extensions;
 using Lorlatro.Common.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Android.Content;
 using Lorlatro.Common.Helpers;
 using SurgeonApp.Droid.Interfaces;

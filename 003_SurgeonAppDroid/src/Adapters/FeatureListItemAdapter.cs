@@ -7,7 +7,7 @@ using Lorlatro.Common.Models;
 using Lorlatro.Common.Helpers;
 using SurgeonApp.Droid.Interfaces;
 using Lorlatro.Common.Interfaces;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SurgeonApp.Common.Managers;
 using SurgeonApp.Common.Helpers;
 using System.Linq;

@@ -252,10 +252,10 @@ namespace SurgeonApp.Droid.Adapters
             // Labels are read once here, so a language change takes effect only when a new adapter
             // is created.
             RESOURCE = context.Resources.GetString(Resource.String.resource);
-            LANGUAGE = context.Resources.GetString(Resource.String.language);
+            LANGUAGE = context.Resources.GetString(Resource.String.LANGUAGE);
             TAXA = context.Resources.GetString(Resource.String.taxonomy);
-            LESS = context.Resources.GetString(Resource.String.less);
-            MORE = context.Resources.GetString(Resource.String.more);
+            LESS = context.Resources.GetString(Resource.String.LESS);
+            MORE = context.Resources.GetString(Resource.String.MORE);
         }
 
         /// <summary>

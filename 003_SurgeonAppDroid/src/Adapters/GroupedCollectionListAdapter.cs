@@ -6,7 +6,7 @@ using Android.Views;
 using Android.Widget;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SurgeonApp.Droid.ViewHolders;
 using Lorlatro.Common.Helpers;
 using SurgeonApp.Common.Managers;

@@ -8,7 +8,7 @@ using SurgeonApp.Droid.ViewHolders;
 using Lorlatro.Common.Helpers;
 using SurgeonApp.Common.Helpers;
 using Lorlatro.Common.Interfaces;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SurgeonApp.Common.Managers;
 
 namespace SurgeonApp.Droid.Adapters

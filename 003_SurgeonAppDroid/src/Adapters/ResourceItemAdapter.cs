@@ -4,7 +4,7 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SurgeonApp.Droid.ViewHolders;
 using Lorlatro.Common.Helpers;
 using SurgeonApp.Common.Managers;

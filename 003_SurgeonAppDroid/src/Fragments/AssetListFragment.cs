@@ -9,7 +9,7 @@ using Android.Widget;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Newtonsoft.Json;
 using SurgeonApp.Common.Constants;
 using SurgeonApp.Common.Managers;

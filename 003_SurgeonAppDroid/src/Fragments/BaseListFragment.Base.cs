@@ -82,14 +82,14 @@ namespace SurgeonApp.Droid.Fragments
 
 		public override View OnCreateView ( LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState ) {
 			View view = inflater.Inflate ( LayoutResource, container, false );
-			mMessageGroup = view.FindViewById<LinearLayout> ( Resource.Id.messageGroup );
-			mMessageTextView = view.FindViewById<TextView> ( Resource.Id.messageTextView );
+			mMessageGroup = view.FindViewById<LinearLayout> ( Resource.Id.message_group );
+			mMessageTextView = view.FindViewById<TextView> ( Resource.Id.message_text_view );
 			mDismissMessageButton = view.FindViewById<ImageView> ( Resource.Id.dismiss_message_button );
 			mProgressBar = view.FindViewById<ProgressBar> ( Resource.Id.progressBar_loading );
-			mNoResultsTextView = view.FindViewById<TextView> ( Resource.Id.noResults_textView );
+			mNoResultsTextView = view.FindViewById<TextView> ( Resource.Id.no_results_text_view );
 			mAssetRecyclerView = view.FindViewById<RecyclerView> ( Resource.Id.recyclerView_list );
 			mAssetRecyclerView?.SetLayoutManager ( new LinearLayoutManager ( Context ) );
-			mNoResultsTextView = view.FindViewById<TextView> ( Resource.Id.noResults_textView );
+			mNoResultsTextView = view.FindViewById<TextView> ( Resource.Id.no_results_text_view );
 			// The empty-list text starts hidden and is shown only by OnListEmptyListener.
 			mNoResultsTextView.Visibility = ViewStates.Gone;
 

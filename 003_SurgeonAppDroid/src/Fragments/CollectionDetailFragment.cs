@@ -216,7 +216,7 @@ namespace SurgeonApp.Droid.Fragments
         private void refreshUI()
         {
             // Strings
-            var revisonDateLocalized = GetString(Resource.String.revisiondate);
+            var revisonDateLocalized = GetString(Resource.String.REVISION_DATE);
 
             Collection collection = ViewModel.Collection;
 

@@ -258,7 +258,7 @@ namespace SurgeonApp.Droid.Fragments
             if (actionType != ActionType.Primary)
                 return;
 
-            ManagerBase<LogManager>.Shared?.SendEvent(AnalyticsKey, Strings.AnalyticsActionViewed, Strings.LabelForCollection(item, $"Section:{Resources.GetString(Resource.String.collections)}"));
+            ManagerBase<LogManager>.Shared?.SendEvent(AnalyticsKey, Strings.AnalyticsActionViewed, Strings.LabelForCollection(item, $"Section:{Resources.GetString(Resource.String.COLLECTIONS)}"));
             callback?.OnDisplayCollectionSelected(item);
         }
     }

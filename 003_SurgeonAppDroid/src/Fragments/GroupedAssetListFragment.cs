@@ -13,7 +13,7 @@ using Android.Widget;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Newtonsoft.Json;
 using SurgeonApp.Common.Constants;
 using SurgeonApp.Common.Listeners;
@@ -432,7 +432,7 @@ namespace SurgeonApp.Droid.Fragments
                 }
 			}));
 
-			mNoResultsTextView = view.FindViewById<TextView>(Resource.Id.noResultsTextView);
+			mNoResultsTextView = view.FindViewById<TextView>(Resource.Id.no_results_text_view);
             var weak_NoResultsTextView = new WeakReference(mNoResultsTextView); 
 
 			disposibleBag.Add(ViewModel.ApiErrorObservable()
@@ -579,7 +579,7 @@ namespace SurgeonApp.Droid.Fragments
                     }
                 }));
 
-             var collectionView = view.FindViewById<RelativeLayout>(Resource.Id.contentLayout);
+             var collectionView = view.FindViewById<RelativeLayout>(Resource.Id.content_layout);
              var contentLayout_weak = new WeakReference(collectionView);
 
             // subscribe to listen for the list changes

@@ -119,7 +119,7 @@ namespace SurgeonApp.Droid.Fragments {
         /// </summary>
         protected override void RefreshAdapter(IList<RecentSearch> items) {
             if (adapter == null) {
-                adapter = new SearchListAdapter(Lorlatro.Common.Helpers.ViewType.RecentSearchesList, itemClicked);
+                adapter = new SearchListAdapter(Lorlatro.Common.Helpers.ViewType.RecentSearchesList, itemClicked, true, true);
                 mAssetRecyclerView.SetAdapter(adapter);
             }
             adapter.SetItems(items);

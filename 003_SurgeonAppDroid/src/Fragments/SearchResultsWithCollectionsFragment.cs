@@ -8,7 +8,7 @@ using Android.Widget;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
 using ModernHttpClient;
@@ -391,7 +391,7 @@ namespace SurgeonApp.Droid.Fragments
 					(weakListenerReference.Target as IOnCollectionSelectedListener).OnViewAllCollectionsSelected(ViewType);
 				};
 
-				var collectionRecyclerView = view.FindViewById<RecyclerView>(Resource.Id.collection_recycler_view);
+				var collectionRecyclerView = view.FindViewById<RecyclerView>(Resource.Id.collectionRecyclerView);
 				collectionRecyclerView.SetLayoutManager(new LinearLayoutManager(Context, LinearLayoutManager.Horizontal, false));
 				var rv_weak = new WeakReference(collectionRecyclerView);
 

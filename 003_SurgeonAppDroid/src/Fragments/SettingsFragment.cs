@@ -247,7 +247,7 @@ namespace SurgeonApp.Droid.Fragments
             {
                 // Reached for an unmatched sender, or for content update when the host has been
                 // collected.
-                Toast.MakeText(Activity, Resources.GetText(Resource.String.unknown), ToastLength.Long).Show();
+                Toast.MakeText(Activity, Resources.GetText(Resource.String.UNKNOWN), ToastLength.Long).Show();
             }
         }
     }

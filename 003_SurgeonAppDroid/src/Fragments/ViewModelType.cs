@@ -9,5 +9,8 @@ namespace SurgeonApp.Droid.Fragments
         ViewAllAssetsByAssetTypesViewModel,
         TaxaAssetListViewModel,
         ViewCollections,
+        ProcedureViewAllAssetsByAssetTypesViewModel,
+        CollectionGroupViewModel,
+        Shared,
     }
 }

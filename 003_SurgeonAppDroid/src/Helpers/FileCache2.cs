@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using System.IO;
 using System.Net;
 using System.Collections.Generic;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Net.Http;
 using Plugin.Connectivity;
 using Lorlatro.Common.Interfaces;

@@ -1,5 +1,5 @@
 using Lorlatro.Common.Interfaces;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using SQLite;
 using System.Data;

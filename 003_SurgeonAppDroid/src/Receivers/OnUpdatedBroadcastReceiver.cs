@@ -37,7 +37,7 @@ namespace SurgeonApp.Droid.Receivers
                 // Run the 1.9 db update for people who have the internet problems if they get the update. 
                 try
                 {
-                    var asset = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IAssetRepository>();
+                    var asset = CommonServiceLocator.ServiceLocator.Current.GetInstance<IAssetRepository>();
                     asset.RunUpdateScript("1_9_0_Update.sql");
                     // Marks the content build version setting so the script is treated as applied.
                     Lorlatro.Common.Helpers.Settings.CustomSettings(Lorlatro.Common.Helpers.Settings.ContentBuildVersion, true);

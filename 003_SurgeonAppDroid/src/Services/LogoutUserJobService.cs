@@ -2,7 +2,7 @@ using System;
 using Android.App;
 using Android.Runtime;
 using Firebase.JobDispatcher;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SQLite;
 using System.Net.Http;
 using System.Threading.Tasks;

@@ -14,7 +14,7 @@ using Lorlatro.Common.Interfaces;
 using SurgeonApp.Common.Constants;
 using SurgeonApp.Common.Managers;
 using Java.Lang;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace SurgeonApp.Droid.ViewHolders
 {
@@ -100,7 +100,7 @@ namespace SurgeonApp.Droid.ViewHolders
             TitleTextView = itemView.FindViewById<TextView>(Resource.Id.SurgeryListItemViewTitleTextView);
             ImageView = itemView.FindViewById<ImageView>(Resource.Id.SurgeryListItemViewThumbnailImageView);
             MenuButton = itemView.FindViewById<ImageButton>(Resource.Id.SurgeryListItemViewActionButton);
-            downloadProgressBar = itemView.FindViewById<ProgressBar>(Resource.Id.DownloadProgressBar);
+            downloadProgressBar = itemView.FindViewById<ProgressBar>(Resource.Id.download_progress_bar);
             downloadProgressContainer = itemView.FindViewById<FrameLayout>(Resource.Id.DownloadProgressContainer);
 
             // The holder handles both the row tap and the menu-area tap; OnClick tells them apart

@@ -34,8 +34,8 @@ namespace SurgeonApp.Droid.ViewHolders
         {
             // The labels are resolved once per holder, with ": " appended. For example, a count of
             // 3 reads as the items label, then ": 3".
-            this.itemLabel = itemView.Context.GetString(Resource.String.item) + ": ";
-            this.itemsLabel = itemView.Context.GetString(Resource.String.items) + ": ";
+            this.itemLabel = itemView.Context.GetString(Resource.String.ITEM) + ": ";
+            this.itemsLabel = itemView.Context.GetString(Resource.String.ITEMS) + ": ";
 
             titleTextView = itemView.FindViewById<TextView>(Resource.Id.title_text);
             imageView = itemView.FindViewById<ImageView>(Resource.Id.image);

@@ -31,8 +31,8 @@ namespace SurgeonApp.Droid.ViewHolders
             this.mSupportsDownload = false;
             // The labels end in ": " so that the value can be appended directly.
             this.DateLabel = itemView.Context.GetString(Resource.String.file_date) + ": ";
-            this.itemLabel = itemView.Context.GetString(Resource.String.item) + ": ";
-            this.itemsLabel = itemView.Context.GetString(Resource.String.items) + ": ";
+            this.itemLabel = itemView.Context.GetString(Resource.String.ITEM) + ": ";
+            this.itemsLabel = itemView.Context.GetString(Resource.String.ITEMS) + ": ";
             this.itemCountTextView = itemView.FindViewById<TextView>(Resource.Id.item_count_text);
         }
 

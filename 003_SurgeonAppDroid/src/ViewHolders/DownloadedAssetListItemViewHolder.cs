@@ -45,14 +45,14 @@ namespace SurgeonApp.Droid.ViewHolders
 		public DownloadedAssetListItemViewHolder(View itemView, System.Action<AssetClickEventArgs> listener2, System.Action<AssetClickEventArgs> listenerLong) : base(itemView)
         {
             DateLabel = itemView.Context.GetString(Resource.String.revised) + ": ";
-            FileSizeLabel = itemView.Context.GetString(Resource.String.file_size) + ": ";
-            PresenterLabel = itemView.Context.GetString(Resource.String.presenter) + ": ";
+            FileSizeLabel = itemView.Context.GetString(Resource.String.FILE_SIZE) + ": ";
+            PresenterLabel = itemView.Context.GetString(Resource.String.PRESENTER) + ": ";
             titleTextView = itemView.FindViewById<TextView>(Resource.Id.TitleTextView);
             dateTextView = itemView.FindViewById<TextView>(Resource.Id.DateTextView);
             fileSizeTextView = itemView.FindViewById<TextView>(Resource.Id.FileSizeTextView);
             presenterTextView = itemView.FindViewById<TextView>(Resource.Id.presenterTextView);
             durationTextView = itemView.FindViewById<TextView>(Resource.Id.DurationTextView);
-            imageView = itemView.FindViewById<ImageView>(Resource.Id.ImageView);
+            imageView = itemView.FindViewById<ImageView>(Resource.Id.imageView);
 			shareButton = itemView.FindViewById<ImageButton>(Resource.Id.downloaded_asset_list_share_button);
             favoriteButton = itemView.FindViewById<ImageButton>(Resource.Id.downloaded_asset_list_favorite_button);
             localSaveButton = itemView.FindViewById<ImageButton>(Resource.Id.downloaded_asset_list_localSave_button);

@@ -38,8 +38,8 @@ namespace SurgeonApp.Droid.ViewHolders
             itemCountText = itemView.FindViewById<TextView>(Resource.Id.item_count_text);
             monthText = itemView.FindViewById<TextView>(Resource.Id.month_text);
             titleText = itemView.FindViewById<TextView>(Resource.Id.title_text);
-            this.itemLabel = itemView.Context.GetString(Resource.String.item) + ": ";
-            this.itemsLabel = itemView.Context.GetString(Resource.String.items) + ": ";
+            this.itemLabel = itemView.Context.GetString(Resource.String.ITEM) + ": ";
+            this.itemsLabel = itemView.Context.GetString(Resource.String.ITEMS) + ": ";
             // With no listener, no click handler is attached, so taps do nothing.
             if (clickListener != null)
             {

@@ -8,7 +8,7 @@ using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Models;
 using SurgeonApp.Common.Interfaces;
 using Lorlatro.Common.Interfaces;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SurgeonApp.Common.Models;
 using Android.Content.Res;
 using Android.Graphics;
@@ -92,17 +92,17 @@ namespace SurgeonApp.Droid.ViewHolders
 			// Featured live events show their featured date. Every other view type shows the
 			// revision date.
 			DateLabel = viewType == ViewType.FeaturedLiveEvent ? itemView.Context.GetString (Resource.String.live_event_featured_date) + ": " : itemView.Context.GetString (Resource.String.revised) + ": ";
-			FileSizeLabel = itemView.Context.GetString (Resource.String.file_size) + ": ";
-			PresenterLabel = itemView.Context.GetString (Resource.String.presenter) + ": ";
-			ResourceTypeLabel = itemView.Context.GetString (Resource.String.resource_Type) + ": ";
+			FileSizeLabel = itemView.Context.GetString (Resource.String.FILE_SIZE) + ": ";
+			PresenterLabel = itemView.Context.GetString (Resource.String.PRESENTER) + ": ";
+			ResourceTypeLabel = itemView.Context.GetString (Resource.String.RESOURCE_TYPE) + ": ";
 			DateTextView = itemView.FindViewById<TextView> (Resource.Id.DateTextView);
 			DownloadStatusTextView = itemView.FindViewById<TextView> (Resource.Id.DownloadStatusTextView);
 			DurationTextView = itemView.FindViewById<TextView> (Resource.Id.DurationTextView);
 			FileSizeTextView = itemView.FindViewById<TextView> (Resource.Id.FileSizeTextView);
 			presenterTextView = itemView.FindViewById<TextView> (Resource.Id.presenterTextView);
-			ResourceTypeTextView = itemView.FindViewById<TextView>(Resource.Id.ResourceType);
+			ResourceTypeTextView = itemView.FindViewById<TextView>(Resource.Id.resource_type);
 			TitleTextView = itemView.FindViewById<TextView> (Resource.Id.TitleTextView);
-			ImageView = itemView.FindViewById<ImageView> (Resource.Id.ImageView);
+			ImageView = itemView.FindViewById<ImageView> (Resource.Id.imageView);
 			menuButton = itemView.FindViewById<ImageButton>(Resource.Id.assetMenu);
 			downloadProgressBar = itemView.FindViewById<ProgressBar>(Resource.Id.downloadProgress);
 			downloadProgressContainer = itemView.FindViewById<FrameLayout>(Resource.Id.downloadProgressContainer);

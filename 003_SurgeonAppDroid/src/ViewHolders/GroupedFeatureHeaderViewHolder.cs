@@ -80,7 +80,7 @@ namespace SurgeonApp.Droid.ViewHolders
             TitleTextView = itemView.FindViewById<TextView>(Resource.Id.collection_header_title);
             SubTitleTextView = itemView.FindViewById<TextView>(Resource.Id.collection_header_subtitle);
             ViewAllTextView = itemView.FindViewById<TextView>(Resource.Id.collection_header_label);
-            recyclerView = itemView.FindViewById<RecyclerView>(Resource.Id.collection_recycler_view);
+            recyclerView = itemView.FindViewById<RecyclerView>(Resource.Id.collectionRecyclerView);
             showingLabel = itemView.Context.GetString(Resource.String.featured_collection_showing_label);
 
             // A tap anywhere on the row opens the whole group; taps on the nested items go through

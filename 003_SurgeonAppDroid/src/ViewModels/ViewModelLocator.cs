@@ -6,7 +6,7 @@ using SurgeonApp.Common.Interfaces;
 using SurgeonApp.Common.Managers;
 using SurgeonApp.Droid.Interfaces;
 using GalaSoft.MvvmLight.Ioc;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace SurgeonApp.Droid.ViewModels
 {

@@ -1,0 +1,2 @@
+-- Support.db: removes every recent search (Clear all; logout).
+DELETE FROM recentsearches;

@@ -1,0 +1,3 @@
+-- Unchecks every taxon filter of a view type, i.e. "All" specialties
+-- (Repository.ClearTaxaFiltersAsync).
+DELETE FROM TaxaFilters WHERE viewtype = :ViewType;
