@@ -17,6 +17,10 @@ namespace Lorlatro.Common.Helpers
 
         None,
 
-        Close
+        Close,
+
+        FailSafe = 7,
+
+        Secondary = 8
 	}
 }

@@ -6,6 +6,17 @@ namespace Lorlatro.Common.Helpers
 
 		public const int VERTICAL = 2;
 
+		/// <summary>
+		/// Request codes of the screens the main screen starts for a result; each is distinct.
+		/// </summary>
+		public const int REQUESTCODE_LOG_OUT = 1;
+
+		public const int REQUESTCODE_UNAUTHORIZED = 2;
+
+		public const int REQUESTCODE_CONSENT_FORM = 3;
+
+		public const int REQUESTCODE_UPDATE_CONTENT = 4;
+
         /// <summary>
         /// Verbatim regex: a literal backslash, one or more times, then u008d, u0090 or u0081. It
         /// matches these code points when written as escape text.

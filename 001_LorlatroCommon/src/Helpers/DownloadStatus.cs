@@ -22,7 +22,27 @@ namespace Lorlatro.Common.Helpers
 
         Canceled = 7,
 
-        Paused = 8
+        Paused = 8,
+
+        Downloadable = 9,
+
+        Extracting = 10,
+
+        FileNotFound = 11,
+
+        InProgress = 12,
+
+        LatestUpdateDownloaded = 13,
+
+        NotEnoughSpace = 14,
+
+        Queued = 15,
+
+        ServerReady = 16,
+
+        Undefined = 17,
+
+        WAITING = 18
 
 	}
 }

@@ -10,6 +10,10 @@ namespace Lorlatro.Common.Helpers
         AssetTypeMoreExpanded,
         LocaleExpanded,
         Locale,
-        TaxaExpanded
+        TaxaExpanded,
+        CollapsedResourcesAndLanguages = 6,
+        Compact = 7,
+        DownloadType = 8,
+        LocaleMore = 9
     }
 }

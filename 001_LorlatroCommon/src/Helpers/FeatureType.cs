@@ -14,6 +14,8 @@ namespace Lorlatro.Common.Helpers
         Latest,
         Animated,
         Upcoming,
-        Banner
+        Banner,
+        Featured = 11,
+        IncrediblyEasyMoment = 12
     }
 }

@@ -21,6 +21,18 @@ namespace Lorlatro.Common.Helpers
 
 		Collection = 7,
 
-		WhatsNewPopularAssetType = 8
+		WhatsNewPopularAssetType = 8,
+
+		Alphabetical = 9,
+
+		DateFilter = 10,
+
+		DateRangeFilter = 11,
+
+		Downloads = 12,
+
+		ML = 13,
+
+		MultiSelect = 14
 	}
 }

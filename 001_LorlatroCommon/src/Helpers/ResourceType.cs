@@ -19,6 +19,18 @@ namespace Lorlatro.Common.Helpers
 
         Collection,
 
-        Podcast
+        Podcast,
+
+        Document = 8,
+
+        Image = 9,
+
+        Presentation = 10,
+
+        Procedure = 11,
+
+        Spreadsheet = 12,
+
+        Video = 13
 	}
 }

@@ -85,5 +85,83 @@ namespace Lorlatro.Common.Helpers
         ViewAllWhatsNew = 48,
 
         WhatsNewList = 49,
+
+        Activities = 50,
+
+        AllCollections = 51,
+
+        AssetGroupDetails = 52,
+
+        AssetTypesList = 53,
+
+        Assets = 54,
+
+        Cart = 55,
+
+        Case = 56,
+
+        CaseSchedule = 57,
+
+        CompanyInformation = 58,
+
+        DashboardFeatured = 59,
+
+        Default = 60,
+
+        DownloadedCollection = 61,
+
+        ESC = 62,
+
+        FOLLOWING = 63,
+
+        FeatureList = 64,
+
+        FeaturedItem = 65,
+
+        FeaturedLiveEvent = 66,
+
+        Grid = 67,
+
+        IndicationLibrary = 68,
+
+        ListCollection = 69,
+
+        ListOnly = 70,
+
+        Presentation = 71,
+
+        Procedure = 72,
+
+        RecentSearchesList = 73,
+
+        RecentsCategory = 74,
+
+        Reference = 75,
+
+        Related = 76,
+
+        SalesTool = 77,
+
+        ShortList = 78,
+
+        Specialty = 79,
+
+        SuggestionIndicator = 80,
+
+        TaxaList = 81,
+
+        TaxaSingleSelect = 82,
+
+        TaxonGroup = 83,
+
+        Videos = 84,
+
+        VideosGroupDetails = 85,
+
+        ViewFeature = 86,
+
+        ViewNews = 87,
+
+        Webinars = 88,
 	}
 }

@@ -685,7 +685,7 @@ namespace SurgeonApp.Droid.Activities
 
 			// A downloaded or server-ready asset plays from its local path. Otherwise audio and
 			// video stream with the auth token. Documents keep the previous url.
-			if (downloadStatus == DownloadStatus.LocalReady || downloadStatus == DownloadStatus.ServerReady)
+			if (downloadStatus == DownloadStatus.Downloaded || downloadStatus == DownloadStatus.ServerReady)
 			{
 				url = ViewModel.Asset.LocalUrl;
 			}
@@ -698,7 +698,7 @@ namespace SurgeonApp.Droid.Activities
 			// itself. refreshUI calls it only after the menu exists.
 			switch (downloadStatus)
 			{
-				case DownloadStatus.LocalReady:
+				case DownloadStatus.Downloaded:
 					downloadMenuItem.SetActionView(null);
 					downloadMenuItem.SetVisible(false);
 					removeDownloadMenuItem.SetVisible(true);
@@ -922,7 +922,7 @@ namespace SurgeonApp.Droid.Activities
 		{
 			sendAssetInteractionBroadcast(Strings.AnalyticsActionViewed);
 			DownloadStatus downloadStatus = ManagerBase<DownloadManager>.Shared.DownloadStatusForAsset(ViewModel.Asset.Id, ViewModel.Asset.Hash);
-			bool assetIsLocal = downloadStatus == DownloadStatus.LocalReady || downloadStatus == DownloadStatus.ServerReady;
+			bool assetIsLocal = downloadStatus == DownloadStatus.Downloaded || downloadStatus == DownloadStatus.ServerReady;
 
 			if (!ViewModel.CanConnectToAPI() && !assetIsLocal)
 			{

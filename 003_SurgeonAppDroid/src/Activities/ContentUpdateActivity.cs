@@ -5,7 +5,6 @@ using Android.Content;
 using Android.OS;
 using Android.Widget;
 using Lorlatro.Common.Interfaces;
-using SurgeonApp.Common.BroadcastReceivers;
 using SurgeonApp.Common.Constants;
 using SurgeonApp.Common.Helpers;
 using SurgeonApp.Common.Managers;

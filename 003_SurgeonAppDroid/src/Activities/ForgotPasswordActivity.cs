@@ -22,6 +22,7 @@ using SurgeonApp.Droid.Helpers;
 using SurgeonApp.Droid.ViewModels;
 using SurgeonApp.Common.Interfaces;
 using Lorlatro.Common.Interfaces;
+using INavigationService = SurgeonApp.Common.Interfaces.INavigationService;
 
 namespace SurgeonApp.Droid.Activities
 {

@@ -6,7 +6,6 @@ using Android.OS;
 using Android.Widget;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
-using SurgeonApp.Common.BroadcastReceivers;
 using SurgeonApp.Common.Helpers;
 using SurgeonApp.Common.Managers;
 using SurgeonApp.Common.ViewModels;

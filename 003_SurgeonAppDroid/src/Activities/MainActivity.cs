@@ -463,7 +463,7 @@ namespace SurgeonApp.Droid.Activities
             BaseFragment fragment;
             switch (viewType)
             {
-                case ViewType.Featured:
+                case ViewType.Feature:
                     fragment = GroupedFeatureListFragment.NewInstance(viewType);
                     break;
                 case ViewType.IndicationLibrary:
@@ -478,7 +478,7 @@ namespace SurgeonApp.Droid.Activities
                 case ViewType.CompanyInformation:
                     fragment = GroupedAssetListFragment.NewInstance(viewType, new AssetType { Id = assetType }, sectionName);
                     break;
-                case ViewType.Download:
+                case ViewType.Downloads:
                     fragment = GroupedAssetListFragment.NewInstance(viewType, new AssetType { Id = assetType }, sectionName);
                     break;
                 case ViewType.RecentsCategory:
@@ -519,7 +519,7 @@ namespace SurgeonApp.Droid.Activities
             {
                 // Picture sections open a collection group list; every other section type opens an
                 // asset list filtered to the section's asset types.
-                case ResourceType.Picture:
+                case ResourceType.Collection:
                     CollectionGroupListFragment fragment = CollectionGroupListFragment.NewInstance(ViewType.SalesTool, Resources.GetString(Resource.String.MENU_SALES_TOOLS_LIBRARY));
                     ReplaceFragmentAddToBackStack(fragment, fragment.TAG);
                     break;
@@ -585,7 +585,7 @@ namespace SurgeonApp.Droid.Activities
                 case FeatureItemType.Asset:
                     // For the IncrediblyEasyMoment feature type, an extra flag is passed to the
                     // detail screen. Item types other than Asset and Collection are ignored.
-                    Intent assetIntent = AssetDetailActivity.GetStartIntent(this, feature.AssetId, feature.Position, ExtraFromString.Main, feature.FeatureTypeId == FeatureType.IncrediblyEasyMoment);
+                    Intent assetIntent = AssetDetailActivity.GetStartIntent(this, feature.AssetId, feature.Position, ExtraFromString.Main, feature.FeatureTypeId == (int)FeatureType.IncrediblyEasyMoment);
                     StartActivity(assetIntent);
                     break;
                 case FeatureItemType.Collection:

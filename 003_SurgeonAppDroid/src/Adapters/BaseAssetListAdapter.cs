@@ -99,8 +99,8 @@ namespace SurgeonApp.Droid.Adapters
               {
                   switch (status)
                   {
-                      case DownloadStatus.DOWNLOADED:
-                      case DownloadStatus.DOWNLOADING:
+                      case DownloadStatus.Downloaded:
+                      case DownloadStatus.Downloading:
                           {
                               // The news list holds only downloaded items, so a finished or
                               // started download inserts the row there, while other lists just
@@ -115,7 +115,7 @@ namespace SurgeonApp.Droid.Adapters
                               }
                           }
                           break;
-                      case DownloadStatus.NOT_DOWNLOADED:
+                      case DownloadStatus.Unknown:
                           {
                               if (viewType == ViewType.ViewNews)
                               {
@@ -130,9 +130,9 @@ namespace SurgeonApp.Droid.Adapters
                       // Waiting and paused states leave the row as it is.
                       case DownloadStatus.WAITING:
                           break;
-                      case DownloadStatus.PAUSED:
+                      case DownloadStatus.Paused:
                           break;
-                      case DownloadStatus.FAILED:
+                      case DownloadStatus.Errored:
                           ItemChanged(assetItem);
                           break;
                   }

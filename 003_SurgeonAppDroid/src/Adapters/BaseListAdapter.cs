@@ -136,7 +136,7 @@ namespace SurgeonApp.Droid.Adapters
                 NotifyItemChanged(Items.IndexOf(item));
         }
 
-        public virtual void SetItems(IList<T> items, bool canLoadMore)
+        public virtual void SetItems(IList<T> items, bool canLoadMore = false)
         {
             if (items == null)
                 throw new NotSupportedException("Call Clear instead");

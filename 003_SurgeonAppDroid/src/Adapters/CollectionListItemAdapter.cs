@@ -95,8 +95,8 @@ namespace SurgeonApp.Droid.Adapters
               {
                   switch (status)
                   {
-                      case DownloadStatus.DOWNLOADED:
-                      case DownloadStatus.DOWNLOADING:
+                      case DownloadStatus.Downloaded:
+                      case DownloadStatus.Downloading:
                           {
                               // In the news view a started or finished download adds the
                               // collection and a removed download drops it; elsewhere the row is
@@ -111,7 +111,7 @@ namespace SurgeonApp.Droid.Adapters
                               }
                           }
                           break;
-                      case DownloadStatus.NOT_DOWNLOADED:
+                      case DownloadStatus.Unknown:
                           {
                               if (viewType == ViewType.ViewNews)
                               {
@@ -126,9 +126,9 @@ namespace SurgeonApp.Droid.Adapters
                       // Waiting and paused cause no update.
                       case DownloadStatus.WAITING:
                           break;
-                      case DownloadStatus.PAUSED:
+                      case DownloadStatus.Paused:
                           break;
-                      case DownloadStatus.FAILED:
+                      case DownloadStatus.Errored:
                           ItemChanged(collection);
                           break;
                   }

@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Widget;
 using SurgeonApp.Common.Constants;
 using SurgeonApp.Common.Models;
-using SurgeonApp.Common.Resources.Images;
 using SurgeonApp.Droid.Interfaces;
 using System;
 using SurgeonApp.Droid.Views;

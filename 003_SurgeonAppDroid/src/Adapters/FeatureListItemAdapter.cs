@@ -134,8 +134,8 @@ namespace SurgeonApp.Droid.Adapters
 			{
                     switch (args.DownloadStatus)
 				{
-					case DownloadStatus.DOWNLOADED:
-					case DownloadStatus.DOWNLOADING:
+					case DownloadStatus.Downloaded:
+					case DownloadStatus.Downloading:
 					{
 							if (viewType == ViewType.ViewNews)
 							{
@@ -149,7 +149,7 @@ namespace SurgeonApp.Droid.Adapters
 							}
 						}
 						break;
-					case DownloadStatus.NOT_DOWNLOADED:
+					case DownloadStatus.Unknown:
 					{
 							if (viewType == ViewType.ViewNews)
 							{
@@ -163,9 +163,9 @@ namespace SurgeonApp.Droid.Adapters
 						break;
 					case DownloadStatus.WAITING:
 						break;
-					case DownloadStatus.PAUSED:
+					case DownloadStatus.Paused:
 						break;
-					case DownloadStatus.FAILED:
+					case DownloadStatus.Errored:
                         ItemChanged(args.Item as Feature);
 						break;
 				}

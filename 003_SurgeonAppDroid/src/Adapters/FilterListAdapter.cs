@@ -74,7 +74,7 @@ namespace SurgeonApp.Droid.Adapters
 
                         // Expanded shows every resource type in filter order, followed by a "more"
                         // row.
-                        if (_mode==ExpandedMode.Expanded) 
+                        if (_mode==ExpandedMode.AssetTypeExpanded) 
                         {
                             if (AssetListFilters.TaxaFilters?.Count() > 0)
                             {
@@ -98,7 +98,7 @@ namespace SurgeonApp.Droid.Adapters
                                 items.Add(LanguagesListSection());
                             }
                         }
-                        else if (_mode == ExpandedMode.ExpandedResources)
+                        else if (_mode == ExpandedMode.AssetTypeMoreExpanded)
                         {
                             if (AssetListFilters.TaxaFilters?.Count() > 0)
                             {
@@ -116,7 +116,7 @@ namespace SurgeonApp.Droid.Adapters
                                 items.Add(LanguagesListSection());
                             }
                         }
-                        else if(_mode==ExpandedMode.ExpandedLanguages)
+                        else if(_mode==ExpandedMode.Locale)
                         {
                             if (AssetListFilters.TaxaFilters?.Count() > 0)
                             {
@@ -150,7 +150,7 @@ namespace SurgeonApp.Droid.Adapters
                             }
 
                         }
-                        else if(_mode==ExpandedMode.CollapsedTaxa)
+                        else if(_mode==ExpandedMode.TaxaExpanded)
                         {
                             if(AssetListFilters.TaxaFilters?.Count() > 0)
                             {

@@ -7,10 +7,7 @@ using SurgeonApp.Common.Constants;
 using SurgeonApp.Common.Managers;
 using SurgeonApp.Droid.ViewHolders;
 using SurgeonApp.Common.Models;
-using SurgeonApp.Common.Resources.Images;
 using SurgeonApp.Droid.Interfaces;
-using SurgeonApp.Droid.Renderers;
-using Lorlatro.Common.Models.JSON;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Models;
 

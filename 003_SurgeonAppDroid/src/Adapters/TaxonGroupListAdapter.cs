@@ -6,6 +6,7 @@ using Android.Content;
 using Android.Widget;
 using SurgeonApp.Droid.ViewHolders;
 using SurgeonApp.Droid.Interfaces;
+using Lorlatro.Common.Models;
 
 namespace SurgeonApp.Droid.Adapters
 {  

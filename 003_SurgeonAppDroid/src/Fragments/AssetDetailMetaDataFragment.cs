@@ -267,7 +267,7 @@ namespace SurgeonApp.Droid.Fragments
             if (!string.IsNullOrEmpty(this.ViewModel.Asset.RevisionDateString))
             {
                 this.revisionDateLayout.Visibility = ViewStates.Visible;
-                this.dateTextView.Text = this.ViewModel.ViewType == ViewType.Featured ? this.ViewModel.Asset.FeaturedDateString ?? "NA" : this.ViewModel.Asset.RevisionDateString ?? "NA";
+                this.dateTextView.Text = this.ViewModel.ViewType == ViewType.Feature ? this.ViewModel.Asset.FeaturedDateString ?? "NA" : this.ViewModel.Asset.RevisionDateString ?? "NA";
             }
 
             this.fileSizeLayout.Visibility = ViewStates.Gone;

@@ -3,7 +3,6 @@ using Android.OS;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Lorlatro.Common.Models;
-using Lorlatro.Common.Utilities;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
 using SurgeonApp.Common.Constants;
@@ -13,7 +12,6 @@ using SurgeonApp.Droid.Adapters;
 using SurgeonApp.Droid.Interfaces;
 using SurgeonApp.Droid.ViewModels;
 using SurgeonApp.Droid.Extensions;
-using SurgeonApp.Droid.Listeners;
 using System.Reactive.Linq;
 using System.Threading;
 using SurgeonApp.Common.Managers;
@@ -134,7 +132,7 @@ namespace SurgeonApp.Droid.Fragments
 						break;
 					// A failed download takes the item out of the list, and a completed one is
 					// redrawn in place.
-					case DownloadStatus.DownloadFailed:
+					case DownloadStatus.Errored:
 						adapter.RemoveItem(item.Item2);
 						break;
 					case DownloadStatus.Downloaded:
@@ -208,10 +206,10 @@ namespace SurgeonApp.Droid.Fragments
 			if (weakListenerReference.IsAlive) {
 				switch(actionType)
 				{
-					case ActionType.Selected:
+					case ActionType.Clicked:
 						OnAssetItemClicked(assetItem);
 						break;
-					case ActionType.Delete:
+					case ActionType.Deleted:
 						OnAssetItemDeleted(assetItem);
 						break;
 					case ActionType.Download:

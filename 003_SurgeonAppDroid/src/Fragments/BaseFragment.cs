@@ -20,7 +20,6 @@ using System.Threading;
 using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using Android.Support.V7.Widget;
-using static Lorlatro.Common.Interfaces.Constants;
 using System.Reactive.Disposables;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;

@@ -15,7 +15,6 @@ using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using System.Threading;
 using static SurgeonApp.Common.Constants.Strings;
-using static Lorlatro.Common.Interfaces.Constants;
 
 namespace SurgeonApp.Droid.Fragments
 {

@@ -18,7 +18,6 @@ using static SurgeonApp.Common.Constants.Strings;
 using Lorlatro.Common.Interfaces;
 using System;
 using SurgeonApp.Droid.ViewModels;
-using static Lorlatro.Common.Interfaces.Constants;
 using GalaSoft.MvvmLight.Helpers;
 using static GalaSoft.MvvmLight.Helpers.Extensions;
 

@@ -1,6 +1,5 @@
 using Android.OS;
 using Android.Views;
-using SurgeonApp.Common.Management;
 using SurgeonApp.Common.ViewModels;
 using SurgeonApp.Droid.Adapters;
 using System;
@@ -8,7 +7,6 @@ using System.Collections.Generic;
 using System.Reactive.Linq;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
-using Lorlatro.Common.Managers;
 using Lorlatro.Common.Models;
 using SurgeonApp.Common.Managers;
 

@@ -3,7 +3,6 @@ using Android.Support.Design.Widget;
 using Android.Views;
 using Android.Widget;
 using Lorlatro.Common.Interfaces;
-using Lorlatro.Common.Managers;
 using Lorlatro.Common.Models;
 using SurgeonApp.Common;
 using SurgeonApp.Common.Constants;

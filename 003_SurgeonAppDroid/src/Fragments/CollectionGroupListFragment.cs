@@ -254,12 +254,12 @@ namespace SurgeonApp.Droid.Fragments {
 			// Clicks are ignored once the host activity has been collected.
 			if (weakListenerReference.IsAlive) {
 				switch (actionType) {
-					case ActionType.Selected: {
+					case ActionType.Clicked: {
 						(weakListenerReference.Target as IOnCollectionSelectedListener).OnDisplayCollectionSelected(collection);
 						ManagerBase<LogManager>.Shared?.SendEvent(Strings.AnalyticsCategoryFromViewType(ViewModel.ViewType), Strings.AnalyticsActionViewed, Strings.LabelForCollection(collection));
 						break;
 					}
-					case ActionType.Delete: {
+					case ActionType.Deleted: {
 							// Only the cart view refreshes after a delete.
 							if (ViewType == ViewType.Cart) {
                                 ViewModel.RefreshData();

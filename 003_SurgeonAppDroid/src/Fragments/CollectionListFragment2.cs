@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Reactive.Linq;
 using System.Threading;
-using SurgeonApp.Common.Adapters;
 using SurgeonApp.Common;
 using SurgeonApp.Common.Constants;
 using SurgeonApp.Common.Helpers;
@@ -19,9 +18,7 @@ using SurgeonApp.Droid.Interfaces;
 using SurgeonApp.Droid.ViewModels;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
-using Lorlatro.Common.Managers;
 using Lorlatro.Common.Models;
-using Lorlatro.Common.Sockets;
 
 using Object = Java.Lang.Object;
 
@@ -91,7 +88,7 @@ namespace SurgeonApp.Droid.Fragments
             }
 
             // Only the CollectionList view type gets a filter type; other types read
-            // FilterType.None in InitViewModel.
+            // FilterType.Unknown in InitViewModel.
             if (viewType == ViewType.CollectionList)
             {
                 args.PutInt(Constant.ARG_VIEW_MODEL, 0);
@@ -172,7 +169,7 @@ namespace SurgeonApp.Droid.Fragments
             var searchTerm = Arguments.GetString(Constant.ARG_SEARCH_TERM, "");
             var taxa = Arguments.GetString(Constant.ARG_TAXA, "");
             var assetGroup = Arguments.GetString(Constant.ARG_ASSET_GROUP, "");
-            var filterType = Arguments.GetInt(Constant.ARG_FILTER_TYPE, (int)FilterType.None);
+            var filterType = Arguments.GetInt(Constant.ARG_FILTER_TYPE, (int)FilterType.Unknown);
             // The view model type is read from ARG_VIEW_TYPE; a missing key yields
             // ViewModelType.Shared, which maps to ViewType.CollectionList.
             var viewModelType = Arguments.GetInt(Constant.ARG_VIEW_TYPE, (int)ViewModelType.Shared);
@@ -255,7 +252,7 @@ namespace SurgeonApp.Droid.Fragments
         private void ItemClicked(Collection item, ActionType actionType)
         {
             // Only primary actions open a collection; other action types are ignored.
-            if (actionType != ActionType.Primary)
+            if (actionType != ActionType.Clicked)
                 return;
 
             ManagerBase<LogManager>.Shared?.SendEvent(AnalyticsKey, Strings.AnalyticsActionViewed, Strings.LabelForCollection(item, $"Section:{Resources.GetString(Resource.String.COLLECTIONS)}"));

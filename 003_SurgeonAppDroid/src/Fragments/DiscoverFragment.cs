@@ -223,7 +223,7 @@ namespace SurgeonApp.Droid.Fragments
 						durationText.Text = feature.DurationString;
 						durationText.Visibility = ViewStates.Visible;
 					}
-					else if (feature.FeatureItemType == FeatureItemType.Folder)
+					else if (feature.FeatureItemType == FeatureItemType.Collection)
 					{
 						// Anything above 1 uses the plural label, so 3 gives "<items label>: 3".
 						// Both 1 and 0 use the singular label.

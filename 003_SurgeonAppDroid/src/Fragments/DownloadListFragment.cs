@@ -1,14 +1,10 @@
 using Android.OS;
 using Android.Support.V7.Widget;
 using Android.Views;
-using SurgeonApp.Common.Analytics;
 using SurgeonApp.Common.Helpers;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
-using SurgeonApp.Common.Management;
 using SurgeonApp.Common.Managers;
-using Lorlatro.Common.Managers;
-using SurgeonApp.Common.Messages;
 using Lorlatro.Common.Models;
 using SurgeonApp.Common.ViewModels;
 using SurgeonApp.Droid.Adapters;
@@ -16,7 +12,6 @@ using SurgeonApp.Droid.ViewModels;
 using System;
 using System.Reactive.Linq;
 using System.Threading;
-using SurgeonApp.Common.Sockets;
 using SurgeonApp.Common.Constants;
 using System.Collections.Generic;
 

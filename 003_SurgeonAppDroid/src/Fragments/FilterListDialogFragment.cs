@@ -13,6 +13,7 @@ using Android.Views;
 using Android.Widget;
 
 using Lorlatro.Common.Models;
+using Lorlatro.Common.Interfaces;
 
 using SurgeonApp.Common.Constants;
 using SurgeonApp.Common.Interfaces;
@@ -238,17 +239,17 @@ namespace SurgeonApp.Droid.Fragments {
                     LogManager.Shared?.SendEvent(Strings.AnalyticsCategoryFromViewType(_viewModel.ViewType), "Types_Selected", labelString);
                     // Both "list" and "less" select the Resource mode, so collapsing returns to
                     // the list's initial resource state.
-                    _adapter.Mode = Lorlatro.Common.Helpers.ExpandedMode.Resource;
+                    _adapter.Mode = Lorlatro.Common.Helpers.ExpandedMode.AssetTypeExpanded;
                     break;
                 case FilterListTextItem.ItemType.ResourceTypesMore:
                     /* just show more */
                     LogManager.Shared?.SendEvent(Strings.AnalyticsCategoryFromViewType(_viewModel.ViewType), "Types_More_Selected", labelString);
-                    _adapter.Mode = Lorlatro.Common.Helpers.ExpandedMode.ResourceMore;
+                    _adapter.Mode = Lorlatro.Common.Helpers.ExpandedMode.AssetTypeMoreExpanded;
                     break;
                 case FilterListTextItem.ItemType.ResourceTypesLess:
                     /* just show less */
                     LogManager.Shared?.SendEvent(Strings.AnalyticsCategoryFromViewType(_viewModel.ViewType), "Less_Types_Selected", labelString);
-                    _adapter.Mode = Lorlatro.Common.Helpers.ExpandedMode.Resource;
+                    _adapter.Mode = Lorlatro.Common.Helpers.ExpandedMode.AssetTypeExpanded;
                     break;
                 case FilterListTextItem.ItemType.LocalesList:
                     LogManager.Shared?.SendEvent(Strings.AnalyticsCategoryFromViewType(_viewModel.ViewType), "Locale_Selected", labelString);
@@ -260,7 +261,7 @@ namespace SurgeonApp.Droid.Fragments {
                     break;
                 case FilterListTextItem.ItemType.TaxaList:
                     LogManager.Shared?.SendEvent(Strings.AnalyticsCategoryFromViewType(_viewModel.ViewType), "Taxa_Selected", labelString);
-                    _adapter.Mode = Lorlatro.Common.Helpers.ExpandedMode.Taxa;
+                    _adapter.Mode = Lorlatro.Common.Helpers.ExpandedMode.TaxaExpanded;
                     break;
                 default:
                     break;

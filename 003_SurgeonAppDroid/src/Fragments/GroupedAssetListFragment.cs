@@ -16,17 +16,13 @@ using Lorlatro.Common.Models;
 using CommonServiceLocator;
 using Newtonsoft.Json;
 using SurgeonApp.Common.Constants;
-using SurgeonApp.Common.Listeners;
 using SurgeonApp.Common.Managers;
 using SurgeonApp.Common.Models;
 using SurgeonApp.Common.Services;
 using SurgeonApp.Common.ViewModels;
 using SurgeonApp.Droid.Activities;
 using SurgeonApp.Droid.Adapters;
-using SurgeonApp.Droid.Dialogs;
 using SurgeonApp.Droid.Interfaces;
-using SurgeonApp.Droid.Listeners;
-using SurgeonApp.Droid.Utils;
 using SurgeonApp.Droid.ViewModels;
 using Android.App;
 
@@ -242,7 +238,7 @@ namespace SurgeonApp.Droid.Fragments
             args.PutString("assetTypeId", JsonConvert.SerializeObject(assetTypeId));
             args.PutInt(Constant.ARG_VIEW_MODEL, (int)ViewModelType.ViewAllAssetsByAssetTypeViewModel);
 
-            // Only these two view types get a date range filter. Others keep FilterType.None, the
+            // Only these two view types get a date range filter. Others keep FilterType.Unknown, the
             // default used in InitViewModel.
             if (viewType == ViewType.AssetTypesList || viewType == ViewType.CaseSchedule)
             {
@@ -264,7 +260,7 @@ namespace SurgeonApp.Droid.Fragments
             args.PutString("title", title);
 			args.PutInt(Constant.ARG_VIEW_MODEL, (int)ViewModelType.ViewAllAssetsByAssetTypesViewModel);
 
-			// Other view types store no filter type and fall back to FilterType.None.
+			// Other view types store no filter type and fall back to FilterType.Unknown.
 			switch (viewType)
 			{
 				case ViewType.Case:
@@ -568,7 +564,7 @@ namespace SurgeonApp.Droid.Fragments
                     // The adapter is created once and rebound whenever a non-empty collection list
                     // arrives. Empty lists are filtered out above.
                     if (collectionAdapter == null)
-                        collectionAdapter = new CollectionListAdapter(ItemClicked, ViewType.None);
+                        collectionAdapter = new CollectionListAdapter(ItemClicked);
 
                     if (rv_weak.IsAlive)
                     {
@@ -604,11 +600,11 @@ namespace SurgeonApp.Droid.Fragments
                 string taxaValue = Arguments.GetString(Constant.ARG_TAXA, "");
                 string assetGroupValue = Arguments.GetString(Constant.ARG_ASSET_GROUP, "");
 
-                var filterTypeValue = Arguments.GetInt(Constant.ARG_FILTER_TYPE, (int)FilterType.None);
-                var viewTypeValue = Arguments.GetInt(Constant.ARG_VIEW_TYPE, (int)ViewType.None);
+                var filterTypeValue = Arguments.GetInt(Constant.ARG_FILTER_TYPE, (int)FilterType.Unknown);
+                var viewTypeValue = Arguments.GetInt(Constant.ARG_VIEW_TYPE, (int)ViewType.Unknown);
 
 				// A missing or None view type falls back to Browse.
-				if (viewTypeValue != (int)ViewType.None)
+				if (viewTypeValue != (int)ViewType.Unknown)
 				{
 					ViewType = (ViewType)viewTypeValue;
 				}
@@ -653,7 +649,7 @@ namespace SurgeonApp.Droid.Fragments
 
 					case ViewModelType.ViewAllAssetListViewModel:
 						ViewModel = ViewModelLocator.Shared.ViewAllAssetListViewModel();
-						if (viewTypeValue != (int)ViewType.None)
+						if (viewTypeValue != (int)ViewType.Unknown)
 						{
 							(ViewModel as ViewAllAssetListViewModel).Init((ViewType)viewTypeValue, (FilterType)filterTypeValue, false);
 						}
@@ -736,7 +732,7 @@ namespace SurgeonApp.Droid.Fragments
         {
             if (!weakListenerReference.IsAlive)
                 return;
-            if (actionType != ActionType.Primary)
+            if (actionType != ActionType.Clicked)
                 return;
 
             // OL-128 - Analytics may not be configured yet at this point for some reason
@@ -778,7 +774,7 @@ namespace SurgeonApp.Droid.Fragments
                 return;
             switch (actionType)
             {
-                case ActionType.Primary:
+                case ActionType.Clicked:
                     // OL-128 - Analytics may not be configured yet at this point for some reason
                     // so let's make sure it's initialized before we create event
                     LogManager.Shared?.SendEvent(Common.Constants.Strings.AnalyticsCategoryFromViewType(ViewModel.ViewType), Common.Constants.Strings.AnalyticsActionViewed, Common.Constants.Strings.LabelForAssetDetails(assetItem));
@@ -789,7 +785,7 @@ namespace SurgeonApp.Droid.Fragments
                     // A secondary action on the Favorites list reloads the data so the list
                     // matches the changed state. On other lists the action triggers no reload
                     // here.
-                    if (ViewType == ViewType.Favorites)
+                    if (ViewType == ViewType.Favorite)
                     {
                         ViewModel.RefreshData();
                     }

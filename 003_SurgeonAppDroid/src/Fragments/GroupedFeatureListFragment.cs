@@ -23,6 +23,7 @@ using SurgeonApp.Droid.Helpers;
 using SurgeonApp.Droid.Interfaces;
 using SurgeonApp.Droid.ViewModels;
 using FilterChangedEventArgs = SurgeonApp.Common.Helpers.FilterChangedEventArgs;
+using NotificationManager = SurgeonApp.Common.Managers.NotificationManager;
 
 namespace SurgeonApp.Droid.Fragments
 {
@@ -373,7 +374,7 @@ namespace SurgeonApp.Droid.Fragments
         #region Delegates
         private void FeatureItemClicked(Feature feature, ActionType actionType)
         {
-            if (actionType == ActionType.Selected)
+            if (actionType == ActionType.Clicked)
             {
                 onFeatureSelectedListener.OnDisplayFeatureSelected(feature);
 

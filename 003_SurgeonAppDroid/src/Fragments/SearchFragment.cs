@@ -127,13 +127,13 @@ namespace SurgeonApp.Droid.Fragments {
 
         void itemClicked(RecentSearch item, Lorlatro.Common.Helpers.ActionType actionType) {
             switch (actionType) {
-                case Lorlatro.Common.Helpers.ActionType.Tap:
+                case Lorlatro.Common.Helpers.ActionType.Clicked:
                     performSearch(item.Query);
                     // The analytics event is sent after navigation is requested, so it is recorded
                     // even if the host changes screens.
                     LogManager.Shared?.SendEvent(AnalyticsKey, Strings.AnalyticsActionRecent, Strings.LabelForSearchTerm(item.Query));
                     break;
-                case Lorlatro.Common.Helpers.ActionType.Delete:
+                case Lorlatro.Common.Helpers.ActionType.Deleted:
                     // Only the confirmation dialog opens here, so the remove event is logged even
                     // when the user then cancels.
                     onDeleteClick(item);

@@ -20,9 +20,7 @@ using SurgeonApp.Common.Constants;
 using SurgeonApp.Common.Managers;
 using SurgeonApp.Common.ViewModels;
 using SurgeonApp.Droid.Adapters;
-using SurgeonApp.Droid.Common;
 using SurgeonApp.Droid.Interfaces;
-using SurgeonApp.Droid.Providers;
 using SurgeonApp.Droid.Receivers;
 using SurgeonApp.Droid.ViewModels;
 using System.Reactive.Linq;
@@ -94,7 +92,7 @@ namespace SurgeonApp.Droid.Fragments
 
 		public SearchResultsWithCollectionsFragment() : base()
 		{
-			ViewType = ViewType.SearchResult;
+			ViewType = ViewType.SearchResults;
 		}
 
 		public override string TAG => "SearchResultsWithCollectionsFragment";
@@ -268,7 +266,7 @@ namespace SurgeonApp.Droid.Fragments
 	        {
 		        if (adapter == null)
 		        {
-			        adapter = new SearchAssetListAdapter(ViewType.SearchResult,
+			        adapter = new SearchAssetListAdapter(ViewType.SearchResults,
 				        AssetItemClicked,
 				        ViewMoreClicked)
 			        {
@@ -432,7 +430,7 @@ namespace SurgeonApp.Droid.Fragments
 			if (Arguments != null && ViewModel == null)
 			{ 
 				ViewModel = SurgeonApp.Droid.ViewModels.ViewModelLocator.Shared.SearchResults();
-				ViewModel.Init(ViewType, FilterType, loadFilters: true);
+				ViewModel.Init(ViewType, FilterType, filterRequired: true);
 
             	_vm.Keywords = searchTerm;
 				_vm.RefreshData();
@@ -448,7 +446,7 @@ namespace SurgeonApp.Droid.Fragments
 				interactedWithAsset = true;
 				switch (actionType)
 				{
-					case ActionType.View:
+					case ActionType.Clicked:
 					{
 						var analyticsRecord = SurgeonApp.Common.Constants.Strings.LabelForCollectionDetailsWithSearchDetails(item, searchTerm, _vm.Page);
 						var position = collectionAdapter.ItemPosition(item);
@@ -473,7 +471,7 @@ namespace SurgeonApp.Droid.Fragments
 				interactedWithAsset = true;
 				switch (actionType)
 				{
-					case ActionType.Delete:
+					case ActionType.Deleted:
 						ManagerBase<LogManager>.Shared?.SendEvent(AnalyticsKey, SurgeonApp.Common.Constants.Strings.AnalyticsActionDelete, SurgeonApp.Common.Constants.Strings.LabelForAssetDetailsWithSearchDetails(assetItem, searchTerm, _vm.Page), adapter.ItemPosition(assetItem));
 
 						// Only the ESC view reloads after a delete. Other views keep their current
@@ -489,7 +487,7 @@ namespace SurgeonApp.Droid.Fragments
 					case ActionType.Share:
 						ManagerBase<LogManager>.Shared?.SendEvent(AnalyticsKey, SurgeonApp.Common.Constants.Strings.AnalyticsActionShare, SurgeonApp.Common.Constants.Strings.LabelForAssetDetailsWithSearchDetails(assetItem, searchTerm, _vm.Page), adapter.ItemPosition(assetItem));
 						break;
-					case ActionType.View:
+					case ActionType.Clicked:
 						(weakListenerReference.Target as IAssetListNavigationListener).OnDisplayAssetDetailSelected(assetItem as AssetItem, ViewModel.ViewType);
 						ManagerBase<LogManager>.Shared?.SendEvent(AnalyticsKey, SurgeonApp.Common.Constants.Strings.AnalyticsActionViewed, SurgeonApp.Common.Constants.Strings.LabelForAssetDetailsWithSearchDetails(assetItem, searchTerm, _vm.Page), adapter.ItemPosition(assetItem));
 						break;

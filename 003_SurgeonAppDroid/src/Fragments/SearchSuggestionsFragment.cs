@@ -2,7 +2,6 @@ using Android.OS;
 using Android.Support.V7.Widget;
 using Android.Views;
 
-using SurgeonApp.Common.Adapters;
 using SurgeonApp.Common.Constants;
 using SurgeonApp.Common.Helpers;
 using SurgeonApp.Common.ViewModels;
@@ -12,9 +11,7 @@ using SurgeonApp.Droid.Interfaces;
 using SurgeonApp.Droid.ViewModels;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
-using SurgeonApp.Common.Management;
 using SurgeonApp.Common.Managers;
-using Lorlatro.Common.Managers;
 using Lorlatro.Common.Models;
 using SurgeonApp.Droid.Fragments;
 using System;
@@ -120,7 +117,7 @@ namespace SurgeonApp.Droid.Fragments
             // Clicks are ignored once the asset listener has been collected.
             if (weakListenerReference.IsAlive)
             {
-                if (actionType != ActionType.Primary)
+                if (actionType != ActionType.Clicked)
                     return;
 
                 // The search runs before logging, and the log records the item's position in the

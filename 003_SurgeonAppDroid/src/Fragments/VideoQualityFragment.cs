@@ -5,7 +5,6 @@ using Android.Support.V4.App;
 using Android.Widget;
 using SurgeonApp.Common.ViewModels;
 using SurgeonApp.Droid.Interfaces;
-using SurgeonApp.Droid.Models;
 using SurgeonApp.Droid.ViewModels;
 using Fragment = Android.Support.V4.App.Fragment;
 using _Android = Android;

@@ -9,6 +9,7 @@ using Android.Widget;
 using Lorlatro.Common.Extensions;
 using Lorlatro.Common.Helpers;
 using Uri = Android.Net.Uri;
+using Range = Lorlatro.Common.Helpers.Range;
 
 namespace SurgeonApp.Droid.Helpers
 {

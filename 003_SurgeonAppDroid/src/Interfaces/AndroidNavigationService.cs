@@ -5,7 +5,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using SurgeonApp.Common.Interfaces;
-using SurgeonApp.Common.Messenger;
 
 using Android.Text;
 using Android.Text.Method;

@@ -3,7 +3,6 @@ using Android.App;
 using Android.Content;
 using Plugin.Connectivity;
 using SurgeonApp.Common.Managers;
-using SurgeonApp.Common.Resources.Strings;
 using SurgeonApp.Droid.Services;
 using SurgeonApp.Droid.ViewModels;
 using Android.OS;

@@ -91,7 +91,7 @@ namespace SurgeonApp.Droid.Services
                     // existing database.
                     var createDatabase = jobParameters.Extras.GetBoolean("com.Lorlatro.SurgeonApp.EXTRA_CREATE_DATABASE", false);
 
-                    var databaseResponse = await ManagerBase<SyncManager>.Shared.SyncDatabasesAsync(createDatabase: createDatabase).ConfigureAwait(false);
+                    var databaseResponse = await ManagerBase<SyncManager>.Shared.SyncDatabasesAsync(firstTime: createDatabase).ConfigureAwait(false);
                     // A failed sync stops before promotion so an incomplete database is never
                     // promoted; return still passes through finally.
                     if (databaseResponse.HasError)

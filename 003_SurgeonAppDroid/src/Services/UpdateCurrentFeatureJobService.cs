@@ -16,7 +16,6 @@ using SurgeonApp.Common.Managers;
 using SurgeonApp.Droid.Activities;
 using SurgeonApp.Droid.Helpers;
 using SurgeonApp.Droid.Interfaces;
-using SurgeonApp.Droid.Managers;
 using SurgeonApp.Droid.ViewModels;
 using AlertDialog = Android.App.AlertDialog;
 using Application = Android.App.Application;

@@ -46,7 +46,7 @@ namespace SurgeonApp.Droid.ViewHolders
                 menu.Menu.FindItem(Resource.Id.share_download_book_menu_download).SetVisible(status != DownloadStatus.Downloaded);
                 menu.Menu.FindItem(Resource.Id.share_download_book_menu_remove).SetVisible(status == DownloadStatus.Downloaded);
                 // Retry also appears while extracting, so a stuck extraction can be started again.
-                menu.Menu.FindItem(Resource.Id.share_download_book_menu_retry).SetVisible(status == DownloadStatus.DownloadError || status == DownloadStatus.Extracting);
+                menu.Menu.FindItem(Resource.Id.share_download_book_menu_retry).SetVisible(status == DownloadStatus.Errored || status == DownloadStatus.Extracting);
             }
             else
             {

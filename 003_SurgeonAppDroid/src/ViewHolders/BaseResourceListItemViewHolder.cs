@@ -262,7 +262,7 @@ namespace SurgeonApp.Droid.ViewHolders
                     }
 
                     break;
-                case DownloadStatus.UpdateAvailable:
+                case DownloadStatus.Obsolete:
                     ServiceLocator.Current.GetInstance<IDevice>().InvokeOnUiThread(() =>
                     {
                         downloadProgressContainer.Visibility = ViewStates.Gone;
@@ -283,7 +283,7 @@ namespace SurgeonApp.Droid.ViewHolders
                 // Undefined, not-downloaded and queued items all show only the menu button, with
                 // no status text.
                 case DownloadStatus.Undefined:
-                case DownloadStatus.NotDownloaded:
+                case DownloadStatus.Unknown:
                 case DownloadStatus.Queued:
                     ServiceLocator.Current.GetInstance<IDevice>().InvokeOnUiThread(() =>
                     {
@@ -343,7 +343,7 @@ namespace SurgeonApp.Droid.ViewHolders
                             downloadProgressBar.Progress = 0;
                         }
                         await DeleteResource().ConfigureAwait(false);
-                        ItemClicked?.Invoke(Item, ActionType.Delete);
+                        ItemClicked?.Invoke(Item, ActionType.Deleted);
                         break;
                     // Clearing status does not notify ItemClicked, unlike the other menu actions.
                     case Resource.Id.ClearStatusAction:
@@ -378,7 +378,7 @@ namespace SurgeonApp.Droid.ViewHolders
                 return;
             }
             // Any tap outside the menu area counts as selecting the whole item.
-            ItemClicked?.Invoke(Item, ActionType.Item);
+            ItemClicked?.Invoke(Item, ActionType.Clicked);
         }
 
         private void OnProgressChanged(object s, DownloadProgress args)

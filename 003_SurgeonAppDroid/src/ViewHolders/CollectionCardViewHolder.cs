@@ -13,6 +13,7 @@ namespace SurgeonApp.Droid.ViewHolders
     using SurgeonApp.Common.Constants;
     using SurgeonApp.Common.Managers;
     using SurgeonApp.Droid.Helpers;
+    using Images = SurgeonApp.Droid.Helpers.Images;
 
     /// <summary>
     /// Card for a collection. Binding is skipped when the same collection id is bound again, so the
@@ -42,7 +43,7 @@ namespace SurgeonApp.Droid.ViewHolders
             itemCountTextView = itemView.FindViewById<TextView>(Resource.Id.item_count_text);
 
             // The handler reads the field when the tap happens. A null listener is tolerated.
-            itemView.Click += (sender, e) => clickListener?.Invoke(this.collection, ActionType.Default);
+            itemView.Click += (sender, e) => clickListener?.Invoke(this.collection, ActionType.Clicked);
         }
 
         private ImageView imageView { get; set; }

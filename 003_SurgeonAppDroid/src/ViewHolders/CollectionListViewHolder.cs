@@ -14,7 +14,9 @@ namespace SurgeonApp.Droid.ViewHolders
     using SurgeonApp.Common.Managers;
     using SurgeonApp.Common.ViewModels;
     using SurgeonApp.Droid.Helpers;
+    using Images = SurgeonApp.Droid.Helpers.Images;
     using SurgeonApp.Droid.ViewModels;
+    using ViewModelLocator = SurgeonApp.Droid.ViewModels.ViewModelLocator;
 
     /// <summary>
     /// Collection row. Share is enabled and download is disabled, so only the share entry can

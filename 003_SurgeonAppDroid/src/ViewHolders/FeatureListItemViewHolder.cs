@@ -14,13 +14,11 @@ using SurgeonApp.Common.ViewModels;
 using SurgeonApp.Droid.ViewModels;
 using System.Threading;
 using Lorlatro.Common.Interfaces;
-using SurgeonApp.Common.Factories;
 using SurgeonApp.Common.Constants;
 using SurgeonApp.Common.Interfaces;
 using SurgeonApp.Common.Managers;
 using SurgeonApp.Droid.Helpers;
 using Collection = Lorlatro.Common.Models.Collection;
-using Lorlatro.Common.Constants;
 
 namespace SurgeonApp.Droid.ViewHolders
 {
@@ -68,7 +66,7 @@ namespace SurgeonApp.Droid.ViewHolders
                     var downloadStatus = DownloadManager.Shared.DownloadStatusForAsset(Item.Id, Item.Hash);
                     menu.Menu.FindItem(Resource.Id.menu_action_download).SetVisible(downloadStatus != DownloadStatus.Downloaded);
                     menu.Menu.FindItem(Resource.Id.menu_action_delete).SetVisible(downloadStatus == DownloadStatus.Downloaded);
-                    menu.Menu.FindItem(Resource.Id.menu_action_retry).SetVisible(downloadStatus == DownloadStatus.Failed || downloadStatus == DownloadStatus.NotEnoughSpace);
+                    menu.Menu.FindItem(Resource.Id.menu_action_retry).SetVisible(downloadStatus == DownloadStatus.Errored || downloadStatus == DownloadStatus.NotEnoughSpace);
                     break;
                 // Anything that is not an asset loses every download entry.
                 default:

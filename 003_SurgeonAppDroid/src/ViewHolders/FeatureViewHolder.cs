@@ -43,7 +43,7 @@ namespace SurgeonApp.Droid.ViewHolders
             // With no listener, no click handler is attached, so taps do nothing.
             if (clickListener != null)
             {
-                itemView.Click += (s, e) => clickListener.Invoke(feature, ActionType.Default);
+                itemView.Click += (s, e) => clickListener.Invoke(feature, ActionType.Clicked);
             }
         }
 
@@ -147,7 +147,7 @@ namespace SurgeonApp.Droid.ViewHolders
 
                 switch (this.feature.FeatureItemType)
                 {
-                    case FeatureItemType.Video:
+                    case FeatureItemType.Asset:
                         // The duration is shown only when the numeric duration is positive and
                         // display text exists.
                         if (this.durationText != null && this.feature.Duration > 0 && !string.IsNullOrEmpty(this.feature.DurationString))

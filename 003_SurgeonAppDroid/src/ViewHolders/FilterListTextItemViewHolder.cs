@@ -44,7 +44,7 @@ namespace SurgeonApp.Droid.ViewHolders
 
             // The click passes the currently bound item, not the one present when the holder was
             // created, so recycled rows report the right item.
-            itemView.Click += (sender, e) => clickListener(filterListTextItem, ActionType.Item);
+            itemView.Click += (sender, e) => clickListener(filterListTextItem, ActionType.Clicked);
         }
     }
 }

@@ -260,7 +260,7 @@ namespace SurgeonApp.Droid.ViewHolders
 			{
 				default:
 					return;
-				case DownloadStatus.InProgress:
+				case DownloadStatus.Downloading:
 					ServiceLocator.Current.GetInstance<IDevice>().InvokeOnUiThread(() =>
 					{
 						DownloadStatusTextView.Visibility = ViewStates.Gone;
@@ -273,10 +273,10 @@ namespace SurgeonApp.Droid.ViewHolders
 						downloadManager.SetAssetProgressListener(assetItem.Id, progressReporter);
 					});
 					break;
-				case DownloadStatus.Local:
+				case DownloadStatus.Downloaded:
 					// In favorites, downloaded items show no status text, and the progress and
 					// menu visibility are not touched.
-					if(viewType == ViewType.MyFavorites)
+					if(viewType == ViewType.Favorite)
 					{
 						ServiceLocator.Current.GetInstance<IDevice>().InvokeOnUiThread(() =>
 						{
@@ -303,7 +303,7 @@ namespace SurgeonApp.Droid.ViewHolders
 						DownloadStatusTextView.SetTextColor((ColorStateList)Android.Support.V4.Content.ContextCompat.GetColorStateList(ItemView.Context, Resource.Color.color_text_secondary));
 					});
 					break;
-				case DownloadStatus.Failed:
+				case DownloadStatus.Errored:
 					ServiceLocator.Current.GetInstance<IDevice>().InvokeOnUiThread(() =>
 					{
 						downloadProgressContainer.Visibility = ViewStates.Gone;
@@ -312,9 +312,9 @@ namespace SurgeonApp.Droid.ViewHolders
 						DownloadStatusTextView.SetTextColor((ColorStateList)Android.Support.V4.Content.ContextCompat.GetColorStateList(ItemView.Context, Resource.Color.textAccessSave));
 					});
 					break;
-				case DownloadStatus.None:
+				case DownloadStatus.Unknown:
 				case DownloadStatus.Downloadable:
-				case DownloadStatus.Outdated:
+				case DownloadStatus.Obsolete:
 					ServiceLocator.Current.GetInstance<IDevice>().InvokeOnUiThread(() =>
 					{
 						DownloadStatusTextView.Visibility = ViewStates.Gone;
@@ -335,9 +335,9 @@ namespace SurgeonApp.Droid.ViewHolders
 			var popup = new Android.Support.V7.Widget.PopupMenu(ItemView.Context, menuButton);
 			popup.MenuInflater.Inflate(Resource.Menu.asset, popup.Menu);
 			var status = ManagerBase<DownloadManager>.Shared.DownloadStatusForAsset(assetItem.Id, assetItem.Hash);
-			popup.Menu.FindItem(Resource.Id.assetMenuDownload).SetVisible(status != DownloadStatus.Local);
-			popup.Menu.FindItem(Resource.Id.assetMenuDelete).SetVisible(status == DownloadStatus.Local);
-			popup.Menu.FindItem(Resource.Id.assetMenuClear).SetVisible(status == DownloadStatus.Paused || status == DownloadStatus.Failed);
+			popup.Menu.FindItem(Resource.Id.assetMenuDownload).SetVisible(status != DownloadStatus.Downloaded);
+			popup.Menu.FindItem(Resource.Id.assetMenuDelete).SetVisible(status == DownloadStatus.Downloaded);
+			popup.Menu.FindItem(Resource.Id.assetMenuClear).SetVisible(status == DownloadStatus.Paused || status == DownloadStatus.Errored);
 			popup.MenuItemClick += async (s1, arg1) =>
 			{
 				var id = arg1.Item.ItemId;
@@ -376,7 +376,7 @@ namespace SurgeonApp.Droid.ViewHolders
 							downloadProgressBar.Progress = 0;
 						}
 						// The delete callback fires before the deletion actually runs.
-						assetItemClicked?.Invoke(assetItem, ActionType.Delete);
+						assetItemClicked?.Invoke(assetItem, ActionType.Deleted);
 						await ManagerBase<DownloadManager>.Shared.DeleteAssetAsync(assetItem, viewType, cancellationToken.Token, null, true).ConfigureAwait(false);
 						break;
 					case Resource.Id.assetMenuClear:
@@ -413,7 +413,7 @@ namespace SurgeonApp.Droid.ViewHolders
 			}
 			else
 			{
-				assetItemClicked?.Invoke(assetItem, ActionType.View);
+				assetItemClicked?.Invoke(assetItem, ActionType.Clicked);
 			}
 		}
 

@@ -2,7 +2,6 @@ using System;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
-using Lorlatro.Common.Constants;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;
@@ -61,7 +60,7 @@ namespace SurgeonApp.Droid.ViewHolders
             // items.
             if (assetGroup.TotalCount > assetGroup.Items.Count)
             {
-                assetHeaderClicked?.Invoke(assetGroup, ActionType.Item);
+                assetHeaderClicked?.Invoke(assetGroup, ActionType.Clicked);
             }
         }
     }

@@ -68,7 +68,7 @@ namespace SurgeonApp.Droid.ViewHolders
             // A tap only reports the group when it has more items than are listed.
             if (this.assetGroup.TotalCount > this.assetGroup.Items.Count)
             {
-                this.GroupClicked?.Invoke(this.assetGroup, ActionType.Default);
+                this.GroupClicked?.Invoke(this.assetGroup, ActionType.Clicked);
             }
         }
     }

@@ -10,9 +10,7 @@ using Lorlatro.Common.Models;
 using Java.Net;
 using Java.Lang;
 using Android.Support.V4.Content;
-using SurgeonApp.Common.Controllers;
 using Lorlatro.Common.Interfaces;
-using Lorlatro.Common.Constants;
 using SurgeonApp.Common.ViewModels;
 using SurgeonApp.Droid.Adapters;
 using SurgeonApp.Droid.ViewModels;
@@ -137,7 +135,7 @@ namespace SurgeonApp.Droid.ViewHolders
 
         public void OnClick(View v)
         {
-            GroupClicked?.Invoke(Group, ActionType.Open);
+            GroupClicked?.Invoke(Group, ActionType.Clicked);
         }
     }
 }

@@ -34,7 +34,7 @@ namespace SurgeonApp.Droid.ViewHolders
             titleTextView = itemView.FindViewById<TextView>(Resource.Id.title_text);
             imageView = itemView.FindViewById<ImageView>(Resource.Id.image);
 
-            itemView.Click += (sender, e) => clickListener(section, ActionType.Default);
+            itemView.Click += (sender, e) => clickListener(section, ActionType.Clicked);
         }
 
         private ImageView imageView { get; set; }

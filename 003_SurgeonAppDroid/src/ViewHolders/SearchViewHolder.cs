@@ -23,10 +23,10 @@ namespace SurgeonApp.Droid.ViewHolders
             delete = itemView.FindViewById<ImageView>(Resource.Id.delete_image);
             icon = itemView.FindViewById<ImageView>(Resource.Id.icon);
 
-            itemView.Click += (sender, e) => clickListener(this.recentSearch, ActionType.Default);
-            // Custom1 marks a delete request, so the caller can tell it apart from a plain
+            itemView.Click += (sender, e) => clickListener(this.recentSearch, ActionType.Clicked);
+            // Deleted marks a delete request, so the caller can tell it apart from a plain
             // selection.
-            this.delete.Click += (sender, e) => clickListener(this.recentSearch, ActionType.Custom1);
+            this.delete.Click += (sender, e) => clickListener(this.recentSearch, ActionType.Deleted);
         }
 
         private TextView line1 { get; set; }

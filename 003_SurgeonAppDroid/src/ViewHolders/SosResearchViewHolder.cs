@@ -2,7 +2,6 @@ using System;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
-using SurgeonApp.Common.Extensions;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Models;
 using SurgeonApp.Common.Models;
@@ -30,8 +29,8 @@ namespace SurgeonApp.Droid.ViewHolders
             {
                 // The lambdas read the feature field at click time, so a tap always reports the
                 // most recently bound feature.
-                itemView.Click += (object sender, EventArgs e) => clickListener(feature, ActionType.View);
-                viewReport.Click += (object sender, EventArgs e) => clickListener(feature, ActionType.View);
+                itemView.Click += (object sender, EventArgs e) => clickListener(feature, ActionType.Clicked);
+                viewReport.Click += (object sender, EventArgs e) => clickListener(feature, ActionType.Clicked);
             }
         }
 

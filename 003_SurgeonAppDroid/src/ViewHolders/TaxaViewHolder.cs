@@ -35,7 +35,7 @@ namespace SurgeonApp.Droid.ViewHolders
         public void OnClick(View v)
         {
             // Before BindItem is called, taxa is null and a click passes null.
-            specialtyClicked?.Invoke(taxa, ActionType.Item);
+            specialtyClicked?.Invoke(taxa, ActionType.Clicked);
         }
         #endregion
     }

@@ -1,11 +1,8 @@
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
-using Lorlatro.Common.Constants;
 using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Models;
-using Lorlatro.Common.Presenter;
-using SurgeonApp.Droid.Fragments.TaxonGroups;
 using SurgeonApp.Droid.Helpers;
 using SurgeonApp.Droid.Interfaces;
 

@@ -41,7 +41,7 @@ namespace SurgeonApp.Droid.ViewHolders
             durationTextView = itemView.FindViewById<TextView>(Resource.Id.asset_list_item_duration);
             imageView = itemView.FindViewById<ImageView>(Resource.Id.asset_list_item_imageview);
 
-            itemView.Click += (sender, e) => clickListener(assetItem, ActionType.Item);
+            itemView.Click += (sender, e) => clickListener(assetItem, ActionType.Clicked);
         }
 
         public void BindAsset(AssetItem assetItem)

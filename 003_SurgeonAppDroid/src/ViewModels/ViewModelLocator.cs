@@ -1,5 +1,4 @@
 using Lorlatro.Common.Interfaces;
-using Lorlatro.Common.Managers;
 using SurgeonApp.Common;
 using SurgeonApp.Common.Helpers;
 using SurgeonApp.Common.Interfaces;

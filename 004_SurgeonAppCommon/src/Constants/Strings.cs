@@ -28,6 +28,20 @@ namespace SurgeonApp.Common.Constants
 
         #endregion
 
+        #region Intent Extras
+
+        /// <summary>
+        /// Keys of the extras the screens hand each other in intents and saved state.
+        /// </summary>
+        public static readonly string EXTRA_CREATE_DATABASE = "com.Lorlatro.SurgeonApp.EXTRA_CREATE_DATABASE";
+        public static readonly string EXTRA_DISPLAY_TERMS_DIALOG = "com.Lorlatro.SurgeonApp.EXTRA_DISPLAY_TERMS_DIALOG";
+        public static readonly string EXTRA_DISPLAY_TEXT = "com.Lorlatro.SurgeonApp.EXTRA_DISPLAY_TEXT";
+        public static readonly string EXTRA_DISPLAY_TEXT_AS_OK_MESSAGE = "com.Lorlatro.SurgeonApp.EXTRA_DISPLAY_TEXT_AS_OK_MESSAGE";
+        public static readonly string EXTRA_IS_MANUAL_CONTENT_UPDATE = "com.Lorlatro.SurgeonApp.EXTRA_IS_MANUAL_CONTENT_UPDATE";
+        public static readonly string EXTRA_START_CONTENT_UPDATE_ACTIVITY = "com.Lorlatro.SurgeonApp.EXTRA_START_CONTENT_UPDATE_ACTIVITY";
+
+        #endregion
+
         #region Analytics Categories
 
         public static readonly string AnalyticsCategoryDiscover = "Discover";
@@ -516,7 +530,7 @@ namespace SurgeonApp.Common.Constants
         /// <summary>
         /// A null or empty description drops the Description part. The collection must not be null.
         /// </summary>
-        public static string LabelForCollection(IAnalyticsResource collection, string description)
+        public static string LabelForCollection(IAnalyticsResource collection, string description = null)
         {
             if (!string.IsNullOrEmpty(description))
                 return String.Format(AnalyticsLabelCollectionWithDescription, collection.Id, collection.DisplayTitle, description);
@@ -541,7 +555,7 @@ namespace SurgeonApp.Common.Constants
         /// A null or empty description drops the Description part. For example, (feature 3, null)
         /// gives "Asset_Id:3, Title:...".
         /// </summary>
-        public static string LabelForFeature(IAnalyticsResource feature, string description)
+        public static string LabelForFeature(IAnalyticsResource feature, string description = null)
         {
             if (!string.IsNullOrEmpty(description))
                 return String.Format(AnalyticsLabelFeatureDetailsWithDescription, feature.Id, feature.DisplayTitle, description);
@@ -552,7 +566,7 @@ namespace SurgeonApp.Common.Constants
         /// <summary>
         /// Title comes first and id second. For example, ("Home", "1") gives "Title:Home, Id:1".
         /// </summary>
-        public static string LabelForMenuAction(string title, string id)
+        public static string LabelForMenuAction(string title, string id = null)
         {
             return String.Format(AnalyticsLabelMenu, title, id);
         }
@@ -650,7 +664,7 @@ namespace SurgeonApp.Common.Constants
         /// <summary>
         /// For example, (asset 7, "L2") gives "Id:7, Title:..., List_Id:L2".
         /// </summary>
-        public static string LabelForViewAsset(IAnalyticsResourceAsset asset, string listId)
+        public static string LabelForViewAsset(IAnalyticsResourceAsset asset, string listId = null)
         {
             return String.Format(AnalyticsLabelViewAsset, asset.Id, asset.DisplayTitle, listId);
         }

@@ -202,6 +202,7 @@ namespace SurgeonApp.Common.ViewModels
         {
             All = 0,
             WhatsNew = 1,
+            AssetContentUpdated = 2,
         }
 
         public DiscoverViewModel(IDevice device) : base(device)

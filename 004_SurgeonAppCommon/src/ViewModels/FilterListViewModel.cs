@@ -90,7 +90,7 @@ namespace SurgeonApp.Common.ViewModels
 		}
 
 
-		public FilterListViewModel(IDevice device, FilterType filterType, ViewType viewType, ExpandedMode assetTypeExpanded) : base(device)
+		public FilterListViewModel(IDevice device, FilterType filterType, ViewType viewType, ExpandedMode assetTypeExpanded = ExpandedMode.Default) : base(device)
 		{
 			this.FilterType = filterType;
 			this.ViewType = viewType;

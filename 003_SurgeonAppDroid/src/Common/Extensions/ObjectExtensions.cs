@@ -2,7 +2,7 @@ using System;
 
 using Java.Lang;
 
-namespace SurgeonApp.Droid.Common.Extensions
+namespace SurgeonApp.Droid.Extensions
 {
     /// <summary>
     /// Wraps a .NET object so it can travel through Android APIs that only take Java.Lang.Object.
