@@ -62,6 +62,6 @@ namespace SurgeonApp.Tests
             return dir.FullName;
         }
 
-        static string Configuration() => new DirectoryInfo(AppContext.BaseDirectory).Parent.Parent.Name;
+        static string Configuration() => new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
     }
 }

@@ -150,6 +150,7 @@ namespace Android.App
 
         /// <summary>The options menu, once the device has built it.</summary>
         public IMenu OptionsMenu { get; internal set; }
+        internal string OptionsMenuKey { get; set; }
 
         public void SetContentView(int layoutResID) => SetContentView(LayoutInflater.Inflate(layoutResID, null));
 
@@ -189,21 +190,56 @@ namespace Android.App
 
         public virtual void OnBackPressed() => Finish();
 
+        bool backPressed;
+
+        /// <summary>As on Android, Back is taken on the press and acted on when the key is released.</summary>
         public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e)
         {
             if (keyCode == Keycode.Back)
             {
+                backPressed = true;
+                return true;
+            }
+            return false;
+        }
+
+        public virtual bool OnKeyUp(Keycode keyCode, KeyEvent e)
+        {
+            if (keyCode == Keycode.Back && backPressed)
+            {
+                backPressed = false;
                 OnBackPressed();
                 return true;
             }
             return false;
         }
 
-        public virtual bool OnKeyUp(Keycode keyCode, KeyEvent e) => false;
-
+        /// <summary>The window's views see a key first (an open drawer closes on Back), then the activity.</summary>
         public virtual bool DispatchKeyEvent(KeyEvent e)
         {
+            if (e.KeyCode == Keycode.Back && OpenDrawer(Window.DecorView) is Android.Support.V4.Widget.DrawerLayout drawer)
+            {
+                if (e.Action == KeyEventActions.Up)
+                    drawer.CloseDrawer((int)GravityFlags.Start);
+                return true;
+            }
             return e.Action == KeyEventActions.Down ? OnKeyDown(e.KeyCode, e) : OnKeyUp(e.KeyCode, e);
+        }
+
+        static View OpenDrawer(View view)
+        {
+            if (view is Android.Support.V4.Widget.DrawerLayout drawer && drawer.IsOpen)
+                return drawer;
+            if (view is ViewGroup group)
+            {
+                foreach (var child in group.Children)
+                {
+                    var found = OpenDrawer(child);
+                    if (found != null)
+                        return found;
+                }
+            }
+            return null;
         }
 
         public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
@@ -592,7 +628,10 @@ namespace Android.App
     /// <summary>What the device knows of running processes: here, the app's own.</summary>
     public class ActivityManager : Java.Lang.Object
     {
-        /// <summary>The app's process: in the foreground while one of its activities is resumed.</summary>
+        /// <summary>
+        /// The app's process: in the foreground while one of its activities is on the screen
+        /// (resumed, or on its way in or out of it, as when its result is handed back).
+        /// </summary>
         public IList<RunningAppProcessInfo> RunningAppProcesses
         {
             get
@@ -600,7 +639,7 @@ namespace Android.App
                 var device = Device.Current;
                 bool foreground;
                 lock (device.Activities)
-                    foreground = device.Activities.Exists(a => a.LifecycleState == "resumed");
+                    foreground = device.Activities.Exists(a => a.LifecycleState == "created" || a.LifecycleState == "started" || a.LifecycleState == "resumed" || a.LifecycleState == "paused");
                 return new List<RunningAppProcessInfo>
                 {
                     new RunningAppProcessInfo(device.PackageName, foreground ? Importance.Foreground : Importance.Cached),

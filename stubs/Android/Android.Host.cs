@@ -16,7 +16,7 @@ using Android.Content.Res;
 
 namespace Android.Host
 {
-    public sealed class Device
+    public sealed partial class Device
     {
         static Device current = new Device();
 
@@ -114,7 +114,8 @@ namespace Android.Host
 
         /// <summary>
         /// Starts what an intent names. An intent for another app is kept in ExternalIntents; one for
-        /// the app's own class is kept in ActivityStarts for the host to run.
+        /// the app's own activity is kept in ActivityStarts and launched on the UI thread, as
+        /// Android launches it once the caller's message is done.
         /// </summary>
         public void StartActivity(Context from, Intent intent, int requestCode)
         {
@@ -127,17 +128,19 @@ namespace Android.Host
             }
             lock (ActivityStarts)
                 ActivityStarts.Add(new ActivityStart(from, intent, requestCode));
+            Android.OS.Looper.MainLooper.Post(() => Launch(from as Activity, intent, requestCode));
         }
 
-        /// <summary>An activity called Finish. The running host takes it down and hands its result back here.</summary>
+        /// <summary>An activity called Finish: on the UI thread it is taken down and its result handed back.</summary>
         public void FinishActivity(Activity activity)
         {
+            Android.OS.Looper.MainLooper.Post(() => CompleteFinish(activity));
         }
 
         /// <summary>
         /// A fragment was added to a manager: it is attached and created once, then its view (or,
         /// for a dialog fragment, its dialog) is made and placed in its container, and it is
-        /// started and resumed as far as its activity is. (The running host moves fragments along
+        /// started and resumed as far as its activity is. (Device.Running moves fragments along
         /// when their activity's state changes later.)
         /// </summary>
         public void AttachFragment(Android.Support.V4.App.FragmentManager manager, Android.Support.V4.App.Fragment fragment)
@@ -171,9 +174,7 @@ namespace Android.Host
             else
             {
                 var container = fragment.Id == 0 ? null : (manager.Parent?.View?.FindViewById(fragment.Id) ?? activity.FindViewById(fragment.Id)) as Android.Views.ViewGroup;
-                var view = fragment.PerformCreateView(activity.LayoutInflater, container, null);
-                if (view != null && container != null && view.Parent == null)
-                    container.AddView(view);
+                fragment.PerformCreateView(activity.LayoutInflater, container, null);
             }
             fragment.PerformActivityCreated(null);
             if (state == "started" || state == "resumed" || state == "paused")
@@ -206,16 +207,29 @@ namespace Android.Host
             }
         }
 
-        /// <summary>Runs a scheduled job: creates its service on the app's context and starts it.</summary>
+        /// <summary>
+        /// Runs a scheduled job on the calling thread (the UI thread, as on Android): creates its
+        /// service on the app's context and starts it. Until its service reports it finished, the
+        /// job counts as the app's background work.
+        /// </summary>
         public bool RunJob(Firebase.JobDispatcher.Job job)
         {
             var service = (Firebase.JobDispatcher.JobService)Activator.CreateInstance(job.Service);
             service.PerformAttach(Application);
             service.OnCreate();
             job.Finished = false;
-            var working = service.OnStartJob(job);
-            if (!working)
-                JobFinished(job, false);
+            lock (runningJobs)
+                runningJobs.Add(job);
+            var working = false;
+            try
+            {
+                working = service.OnStartJob(job);
+            }
+            finally
+            {
+                if (!working)
+                    JobFinished(job, false);
+            }
             return working;
         }
 
@@ -230,7 +244,23 @@ namespace Android.Host
                     lock (Jobs)
                         Jobs.Remove(job);
                 }
+                lock (runningJobs)
+                    runningJobs.Remove(job);
             }
+        }
+
+        /// <summary>A job was scheduled: one that may run now is run on the UI thread as soon as it is free.</summary>
+        public void JobScheduled(Firebase.JobDispatcher.Job job)
+        {
+            if (job.Trigger.IsImmediate)
+                Android.OS.Looper.MainLooper.Post(() =>
+                {
+                    bool kept;
+                    lock (Jobs)
+                        kept = Jobs.Contains(job);
+                    if (kept)
+                        RunJob(job);
+                });
         }
 
         public void RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter, bool local)
@@ -257,6 +287,12 @@ namespace Android.Host
             var context = (Context)Application ?? from;
             foreach (var target in targets)
                 Android.OS.Looper.MainLooper.Post(() => target.Receiver.OnReceive(context, intent));
+            // A broadcast for everyone also reaches the receivers the app declares in its manifest.
+            if (!local)
+            {
+                foreach (var type in ManifestReceivers(intent))
+                    Android.OS.Looper.MainLooper.Post(() => ((BroadcastReceiver)Activator.CreateInstance(type)).OnReceive(context, intent));
+            }
         }
 
         sealed class Registration

@@ -540,10 +540,26 @@ namespace Android.Webkit
         public bool JavaScriptEnabled { get; set; }
     }
 
-    /// <summary>A web page view: keeps the url it was told to load and the objects handed to its script.</summary>
+    public interface IValueCallback
+    {
+        void OnReceiveValue(Java.Lang.Object value);
+    }
+
+    /// <summary>
+    /// A web page view: keeps the url it was told to load and the objects handed to its script,
+    /// and tells its client when a page starts and finishes loading. It fetches and renders
+    /// nothing, so what the page's own script does is left to a driver, through EvaluateJavascript:
+    /// a call of an object handed to the page (Name.method('text')), or a navigation
+    /// (location.href = 'url'), which the client may take over. As on Android, an object handed
+    /// over reaches a page only from the next load on.
+    /// </summary>
     public class WebView : ViewGroup
     {
+        static readonly Regex NavigationScript = new Regex(@"^\s*(?:window\.)?location(?:\.href)?\s*=\s*(['""])(?<url>.*)\1\s*;?\s*$");
+        static readonly Regex CallScript = new Regex(@"^\s*(?:window\.)?(?<name>\w+)\.(?<method>\w+)\(\s*(?:(['""])(?<text>(?:\\.|(?!\1).)*)\1)?\s*\)\s*;?\s*$");
+
         readonly Dictionary<string, Java.Lang.Object> javascriptInterfaces = new Dictionary<string, Java.Lang.Object>();
+        Dictionary<string, Java.Lang.Object> pageInterfaces = new Dictionary<string, Java.Lang.Object>();
 
         public WebView(Context context) : base(context)
         {
@@ -567,6 +583,53 @@ namespace Android.Webkit
         {
             Url = url;
             Data = null;
+            pageInterfaces = new Dictionary<string, Java.Lang.Object>(javascriptInterfaces);
+            Android.OS.Looper.MainLooper.Post(() =>
+            {
+                Client?.OnPageStarted(this, url, null);
+                Client?.OnPageFinished(this, url);
+            });
+        }
+
+        /// <summary>
+        /// Runs a script of the page (call on the UI thread): a navigation goes to the client first
+        /// and is loaded unless the client takes it over; a call runs the [JavascriptInterface]
+        /// method of the object the page has under that name, with the text as its argument. A
+        /// name the page lacks does nothing, as a script error would. The callback gets the
+        /// method's result (null for none).
+        /// </summary>
+        public void EvaluateJavascript(string script, IValueCallback resultCallback)
+        {
+            Java.Lang.Object result = null;
+            var navigation = NavigationScript.Match(script);
+            var call = CallScript.Match(script);
+            if (navigation.Success)
+            {
+                var url = navigation.Groups["url"].Value;
+                if (Client == null || !Client.ShouldOverrideUrlLoading(this, url))
+                    LoadUrl(url);
+            }
+            else if (call.Success)
+            {
+                Java.Lang.Object target = null;
+                var method = Settings.JavaScriptEnabled && pageInterfaces.TryGetValue(call.Groups["name"].Value, out target)
+                    ? target.GetType().GetMethods().FirstOrDefault(m => m.Name == call.Groups["method"].Value && m.GetCustomAttributes(typeof(JavascriptInterfaceAttribute), true).Any())
+                    : null;
+                if (method == null)
+                {
+                    resultCallback?.OnReceiveValue(null);
+                    return;
+                }
+                var text = call.Groups["text"].Success ? Regex.Unescape(call.Groups["text"].Value) : null;
+                var arguments = method.GetParameters().Select(p => p.ParameterType == typeof(string) || text == null ? (object)text : new Java.Lang.String(text)).ToArray();
+                var value = method.Invoke(target, arguments);
+                result = value as Java.Lang.Object ?? (value == null ? null : new Java.Lang.String(value.ToString()));
+            }
+            else
+            {
+                throw new NotSupportedException("The stand-in runs only a call (Name.method('text')) or a navigation (location.href = 'url'): " + script);
+            }
+            resultCallback?.OnReceiveValue(result);
         }
 
         public void LoadData(string data, string mimeType, string encoding)

@@ -150,7 +150,8 @@ namespace Android.OS
     /// <summary>
     /// A thread's message queue. The host makes the thread that will act as the UI thread call
     /// PrepareMainLooper, then runs the queue with Loop or RunUntilIdle; Handler, RunOnUiThread
-    /// and awaits that captured the UI context post to it.
+    /// and awaits that captured the UI context post to it. The host reads IsIdle and Executed to
+    /// tell when the app has nothing left to do on it.
     /// </summary>
     public sealed class Looper : Java.Lang.Object
     {
@@ -161,6 +162,8 @@ namespace Android.OS
         readonly List<Entry> queue = new List<Entry>();
         readonly AutoResetEvent posted = new AutoResetEvent(false);
         long sequence;
+        long executed;
+        int running;
         bool quitting;
 
         Looper(Thread thread)
@@ -201,6 +204,24 @@ namespace Android.OS
 
         public bool IsCurrentThread => Thread == Thread.CurrentThread;
 
+        /// <summary>Messages run so far; it changes whenever the queue does work.</summary>
+        public long Executed => Interlocked.Read(ref executed);
+
+        /// <summary>True when no message is running or due.</summary>
+        public bool IsIdle
+        {
+            get
+            {
+                if (Volatile.Read(ref running) != 0)
+                    return false;
+                lock (queue)
+                {
+                    var now = DateTime.UtcNow;
+                    return !queue.Exists(e => e.Due <= now);
+                }
+            }
+        }
+
         internal void Post(Action action, long delayMillis = 0)
         {
             lock (queue)
@@ -216,6 +237,13 @@ namespace Android.OS
                 queue.RemoveAll(e => match(e.Action));
         }
 
+        /// <summary>Drops every message left by an earlier run (a new device starts with an empty queue).</summary>
+        internal void Reset()
+        {
+            lock (queue)
+                queue.Clear();
+        }
+
         Entry TakeDue()
         {
             lock (queue)
@@ -228,28 +256,54 @@ namespace Android.OS
                         next = e;
                 }
                 if (next != null)
+                {
                     queue.Remove(next);
+                    Interlocked.Increment(ref running);
+                }
                 return next;
             }
         }
 
-        /// <summary>Runs every message that is due now, and those they post, then returns.</summary>
+        /// <summary>
+        /// Runs every message that is due now, and those they post, then returns. A message that
+        /// throws is handed to Android.Host.Device (on Android it would end the app) and the queue
+        /// goes on.
+        /// </summary>
         public void RunUntilIdle()
         {
             Entry entry;
             while ((entry = TakeDue()) != null)
-                entry.Action();
+                Run(entry);
         }
 
-        /// <summary>Runs messages as they come until Quit is called.</summary>
+        /// <summary>Runs messages as they come until Quit is called, or another thread has become this looper's thread.</summary>
         public void Loop()
         {
             quitting = false;
-            while (!quitting)
+            while (!quitting && IsCurrentThread)
             {
-                RunUntilIdle();
-                if (!quitting)
+                var entry = TakeDue();
+                if (entry != null)
+                    Run(entry);
+                else
                     posted.WaitOne(20);
+            }
+        }
+
+        void Run(Entry entry)
+        {
+            try
+            {
+                entry.Action();
+            }
+            catch (Exception e)
+            {
+                Android.Host.Device.Current.ReportCrash(e);
+            }
+            finally
+            {
+                Interlocked.Increment(ref executed);
+                Interlocked.Decrement(ref running);
             }
         }
 
@@ -384,6 +438,9 @@ namespace Android.OS
         public AsyncTask<TParams, TProgress, TResult> Execute(params TParams[] @params)
         {
             OnPreExecute();
+            // The device counts the task as the app's background work until its result is posted.
+            var device = Android.Host.Device.Current;
+            device.BackgroundWorkStarted();
             System.Threading.Tasks.Task.Run(() =>
             {
                 TResult result = default(TResult);
@@ -399,12 +456,13 @@ namespace Android.OS
                 PostToUiThread(() =>
                 {
                     if (error != null)
-                        throw error;
+                        System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
                     if (IsCancelled)
                         OnCancelled();
                     else
                         OnPostExecute(result);
                 });
+                device.BackgroundWorkFinished();
             });
             return this;
         }

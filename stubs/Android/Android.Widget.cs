@@ -398,7 +398,10 @@ namespace Android.Widget
         }
     }
 
-    /// <summary>A list of rows from an adapter; one item can be checked in single choice mode.</summary>
+    /// <summary>
+    /// A list of rows from an adapter, every row shown (made again when the adapter's data
+    /// changes); one item can be checked in single choice mode.
+    /// </summary>
     public class ListView : ViewGroup
     {
         IListAdapter adapter;
@@ -417,9 +420,13 @@ namespace Android.Widget
             get => adapter;
             set
             {
+                if (adapter is BaseAdapter old)
+                    old.DataSetChanged -= OnDataSetChanged;
                 adapter = value;
                 checkedItems.Clear();
-                AdapterChanged?.Invoke(this, EventArgs.Empty);
+                if (adapter is BaseAdapter observed)
+                    observed.DataSetChanged += OnDataSetChanged;
+                ShowRows();
             }
         }
 
@@ -428,8 +435,20 @@ namespace Android.Widget
 
         public int CheckedItemPosition => checkedItems.Count == 1 ? checkedItems.First() : -1;
 
-        /// <summary>Raised when a new adapter is set, for whoever shows its rows.</summary>
-        public event EventHandler AdapterChanged;
+        void OnDataSetChanged(object sender, EventArgs e) => ShowRows();
+
+        void ShowRows()
+        {
+            RemoveAllViews();
+            if (adapter == null)
+                return;
+            for (var position = 0; position < adapter.Count; position++)
+            {
+                var row = adapter.GetView(position, null, this);
+                if (row != null && row.Parent == null)
+                    AddView(row);
+            }
+        }
 
         public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
 

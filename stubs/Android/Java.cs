@@ -229,7 +229,13 @@ namespace Java.Util
             this.culture = culture;
         }
 
-        public static Locale Default => new Locale(System.Globalization.CultureInfo.CurrentCulture);
+        /// <summary>
+        /// This machine's language; a machine that has none set (the invariant culture) counts as
+        /// en-US, the language a device starts with.
+        /// </summary>
+        public static Locale Default => new Locale(System.Globalization.CultureInfo.CurrentCulture.Name.Length == 0
+            ? new System.Globalization.CultureInfo("en-US")
+            : System.Globalization.CultureInfo.CurrentCulture);
 
         public string Language => culture.TwoLetterISOLanguageName;
         public string Country => culture.Name.Contains("-") ? culture.Name.Substring(culture.Name.IndexOf('-') + 1) : string.Empty;

@@ -1,7 +1,8 @@
 // A stand-in of the Android host for running the app on a plain .NET machine: the Firebase
 // JobDispatcher (jobs, triggers, constraints and the job service), replacing the
 // Xamarin.Firebase.JobDispatcher binding. Scheduled jobs are kept in Android.Host.Device.Jobs,
-// where the host can run one (Device.RunJob). Only the members the app calls are here.
+// where the host can run one (Device.RunJob); a job triggered now runs at once on the UI thread.
+// Only the members the app calls are here.
 using System;
 using System.Linq;
 using Android.Content;
@@ -167,6 +168,7 @@ namespace Firebase.JobDispatcher
                 else
                     jobs.Add(job);
             }
+            Device.Current.JobScheduled(job);
             return ScheduleResultSuccess;
         }
 

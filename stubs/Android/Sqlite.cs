@@ -26,11 +26,15 @@ namespace Mono.Data.Sqlite
             System.IO.File.WriteAllBytes(databaseFileName, new byte[0]);
         }
 
-        /// <summary>Keeps the keys Microsoft.Data.Sqlite knows (Data Source, ...); Version is Mono's own.</summary>
+        /// <summary>
+        /// Keeps the keys Microsoft.Data.Sqlite knows (Data Source, ...); Version is Mono's own.
+        /// Pooling is off, as Mono's default: a pooled connection would outlive a database file
+        /// that the app deletes and creates again.
+        /// </summary>
         static string Translate(string connectionString)
         {
             var source = new DbConnectionStringBuilder { ConnectionString = connectionString ?? string.Empty };
-            var target = new Microsoft.Data.Sqlite.SqliteConnectionStringBuilder();
+            var target = new Microsoft.Data.Sqlite.SqliteConnectionStringBuilder { Pooling = false };
             foreach (string key in source.Keys)
             {
                 if (string.Equals(key, "version", System.StringComparison.OrdinalIgnoreCase))

@@ -36,6 +36,7 @@ namespace Android.Support.V4.App
         public Bundle Arguments { get; set; }
         public FragmentManager FragmentManager { get; internal set; }
         public FragmentManager ChildFragmentManager => childFragmentManager ?? (childFragmentManager = new FragmentManager(Activity, this));
+        internal FragmentManager ChildFragmentManagerIfMade => childFragmentManager;
         public Fragment ParentFragment => FragmentManager?.Parent;
         public Resources Resources => (Activity ?? (Context)Device.Current.Application)?.Resources ?? Device.Current.Resources;
         public string Tag { get; internal set; }
@@ -136,12 +137,17 @@ namespace Android.Support.V4.App
         }
 
         internal void PerformCreate(Bundle savedInstanceState) => Enter("created", () => OnCreate(savedInstanceState));
+        /// <summary>Makes the view and, as the support library does, places it in its container before OnViewCreated.</summary>
         internal View PerformCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             View = OnCreateView(inflater, container, savedInstanceState);
             LifecycleState = "view-created";
             if (View != null)
+            {
+                if (container != null && View.Parent == null)
+                    container.AddView(View);
                 OnViewCreated(View, savedInstanceState);
+            }
             return View;
         }
 
@@ -213,11 +219,18 @@ namespace Android.Support.V4.App
 
         public ListView ListView => View?.FindViewById<ListView>(Android.Resource.Id.List);
 
+        /// <summary>As Android's does, hands a tap on a row of its list to OnListItemClick.</summary>
+        public override void OnViewCreated(View view, Bundle savedInstanceState)
+        {
+            base.OnViewCreated(view, savedInstanceState);
+            var list = ListView;
+            if (list != null)
+                list.ItemClick += (sender, e) => OnListItemClick(list, e.View, e.Position, e.Id);
+        }
+
         public virtual void OnListItemClick(ListView l, View v, int position, long id)
         {
         }
-
-        internal void PerformListItemClick(ListView l, View v, int position, long id) => OnListItemClick(l, v, position, id);
     }
 
     public class FragmentActivity : Android.App.Activity
@@ -730,7 +743,13 @@ namespace Android.Support.V7.App
     {
         public ActionBar SupportActionBar { get; private set; }
 
-        public void SetSupportActionBar(Android.Support.V7.Widget.Toolbar toolbar) => SupportActionBar = toolbar == null ? null : new ActionBar(toolbar);
+        /// <summary>The toolbar becomes the action bar, showing the activity's title unless it has its own.</summary>
+        public void SetSupportActionBar(Android.Support.V7.Widget.Toolbar toolbar)
+        {
+            if (toolbar != null && toolbar.Title == null)
+                toolbar.Title = Title;
+            SupportActionBar = toolbar == null ? null : new ActionBar(toolbar);
+        }
 
         /// <summary>Up goes to the declared parent activity; false when there is none.</summary>
         public virtual bool OnSupportNavigateUp()

@@ -59,7 +59,7 @@ app.MapGet("/api/auth/token/oauth2", (HttpRequest r) =>
     if ((int?)user["active"] == 0)
         return Reply.Error(400, "invalid_user_state", "This account is not active.");
     var token = store.IssueToken((string)user["id"]);
-    var body = store.UserJson(user);
+    var body = store.UserJson(user, r);
     body["clientuser"] = new JsonObject { ["clientid"] = client, ["oauth2token"] = token, ["userid"] = (string)user["id"], ["creationdate"] = Reply.Date(DateTime.UtcNow) };
     return Reply.Json(new JsonObject { ["clientid"] = client, ["oauth2token"] = token, ["user"] = body });
 });
@@ -71,7 +71,7 @@ app.MapGet("/api/users/{id}", (HttpRequest r, string id) =>
     if (me == null) return Reply.TokenError();
     if ((string)me["id"] != id || (bool?)me["refused"] == true)
         return Reply.Error(403, "access_denied", "Access to this account is refused.");
-    return Reply.Json(store.UserJson(me));
+    return Reply.Json(store.UserJson(me, r));
 });
 
 // Forgot password (at the host root): Basic client credentials; the reset mail is only logged.
@@ -197,11 +197,12 @@ class Store
     public JsonObject FindUser(string name) => Users.Select(u => u.AsObject()).FirstOrDefault(u =>
         string.Equals((string)u["username"], name, StringComparison.OrdinalIgnoreCase) || string.Equals((string)u["email"], name, StringComparison.OrdinalIgnoreCase));
 
-    /// <summary>The user as the app reads it: every field but the password and the refused mark.</summary>
-    public JsonObject UserJson(JsonObject u)
+    /// <summary>The user as the app reads it: every field but the password and the refused mark; a login gate (the consent page) as a full URL.</summary>
+    public JsonObject UserJson(JsonObject u, HttpRequest r)
     {
         var o = new JsonObject();
         foreach (var p in u.Where(p => p.Key != "password" && p.Key != "refused")) o[p.Key] = p.Value?.DeepClone();
+        if (!string.IsNullOrEmpty((string)o["logingate"])) o["logingate"] = Base(r) + (string)o["logingate"];
         return o;
     }
 
@@ -360,8 +361,8 @@ class Store
             ["revisiondate"] = a["revisiondate"]?.DeepClone(),
             ["url"] = $"{Base(r)}web/assets/{id}",
             ["weight"] = a["weight"]?.DeepClone(),
-            // A decimal with one decimal place is written as "1458.0": the app reads filesize only from a float token.
-            ["filesize"] = bytes == null ? null : JsonValue.Create(decimal.Round(bytes.Length, 1) + 0.0m),
+            // In megabytes (Converter.ToReadableFileSize), always with a decimal point: the app reads filesize only from a float token.
+            ["filesize"] = bytes == null ? null : JsonValue.Create(decimal.Round(bytes.Length / 1048576m, 6) + 0.0m),
             ["hash"] = bytes == null ? null : Convert.ToHexStringLower(MD5.HashData(bytes)),
         };
         if (a["image"] != null)

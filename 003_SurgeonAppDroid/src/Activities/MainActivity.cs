@@ -54,6 +54,7 @@ namespace SurgeonApp.Droid.Activities
         NavigationView navigationView;
         CustomActionBarDrawerToggle toggle;
         ConnectivityChangeReceiver connectivityChangeReceiver;
+        LogOutReceiver logOutReceiver;
         AppBarLayout appBarLayout;
         public AppBarLayout AppBarLayout => appBarLayout;
 
@@ -165,6 +166,12 @@ namespace SurgeonApp.Droid.Activities
                 JobServiceManager.RunJobService<UpdateCurrentFeatureJobService>(this, UpdateCurrentFeatureJobService.TAG, JobParameter.Default());
             }
 
+            // A sign-out that a background job forces (the user check) reaches this screen as a
+            // local broadcast.
+            logOutReceiver = new LogOutReceiver();
+            logOutReceiver.UserLoggedOut += LogOutReceiver_UserLoggedOut;
+            Android.Support.V4.Content.LocalBroadcastManager.GetInstance(this).RegisterReceiver(logOutReceiver, new IntentFilter("com.Lorlatro.SurgeonApp.BROADCAST_LOG_OUT"));
+
             // The consent check runs on every create, including restored ones, so a user who has
             // not consented cannot skip the form.
             if (ViewModel.UserNeedsToGiveConsent())
@@ -262,6 +269,7 @@ namespace SurgeonApp.Droid.Activities
             // This assumes OnResume registered the receiver. Destroying the activity before any
             // resume would pass null here.
             UnregisterReceiver(connectivityChangeReceiver);
+            Android.Support.V4.Content.LocalBroadcastManager.GetInstance(this).UnregisterReceiver(logOutReceiver);
 
             base.OnDestroy();
         }

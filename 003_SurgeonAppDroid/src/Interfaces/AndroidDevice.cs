@@ -40,11 +40,11 @@ namespace SurgeonApp.Droid.Interfaces
 
         /// <summary>
         /// Only "cache" (in any case) picks the cache folder; every other type, including unknown
-        /// ones, goes to documents.
+        /// ones and none (a feature of a collection has no file type), goes to documents.
         /// </summary>
         public string LocationForType(string type)
         {
-            switch (type.ToLower())
+            switch (type?.ToLower())
             {
                 case "cache":
                     return CachePath;

@@ -11,7 +11,7 @@ namespace SurgeonApp.Droid.Receivers
     {
         public static string TAG = typeof(LogOutReceiver).Name;
 
-        public event EventHandler UserLoggedOut;
+        public event EventHandler<LogOutReceiverEventArgs> UserLoggedOut;
 
         public override void OnReceive(Context context, Intent intent)
         {

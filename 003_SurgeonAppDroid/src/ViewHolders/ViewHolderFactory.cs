@@ -16,12 +16,15 @@ namespace SurgeonApp.Droid.ViewHolders
         {
             switch (layout)
             {
-                // Both research layouts share one holder type.
+                // The research layouts and the Discover feature rows share one holder type.
                 case Resource.Layout.featurelist_research:
                 case Resource.Layout.featurelist_research_tall:
+                case Resource.Layout.list_item_feature_view:
+                case Resource.Layout.list_item_wpsata_feature_view:
                     return new FeatureViewHolder(view, clickListener);
 
                 case Resource.Layout.featurelist_newsitem:
+                case Resource.Layout.list_item_sos_feature_view:
                     return new SosResearchViewHolder(view, clickListener);
 
                 default:

@@ -35,6 +35,8 @@ namespace SurgeonApp.Droid.ViewModels
             SimpleIoc.Default.Register<ILog>(() => LogManager.Shared);
             SimpleIoc.Default.Register<ILocalFileSystem, LocalFileSystem>();
             SimpleIoc.Default.Register<ISQLite, SQLiteClient>();
+            // The app-update receiver runs its update script through this when offline.
+            SimpleIoc.Default.Register<IAssetRepository>(() => new Lorlatro.Common.Databases.SurgeonApp.SyncRepository(new System.Threading.CancellationTokenSource()));
         }
 
         public MainViewModel Main => ServiceLocator.Current.GetInstance<MainViewModel>();

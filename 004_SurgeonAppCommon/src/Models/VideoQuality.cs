@@ -9,5 +9,8 @@ namespace SurgeonApp.Common.Models
         public string Id { get; set; }
 
         public string Name { get; set; }
+
+        /// <summary>Lists show a quality by its name.</summary>
+        public override string ToString() => Name;
     }
 }
