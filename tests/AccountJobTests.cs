@@ -31,7 +31,6 @@ namespace SurgeonApp.Tests
         public AccountJobTests(SignedInDevice signedIn)
         {
             this.signedIn = signedIn;
-            ContentServerFixture.EnsureStarted();
         }
 
         [Fact]
@@ -225,6 +224,11 @@ namespace SurgeonApp.Tests
                 app.Driver.Type("forgot_password_input_field", "jane.miller@example.com");
                 app.Driver.Tap("forgot_password_reset_button");
                 Assert.Equal(Text(app, "FORGOT_PASSWORD_SUCCESS"), LastToast(app));
+
+                // Opened again, the screen starts empty.
+                app.Driver.Back();
+                app.Driver.Tap("forgotPassword");
+                Assert.Equal(string.Empty, app.Driver.Find<Android.Widget.EditText>("forgot_password_input_field").Text);
             }
         }
 

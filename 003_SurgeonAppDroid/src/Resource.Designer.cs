@@ -1238,13 +1238,13 @@ namespace SurgeonApp.Droid {
 			
 			public const int madePossibleByTextView = 2131493477;
 			
-			public const int menu_action_delete = 2131493478;
+			public const int menu_action_delete = 2131493393;
 			
-			public const int menu_action_download = 2131493479;
+			public const int menu_action_download = 2131493402;
 			
 			public const int menu_action_retry = 2131493480;
 			
-			public const int menu_action_share = 2131493481;
+			public const int menu_action_share = 2131493538;
 			
 			public const int menu_close = 2131493482;
 			
@@ -1310,11 +1310,11 @@ namespace SurgeonApp.Droid {
 			
 			public const int resource_list_item_menu_cancel = 2131493513;
 			
-			public const int resource_list_item_menu_download = 2131493514;
+			public const int resource_list_item_menu_download = 2131493402;
 			
-			public const int resource_list_item_menu_remove = 2131493515;
+			public const int resource_list_item_menu_remove = 2131493393;
 			
-			public const int resource_list_item_menu_share = 2131493516;
+			public const int resource_list_item_menu_share = 2131493538;
 			
 			public const int revisionDateLayout = 2131493517;
 			
@@ -1324,11 +1324,11 @@ namespace SurgeonApp.Droid {
 			
 			public const int searchView_general = 2131493520;
 			
-			public const int share_book_menu_share = 2131493521;
+			public const int share_book_menu_share = 2131493538;
 			
-			public const int share_download_book_menu_download = 2131493522;
+			public const int share_download_book_menu_download = 2131493402;
 			
-			public const int share_download_book_menu_remove = 2131493523;
+			public const int share_download_book_menu_remove = 2131493393;
 			
 			public const int share_download_book_menu_retry = 2131493524;
 			

@@ -131,6 +131,30 @@ namespace Android.Host
             Android.OS.Looper.MainLooper.Post(() => Launch(from as Activity, intent, requestCode));
         }
 
+        /// <summary>
+        /// A link the user taps outside the app (call on the UI thread): as Android resolves it, the
+        /// app's activity whose intent filter takes a VIEW of the link's scheme, host and path gets
+        /// it, in a new task; any other link is for another app (a browser).
+        /// </summary>
+        public void OpenLink(string url)
+        {
+            var uri = Android.Net.Uri.Parse(url);
+            var intent = new Intent(Intent.ActionView, uri);
+            intent.AddCategory(Intent.CategoryBrowsable);
+            intent.AddFlags(ActivityFlags.NewTask);
+            var path = uri.Path ?? string.Empty;
+            var target = AppTypes().FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttributes<IntentFilterAttribute>(false).Any(f =>
+                f.Actions.Contains(Intent.ActionView)
+                && f.DataSchemes != null && f.DataSchemes.Contains(uri.Scheme)
+                && (f.DataHosts == null || f.DataHosts.Contains(uri.Host))
+                && ((f.DataPathPrefixes == null && f.DataPathPatterns == null)
+                    || (f.DataPathPrefixes ?? new string[0]).Any(p => path.StartsWith(p, StringComparison.Ordinal))
+                    || (f.DataPathPatterns ?? new string[0]).Contains(path))));
+            if (target != null)
+                intent.Component = new ComponentName(Application, target);
+            StartActivity(Application, intent, -1);
+        }
+
         /// <summary>An activity called Finish: on the UI thread it is taken down and its result handed back.</summary>
         public void FinishActivity(Activity activity)
         {
@@ -168,6 +192,10 @@ namespace Android.Host
                         if (dialogFragment.IsAdded)
                             dialogFragment.Dismiss();
                     };
+                    // The fragment's own view, if it makes one, is the dialog's content.
+                    var content = fragment.PerformCreateView(activity.LayoutInflater, null, null);
+                    if (content != null)
+                        dialog.SetContentView(content);
                     dialog.Show();
                 }
             }

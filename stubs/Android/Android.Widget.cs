@@ -217,15 +217,37 @@ namespace Android.Widget
         }
     }
 
+    /// <summary>A button that stays on or off and shows TextOn or TextOff for its state.</summary>
     public class ToggleButton : CompoundButton
     {
+        string textOn = "ON";
+        string textOff = "OFF";
+
         public ToggleButton(Context context) : base(context)
         {
+            CheckedChange += (sender, e) => ShowState();
+            ShowState();
         }
 
         public ToggleButton(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs)
         {
+            CheckedChange += (sender, e) => ShowState();
+            ShowState();
         }
+
+        public string TextOn
+        {
+            get => textOn;
+            set { textOn = value; ShowState(); }
+        }
+
+        public string TextOff
+        {
+            get => textOff;
+            set { textOff = value; ShowState(); }
+        }
+
+        void ShowState() => Text = Checked ? textOn : textOff;
     }
 
     public class ImageView : View
@@ -535,10 +557,46 @@ namespace Android.Widget
         public event EventHandler Prepared;
         public event EventHandler Completion;
 
+        /// <summary>
+        /// Opens the video as a device's player does, in the background: a stream over HTTP is
+        /// asked for its first byte; the player then reports on the UI thread that the video is
+        /// prepared, or the error when the server refuses it or cannot be reached.
+        /// </summary>
         public void SetVideoURI(Android.Net.Uri uri)
         {
             VideoUri = uri;
             CurrentPosition = 0;
+            if (uri?.Scheme != "http" && uri?.Scheme != "https")
+            {
+                Android.OS.Looper.MainLooper.Post(() => { if (Equals(VideoUri, uri)) OnPrepared(); });
+                return;
+            }
+            System.Threading.Tasks.Task.Run(async () =>
+            {
+                var status = 0;
+                try
+                {
+                    using (var client = new System.Net.Http.HttpClient())
+                    using (var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, uri.ToString()))
+                    {
+                        request.Headers.Range = new System.Net.Http.Headers.RangeHeaderValue(0, 0);
+                        using (var response = await client.SendAsync(request, System.Net.Http.HttpCompletionOption.ResponseHeadersRead))
+                            status = (int)response.StatusCode;
+                    }
+                }
+                catch (System.Net.Http.HttpRequestException)
+                {
+                }
+                Android.OS.Looper.MainLooper.Post(() =>
+                {
+                    if (!Equals(VideoUri, uri))
+                        return;
+                    if (status >= 200 && status < 300)
+                        OnPrepared();
+                    else
+                        OnError(Android.Media.MediaError.Unknown, status);
+                });
+            });
         }
 
         public void SetMediaController(MediaController controller) => MediaController = controller;
@@ -553,7 +611,7 @@ namespace Android.Widget
 
         public void SeekTo(int msec) => CurrentPosition = msec;
 
-        /// <summary>The player has the video ready (raised by the host).</summary>
+        /// <summary>The player has the video ready (raised when the video opened, or by the host).</summary>
         public void OnPrepared() => Prepared?.Invoke(this, EventArgs.Empty);
 
         /// <summary>The video played to its end (raised by the host).</summary>
@@ -563,7 +621,7 @@ namespace Android.Widget
             Completion?.Invoke(this, EventArgs.Empty);
         }
 
-        /// <summary>The video could not be played (raised by the host).</summary>
+        /// <summary>The video could not be played (raised when the video did not open, or by the host).</summary>
         public bool OnError(Android.Media.MediaError what, int extra) => errorListener?.OnError(new Android.Media.MediaPlayer(), what, extra) ?? false;
     }
 }

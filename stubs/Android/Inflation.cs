@@ -151,6 +151,11 @@ namespace Android.Host
                 if (hint != null)
                     text.Hint = table.ResolveText(hint);
             }
+            if (view is ToggleButton toggle)
+            {
+                toggle.TextOn = table.ResolveText((string)element.Attribute(android + "textOn") ?? toggle.TextOn);
+                toggle.TextOff = table.ResolveText((string)element.Attribute(android + "textOff") ?? toggle.TextOff);
+            }
             if (view is CompoundButton button && (string)element.Attribute(android + "checked") == "true")
                 button.Checked = true;
             if (view is ImageView image)

@@ -507,6 +507,12 @@ namespace Android.Support.V4.App
         public FragmentManager FragmentManager { get; }
 
         public abstract Fragment GetItem(int position);
+
+        /// <summary>The page shown goes into the pager, in place of the one before, as a fragment of this manager.</summary>
+        internal override void ShowPage(Android.Support.V4.View.ViewPager pager, int position)
+        {
+            FragmentManager.BeginTransaction().Replace(pager.Id, GetItem(position)).CommitAllowingStateLoss();
+        }
     }
 
     public static class NavUtils
@@ -626,6 +632,11 @@ namespace Android.Support.V4.View
         public virtual Java.Lang.ICharSequence GetPageTitleFormatted(int position) => null;
 
         public void NotifyDataSetChanged() => DataSetChanged?.Invoke(this, EventArgs.Empty);
+
+        /// <summary>Puts the page at this position in the pager (the one page the stand-in shows).</summary>
+        internal virtual void ShowPage(ViewPager pager, int position)
+        {
+        }
     }
 
     public class ViewPager : ViewGroup
@@ -649,6 +660,8 @@ namespace Android.Support.V4.View
             {
                 adapter = value;
                 currentItem = 0;
+                if (adapter != null && adapter.Count > 0)
+                    adapter.ShowPage(this, 0);
                 AdapterChanged?.Invoke(this, EventArgs.Empty);
             }
         }
@@ -664,6 +677,7 @@ namespace Android.Support.V4.View
                 if (currentItem == value)
                     return;
                 currentItem = value;
+                adapter?.ShowPage(this, value);
                 foreach (var l in listeners.ToList())
                     l.OnPageSelected(value);
             }
@@ -911,14 +925,23 @@ namespace Android.Support.V7.Widget
 
         public void AddItemDecoration(ItemDecoration decor) => decorations.Add(decor);
 
-        /// <summary>Creates and binds a holder for every item of the adapter, on the UI thread.</summary>
+        /// <summary>
+        /// Asks for a layout pass, which creates and binds a holder for every item of the adapter
+        /// on the UI thread after the message that asked, as a device lays out after it.
+        /// </summary>
         public void Rebind()
         {
-            if (!Looper.MainLooper.IsCurrentThread)
-            {
-                Looper.MainLooper.Post(Rebind);
+            if (layoutRequested)
                 return;
-            }
+            layoutRequested = true;
+            Looper.MainLooper.Post(Layout);
+        }
+
+        bool layoutRequested;
+
+        void Layout()
+        {
+            layoutRequested = false;
             RemoveAllViews();
             holders.Clear();
             if (adapter == null)
@@ -1084,18 +1107,31 @@ namespace Android.Support.V7.Widget
         }
     }
 
-    /// <summary>A search field; typing and submitting reach its query text listener.</summary>
+    /// <summary>
+    /// A search field; typing and submitting reach its query text listener. Its go button
+    /// (search_go_btn, shown while there is text) submits, as the keyboard's search key does.
+    /// </summary>
     public class SearchView : LinearLayout
     {
         IOnQueryTextListener listener;
         string query = string.Empty;
+        ImageView goButton;
 
         public SearchView(Context context) : base(context)
         {
+            AddGoButton(context);
         }
 
         public SearchView(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs)
         {
+            AddGoButton(context);
+        }
+
+        void AddGoButton(Context context)
+        {
+            goButton = new ImageView(context) { Id = Device.Current.ResourceTable.GetId("id", "search_go_btn"), Visibility = ViewStates.Gone };
+            goButton.Click += (sender, e) => listener?.OnQueryTextSubmit(query);
+            AddView(goButton);
         }
 
         public string Query => query;
@@ -1107,6 +1143,7 @@ namespace Android.Support.V7.Widget
         {
             var changed = this.query != (query ?? string.Empty);
             this.query = query ?? string.Empty;
+            goButton.Visibility = this.query.Length > 0 ? ViewStates.Visible : ViewStates.Gone;
             if (changed)
                 listener?.OnQueryTextChange(this.query);
             if (submit)

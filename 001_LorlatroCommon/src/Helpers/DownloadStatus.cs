@@ -26,7 +26,8 @@ namespace Lorlatro.Common.Helpers
 
         Downloadable = 9,
 
-        Extracting = 10,
+        // The detail screen's names for a temporary copy: being fetched, and ready on the device.
+        Extracting = Caching,
 
         FileNotFound = 11,
 
@@ -38,7 +39,7 @@ namespace Lorlatro.Common.Helpers
 
         Queued = 15,
 
-        ServerReady = 16,
+        ServerReady = Cached,
 
         Undefined = 17,
 

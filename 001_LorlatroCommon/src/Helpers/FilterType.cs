@@ -19,20 +19,23 @@ namespace Lorlatro.Common.Helpers
 
 		Taxa = 6,
 
-		Collection = 7,
+		// The names the lists pass stand for the filter sets above that the repository loads:
+		// collections filter by taxon, the What's New list by every kind, asset lists by asset
+		// type and locale.
+		Collection = Taxa,
 
-		WhatsNewPopularAssetType = 8,
+		WhatsNewPopularAssetType = Complete,
 
-		Alphabetical = 9,
+		Alphabetical = AssetTypeAndLocales,
 
-		DateFilter = 10,
+		DateFilter = AssetTypeAndLocales,
 
-		DateRangeFilter = 11,
+		DateRangeFilter = AssetTypeAndLocales,
 
 		Downloads = 12,
 
 		ML = 13,
 
-		MultiSelect = 14
+		MultiSelect = AssetTypeAndLocales
 	}
 }

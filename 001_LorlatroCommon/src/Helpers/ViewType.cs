@@ -72,7 +72,7 @@ namespace Lorlatro.Common.Helpers
 
         ResourceDetail = 42,
 
-        SearchResults = 43,
+        SearchResults = Search,
 
         SurgeonApp = 44,
 

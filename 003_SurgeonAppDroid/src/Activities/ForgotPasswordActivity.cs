@@ -52,7 +52,7 @@ namespace SurgeonApp.Droid.Activities
 		protected override void OnCreate(Bundle savedInstanceState)
 		{
 			base.OnCreate(savedInstanceState);
-			if (ViewModel == null) { ViewModel.Init(); }
+			if (ViewModel != null) { ViewModel.Init(); }
 
 			Messenger.Default.Register<NotificationMessageAction<string>>(
 				this,

@@ -692,6 +692,8 @@ namespace SurgeonApp.Droid.Fragments
 						break;
 
 
+					// A procedure section lists its asset types as any other section does.
+					case ViewModelType.ProcedureViewAllAssetsByAssetTypesViewModel:
 					case ViewModelType.ViewAllAssetsByAssetTypesViewModel:
                         ViewModel = ViewModelLocator.Shared.ViewAllAssetsByAssetTypesViewModel();
                         var title = Arguments.GetString("title", "");

@@ -9,13 +9,13 @@ namespace SurgeonApp.Droid.ViewHolders
     public abstract partial class BaseResourceListItemViewHolder<T>
     {
         /// <summary>
-        /// Clears what the last item left, then shows this item, its menu button and its download
-        /// state.
+        /// Clears what the last item left (the placeholder image is this item's file type's), then
+        /// shows this item, its menu button and its download state.
         /// </summary>
         public virtual void Bind(T item, int position)
         {
-            PrepareForReuse();
             Item = item;
+            PrepareForReuse();
             LoadMetaData();
             DisplayMenuButton();
             UpdateUIDownloadStatus();

@@ -139,7 +139,8 @@ namespace SurgeonApp.Common.ViewModels
 				return;
 			}
 
-			RefreshData();
+			// New keywords start their own fetch, even while one runs; that one is cancelled.
+			refreshTask = refreshData();
 		}
 
 		void clearData()
