@@ -302,9 +302,22 @@ namespace Android.App
         internal void PerformCreate(Bundle savedInstanceState) => Enter("created", () => OnCreate(savedInstanceState));
         internal void PerformStart() => Enter("started", OnStart);
         internal void PerformRestart() => OnRestart();
-        internal void PerformResume() => Enter("resumed", OnResume);
         internal void PerformPause() => Enter("paused", OnPause);
         internal void PerformStop() => Enter("stopped", OnStop);
+
+        /// <summary>
+        /// Resumed, the activity's window shows, and with it, as on Android, its options menu is
+        /// built once (after the messages already queued, such as its fragments' transactions).
+        /// </summary>
+        internal void PerformResume()
+        {
+            Enter("resumed", OnResume);
+            Android.OS.Looper.MainLooper.Post(() =>
+            {
+                if (OptionsMenu == null && LifecycleState == "resumed")
+                    Android.Host.Device.Current.OptionsMenu(this);
+            });
+        }
 
         internal void PerformDestroy()
         {

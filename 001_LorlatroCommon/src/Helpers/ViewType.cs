@@ -82,7 +82,8 @@ namespace Lorlatro.Common.Helpers
 
         ViewAllLatest = 47,
 
-        ViewAllWhatsNew = 48,
+        // The What's New list that Discover's "view all" opens as Feature.
+        ViewAllWhatsNew = Feature,
 
         WhatsNewList = 49,
 
