@@ -24,7 +24,7 @@ namespace SurgeonApp.Tests
     /// welcome, sign in, terms, content update, consent, forgot password, logout, and the
     /// background jobs and receivers that schedule, check the user and sign out.
     /// </summary>
-    public class AccountJobTests : TestHome, IClassFixture<AccountJobTests.SignedInDevice>
+    public class AccountJobTests : TestHome, IClassFixture<SignedInDevice>
     {
         readonly SignedInDevice signedIn;
 
@@ -408,59 +408,5 @@ namespace SurgeonApp.Tests
         }
 
         static string ContentDatabasePath() => ServiceLocator.Current.GetInstance<ISQLite>().GetPath() + DatabaseNames.DATABASE_NAME;
-
-        /// <summary>
-        /// jmiller signed in through the screens, the terms accepted and the content built, once
-        /// for the class: the device's files and the settings file are kept, and a test that
-        /// starts signed in gets a copy of them on its fresh device and HOME.
-        /// </summary>
-        public sealed class SignedInDevice : IDisposable
-        {
-            readonly string kept = Path.Combine(Path.GetTempPath(), "surgeonapp-tests", "signed-in-" + Guid.NewGuid().ToString("N"));
-
-            public SignedInDevice()
-            {
-                ContentServerFixture.EnsureStarted();
-                var home = Environment.GetEnvironmentVariable("HOME");
-                Environment.SetEnvironmentVariable("HOME", Directory.CreateDirectory(Path.Combine(kept, "home")).FullName);
-                try
-                {
-                    using (var app = AppHost.Start())
-                    {
-                        SignIn(app, "jmiller", "scalpel-2024");
-                        app.Driver.Dialog("ok");
-                        if (app.Driver.ActivityName != "MainActivity")
-                            throw new InvalidOperationException("Signing in did not reach the main screen:\n" + app.Driver.Screen());
-                    }
-                    Copy(AppHost.DataFolder, Path.Combine(kept, "device"));
-                }
-                finally
-                {
-                    Environment.SetEnvironmentVariable("HOME", home);
-                }
-            }
-
-            /// <summary>Puts the kept files in place, on a device that is booted and not launched yet.</summary>
-            public void CopyTo(string home)
-            {
-                Copy(Path.Combine(kept, "device"), AppHost.DataFolder);
-                Copy(Path.Combine(kept, "home"), home);
-            }
-
-            public void Dispose()
-            {
-                try { Directory.Delete(kept, true); } catch (IOException) { }
-            }
-
-            static void Copy(string from, string to)
-            {
-                foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-                {
-                    var target = Path.Combine(to, Path.GetRelativePath(from, file));
-                    Directory.CreateDirectory(Path.GetDirectoryName(target));
-                    File.Copy(file, target, true);
-                }
-            }
-        }
     }
 }

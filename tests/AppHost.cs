@@ -90,6 +90,8 @@ namespace SurgeonApp.Tests
             Device.WaitUntilIdle(TimeSpan.FromSeconds(30));
             Device.Shutdown();
             SQLite.SQLiteAsyncConnection.ResetPool();
+            // The content database connection (with the downloads database attached) is opened anew.
+            typeof(Repository).GetField("__ASYNC_CONNECTION", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Akavache.BlobCache.LocalMachine = new Akavache.InMemoryBlobCache();
             foreach (var settingsEvent in typeof(Settings).GetEvents())
                 typeof(Settings).GetField(settingsEvent.Name, BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, null);

@@ -460,14 +460,10 @@ namespace SurgeonApp.Tests
             Assert.Equal(1, await new Repository().GetFeatureCountForIdAsync(1));
         }
 
-        /// <summary>
-        /// A new process of the app on the same data, launched. Its content database connection
-        /// (with the downloads database attached) is opened anew, as a new process opens it.
-        /// </summary>
+        /// <summary>A new process of the app on the same data, launched.</summary>
         void Restart()
         {
             app.Restart();
-            typeof(Repository).GetField("__ASYNC_CONNECTION", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             app.Launch();
         }
 

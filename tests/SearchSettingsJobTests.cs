@@ -19,7 +19,7 @@ namespace SurgeonApp.Tests
     /// The search, settings, privacy and video quality jobs, driven on the stand-in host against
     /// the content server replacement, signed in with the content built.
     /// </summary>
-    public class SearchSettingsJobTests : TestHome, IClassFixture<SearchSettingsJobTests.SignedInDevice>
+    public class SearchSettingsJobTests : TestHome, IClassFixture<SignedInDevice>
     {
         readonly SignedInDevice signedIn;
 
@@ -281,62 +281,6 @@ namespace SurgeonApp.Tests
         {
             lock (app.Device.ExternalIntents)
                 return app.Device.ExternalIntents.Last();
-        }
-
-        /// <summary>
-        /// jmiller signed in through the screens, the terms accepted and the content built, once
-        /// for the class; each test starts on a copy of the device's files and the settings file.
-        /// </summary>
-        public sealed class SignedInDevice : IDisposable
-        {
-            readonly string kept = Path.Combine(Path.GetTempPath(), "surgeonapp-tests", "search-" + Guid.NewGuid().ToString("N"));
-
-            public SignedInDevice()
-            {
-                ContentServerFixture.EnsureStarted();
-                var home = Environment.GetEnvironmentVariable("HOME");
-                Environment.SetEnvironmentVariable("HOME", Directory.CreateDirectory(Path.Combine(kept, "home")).FullName);
-                try
-                {
-                    using (var app = AppHost.Start())
-                    {
-                        app.Launch();
-                        app.Driver.Tap("signIn");
-                        app.Driver.Type("txtEmail", "jmiller");
-                        app.Driver.Type("txtPassword", "scalpel-2024");
-                        app.Driver.Tap("signIn");
-                        app.Driver.Dialog("ok");
-                        if (app.Driver.ActivityName != "MainActivity")
-                            throw new InvalidOperationException("Signing in did not reach the main screen:\n" + app.Driver.Screen());
-                    }
-                    Copy(AppHost.DataFolder, Path.Combine(kept, "device"));
-                }
-                finally
-                {
-                    Environment.SetEnvironmentVariable("HOME", home);
-                }
-            }
-
-            public void CopyTo(string home)
-            {
-                Copy(Path.Combine(kept, "device"), AppHost.DataFolder);
-                Copy(Path.Combine(kept, "home"), home);
-            }
-
-            public void Dispose()
-            {
-                try { Directory.Delete(kept, true); } catch (IOException) { }
-            }
-
-            static void Copy(string from, string to)
-            {
-                foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-                {
-                    var target = Path.Combine(to, Path.GetRelativePath(from, file));
-                    Directory.CreateDirectory(Path.GetDirectoryName(target));
-                    File.Copy(file, target, true);
-                }
-            }
         }
     }
 }
