@@ -8,8 +8,9 @@ namespace Start
     /// <summary>
     /// Does the host's part: starts the Android host stand-in with the app installed, launches the
     /// launcher activity and prints the screen; then reads typed actions from standard input, one
-    /// a line (tap ID, type ID TEXT, dialog BUTTON, menu ID, back), printing the screen after each,
-    /// until the input ends. The app's data goes under ~/.surgeonapp-device, or --data FOLDER.
+    /// a line (tap ID, type ID TEXT, dialog BUTTON, menu ID, back; and what the host delivers: link
+    /// URL, job TAG, broadcast ACTION, page SCRIPT), printing the screen after each, until the
+    /// input ends. The app's data goes under ~/.surgeonapp-device, or --data FOLDER.
     /// </summary>
     static class Program
     {

@@ -160,6 +160,17 @@ namespace SurgeonApp.Tests
                 Assert.Contains(app.Device.Toasts, t => t.Text == Text(app, "content_update_complete_message"));
                 Assert.Equal(3, new Repository().GetSpecialtiesAsync().Result.Count);
             }
+
+            // An update that fails (the server no longer takes the token) says so and keeps the content.
+            using (var app = StartSignedIn())
+            {
+                var built = Settings.ContentBuildDate;
+                Settings.AuthenticationToken = "revoked";
+                app.Driver.Menu("nav_settings");
+                app.Driver.Tap("fragment_settings_click_update_content");
+                Assert.Equal(Text(app, "content_update_error_message"), app.Device.Toasts.Last().Text);
+                Assert.Equal(built, Settings.ContentBuildDate);
+            }
         }
 
         [Fact]

@@ -76,6 +76,17 @@ namespace SurgeonApp.Tests
 
         Driver driver => app.Driver;
 
+        /// <summary>The server's mitral valve repair series (assets 1013-1022: videos, patient animations and technique guides), newest first.</summary>
+        static readonly string[] Series = { "Mitral Valve Repair 1 - Positioning and Access", "Mitral Valve Repair 2 - Bypass and Cardioplegia",
+            "Mitral Valve Repair 3 - Atrial Exposure", "Mitral Valve Repair 4 - Valve Analysis", "Mitral Valve Repair 5 - Leaflet Resection",
+            "Mitral Valve Repair 6 - Artificial Chordae", "Mitral Valve Repair 7 - Ring Sizing", "Mitral Valve Repair 8 - Ring Implantation",
+            "Mitral Valve Repair 9 - Saline Test", "Mitral Valve Repair 10 - Closure and Weaning" };
+
+        /// <summary>The server's curated collections, heaviest first.</summary>
+        static readonly string[] Collections = { "Knee Arthroplasty Essentials", "Spine Surgery Update", "Valve Repair: Preparation", "Valve Repair: Exposure",
+            "Valve Repair: Valve Analysis", "Valve Repair: Leaflet Techniques", "Valve Repair: Annuloplasty", "Valve Repair: Testing",
+            "Valve Repair: Closure", "Valve Repair: Patient Material", "Valve Repair: Complete Series" };
+
         [Fact]
         public void DrawerOpensEachScreenAndItsHeaderShowsTheUsersEmail()
         {
@@ -103,21 +114,21 @@ namespace SurgeonApp.Tests
             Assert.Equal(new[] { "Technique guides", "Brochures", "Podcasts" }, TextsIn("fragment_discover_sales_resources_grid", "title_text"));
             // The hero is the newest What's New feature; the list holds the others.
             Assert.Equal("New: medial parapatellar approach to the knee", Text("discover_featured_text_title"));
-            Assert.Equal(new[] { "Collection: Knee Arthroplasty Essentials", "Updated hip stem brochure", "Everything on spinal fusion" },
-                TextsIn("fragment_discover_section_recent_recycle_view", "title_text"));
+            Assert.Equal(new[] { "Collection: Knee Arthroplasty Essentials", "Updated hip stem brochure", "Everything on spinal fusion", "New: mitral valve repair, part 1",
+                "New: mitral valve repair, part 2", "New: mitral valve repair, part 3" }, TextsIn("fragment_discover_section_recent_recycle_view", "title_text"));
             Assert.Equal(new[] { "Lumbar Interbody Fusion Animation", "Off-Pump Coronary Bypass: Grand Rounds", "Direct Anterior Hip Replacement" },
                 TextsIn("fragment_discover_section_wpsata_recycle_view", "title_text"));
             Assert.Equal(new[] { "Research: two year spinal fusion outcomes" }, TextsIn("fragment_discover_section_sos_recycle_view", "TitleTextView"));
-            Assert.Equal(new[] { "Total Knee Arthroplasty - Medial Parapatellar Approach", "Direct Anterior Hip Replacement", "Lumbar Interbody Fusion Animation" },
+            Assert.Equal(new[] { "Total Knee Arthroplasty - Medial Parapatellar Approach", "Direct Anterior Hip Replacement", "Lumbar Interbody Fusion Animation" }.Concat(Series.Take(7)),
                 TextsIn("fragment_discover_section_video_recycle_view", "asset_list_item_title"));
-            Assert.Equal(new[] { "Spinal Fusion Clinical Outcomes Summary", "Knee System Surgical Technique Guide", "Cranial Plating Surgical Technique" },
+            Assert.Equal(new[] { "Spinal Fusion Clinical Outcomes Summary", "Knee System Surgical Technique Guide", "Cranial Plating Surgical Technique" }.Concat(Series.Take(7)),
                 TextsIn("fragment_discover_section_technique_guide_recycle_view", "asset_list_item_title"));
-            Assert.Equal(new[] { "Patient Education - Your New Knee", "Patient Education - Heart Valve Repair" },
+            Assert.Equal(new[] { "Patient Education - Your New Knee", "Patient Education - Heart Valve Repair" }.Concat(Series.Take(8)),
                 TextsIn("fragment_discover_section_patient_education_recycle_view", "asset_list_item_title"));
 
-            // Every section holds all the server has of its kind, so no "view all" link shows.
+            // The server has more of each kind than its section shows, so every "view all" link shows.
             foreach (var viewAll in new[] { "recent", "video", "technique_guide", "patient_education" })
-                Assert.Null(driver.Find("fragment_discover_section_" + viewAll + "_view_all"));
+                Assert.NotNull(driver.Find("fragment_discover_section_" + viewAll + "_view_all"));
         }
 
         [Fact]
@@ -126,20 +137,30 @@ namespace SurgeonApp.Tests
             driver.Tap("title_text#1");
             Assert.Equal("Sales tools library", Title);
             Assert.Equal(new[] { "Surgical Technique Guides" }, Texts("grouped_asset_header_title"));
-            Assert.Equal("Showing 3 of 3", Text("grouped_asset_header_subTitle"));
-            Assert.Equal(new[] { "Spinal Fusion Clinical Outcomes Summary", "Knee System Surgical Technique Guide", "Cranial Plating Surgical Technique" },
+            Assert.Equal("Showing 13 of 13", Text("grouped_asset_header_subTitle"));
+            Assert.Equal(new[] { "Spinal Fusion Clinical Outcomes Summary", "Knee System Surgical Technique Guide", "Cranial Plating Surgical Technique" }.Concat(Series),
                 Texts("SurgeryListItemViewTitleTextView"));
 
             // A procedure quick link lists its asset types as the others do.
             OnMainActivity(main => main.OnSalesResourceSectionSelected(new SalesResourceSectionItem("Procedures", ResourceType.Procedure, new List<string> { "VID" })));
-            Assert.Equal(new[] { "Total Knee Arthroplasty - Medial Parapatellar Approach", "Direct Anterior Hip Replacement" }, Texts("SurgeryListItemViewTitleTextView"));
+            Assert.Equal(new[] { "Total Knee Arthroplasty - Medial Parapatellar Approach", "Direct Anterior Hip Replacement" }.Concat(Series), Texts("SurgeryListItemViewTitleTextView"));
 
-            // What the "view all" of What's New opens (the link shows once the server has more
-            // features than Discover shows): every feature, grouped by month.
-            OnMainActivity(main => main.OnViewAllSelected(ViewType.Feature, null, "What's new"));
-            Assert.Equal(new[] { "New: medial parapatellar approach to the knee", "Collection: Knee Arthroplasty Essentials", "Updated hip stem brochure", "Everything on spinal fusion" },
+            // The "view all" of What's New (it shows as the server has more features than Discover
+            // shows) opens every feature, grouped by month.
+            driver.Back();
+            driver.Back();
+            driver.Tap("fragment_discover_section_recent_view_all");
+            Assert.Equal(new[] { "New: medial parapatellar approach to the knee", "Collection: Knee Arthroplasty Essentials", "Updated hip stem brochure", "Everything on spinal fusion",
+                "New: mitral valve repair, part 1", "New: mitral valve repair, part 2", "New: mitral valve repair, part 3", "Collection: the whole valve repair series" },
                 Texts("SurgeryListItemViewTitleTextView"));
-            Assert.Equal(3, Texts("collection_header_title").Count);
+            var months = new Repository().GetWhatsNewAsync(10, ViewType.WhatsNew).Result.Select(f => f.Date.Value.ToString("yyyy-MM")).Distinct();
+            Assert.Equal(months.Count(), Texts("collection_header_title").Count);
+
+            // The "view all" of the latest videos opens them grouped by video type.
+            driver.Back();
+            driver.Tap("fragment_discover_section_video_view_all");
+            Assert.Equal(new[] { "Surgical Videos", "Animations" }, Texts("grouped_asset_header_title"));
+            Assert.Equal(new[] { "Showing 10 of 12", "Showing 1 of 1" }, Texts("grouped_asset_header_subTitle"));
         }
 
         [Fact]
@@ -158,7 +179,7 @@ namespace SurgeonApp.Tests
             Assert.Equal(new[] { "Surgical Videos", "Patient Education Animations", "Surgical Technique Guides" }, Texts("grouped_asset_header_title"));
             Assert.Equal(new[] { "Total Knee Arthroplasty - Medial Parapatellar Approach", "Patient Education - Your New Knee", "Knee System Surgical Technique Guide" },
                 Texts("SurgeryListItemViewTitleTextView"));
-            Assert.Equal(new[] { "Knee Arthroplasty Essentials", "Spine Surgery Update" }, TextsIn("collectionListRecyclerView", "title_text"));
+            Assert.Equal(Collections.Take(10), TextsIn("collectionListRecyclerView", "title_text"));
         }
 
         [Fact]
@@ -227,8 +248,8 @@ namespace SurgeonApp.Tests
             // What the collections row's "view all" opens (it shows once there are more than ten).
             OnMainActivity(main => main.OnViewAllCollectionsSelected(ViewType.Browse));
             Assert.Equal("Collection library", Title);
-            Assert.Equal(new[] { "Knee Arthroplasty Essentials", "Spine Surgery Update" }, Texts("SurgeryListItemViewTitleTextView"));
-            Assert.Equal(new[] { "Items: 4", "Items: 3" }, Texts("item_count_text"));
+            Assert.Equal(Collections, Texts("SurgeryListItemViewTitleTextView"));
+            Assert.Equal(new[] { "Items: 4", "Items: 3", "Items: 2", "Item: 1", "Item: 1", "Items: 2", "Items: 2", "Item: 1", "Item: 1", "Item: 1", "Items: 10" }, Texts("item_count_text"));
 
             driver.Tap("SurgeryListItemViewTitleTextView#1");
             Assert.Equal("CollectionDetailActivity", driver.ActivityName);
@@ -269,27 +290,45 @@ namespace SurgeonApp.Tests
         }
 
         [Fact]
-        public void OpeningADocumentFetchesItAndHandsItToAViewer()
+        public async Task OpeningADocumentFetchesItAndHandsItToAViewer()
         {
-            driver.Tap("asset_list_item_title#5");
-            Assert.Equal("Knee System Surgical Technique Guide", Text("titleTextView"));
+            // The document comes as over a network, after the screen has shown that it is loading.
+            using (var slow = new SlowFile(ServerFile("1004.pdf")))
+            {
+                await SetStreamUrl("1004", slow.Url);
+                try
+                {
+                    driver.Tap("asset_list_item_title#12");
+                    Assert.Equal("Knee System Surgical Technique Guide", Text("titleTextView"));
 
-            driver.Tap("playImageView");
+                    var play = driver.Find("playImageView");
+                    driver.Device.Run(() => play.PerformClick());
+                    await slow.Requested.WaitAsync(TimeSpan.FromSeconds(30));
+                    await Until(() => driver.Find("asset_detail_pdf_loading_progress_bar") != null);
+                    slow.SendHalf();
+                    slow.SendRest();
+                    driver.Settle();
 
-            var view = LastIntent();
-            Assert.Equal(Android.Content.Intent.ActionView, view.Action);
-            Assert.Equal("application/pdf", view.Type);
-            var asset = Asset("1004");
-            Assert.Equal(ServerFile("1004.pdf"), File.ReadAllBytes(asset.LocalUrl));
-            // Not a download the user asked for.
-            Assert.Null(driver.Find("Action_Remove_Downloaded_File"));
-            Assert.True(driver.Device.Run(() => driver.Device.OptionsMenu(driver.Device.TopActivity).FindItem(SurgeonApp.Droid.Resource.Id.action_download).IsVisible));
+                    var view = LastIntent();
+                    Assert.Equal(Android.Content.Intent.ActionView, view.Action);
+                    Assert.Equal("application/pdf", view.Type);
+                    var asset = Asset("1004");
+                    Assert.Equal(ServerFile("1004.pdf"), File.ReadAllBytes(asset.LocalUrl));
+                    // Not a download the user asked for.
+                    Assert.Null(driver.Find("Action_Remove_Downloaded_File"));
+                    Assert.True(driver.Device.Run(() => driver.Device.OptionsMenu(driver.Device.TopActivity).FindItem(SurgeonApp.Droid.Resource.Id.action_download).IsVisible));
+                }
+                finally
+                {
+                    await SetStreamUrl("1004", ContentServerFixture.Url + "/api/assets/1004/download");
+                }
+            }
         }
 
         [Fact]
         public void DownloadSavesTheFileRemoveDeletesItAndDownloadsFollows()
         {
-            driver.Tap("asset_list_item_title#8");
+            driver.Tap("asset_list_item_title#22");
             Assert.Equal("Patient Education - Heart Valve Repair", Text("titleTextView"));
             driver.Menu("action_download");
             var asset = Asset("1007");
@@ -301,6 +340,13 @@ namespace SurgeonApp.Tests
             driver.Menu("nav_downloads");
             Assert.Equal(new[] { "Patient Education - Heart Valve Repair" }, Texts("SurgeryListItemViewTitleTextView"));
             Assert.Equal("Downloaded", Text("DownloadStatusTextView"));
+
+            // A content update keeps the download of an asset that is still in the content.
+            driver.Menu("nav_settings");
+            driver.Tap("fragment_settings_click_update_content");
+            driver.Menu("nav_downloads");
+            Assert.Equal(new[] { "Patient Education - Heart Valve Repair" }, Texts("SurgeryListItemViewTitleTextView"));
+            Assert.True(File.Exists(asset.LocalUrl));
 
             driver.Tap("SurgeryListItemViewTitleTextView");
             driver.Menu("Action_Remove_Downloaded_File");
@@ -320,7 +366,7 @@ namespace SurgeonApp.Tests
         {
             // The video comes from a server that sends half of it and then waits, as a slow
             // network would.
-            using (var slow = new SlowFile(4096))
+            using (var slow = new SlowFile(new byte[4096]))
             {
                 await SetStreamUrl("1002", slow.Url);
                 try
@@ -562,18 +608,19 @@ namespace SurgeonApp.Tests
 
         /// <summary>
         /// One file over HTTP from this machine: it answers the first request with the headers,
-        /// sends the first half when told, and holds back the rest until the client goes.
+        /// sends the first half when told, and the rest when told, until the client goes.
         /// </summary>
         sealed class SlowFile : IDisposable
         {
             readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             readonly TaskCompletionSource<bool> half = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            readonly TaskCompletionSource<bool> rest = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
             readonly TaskCompletionSource<bool> requested = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
-            readonly int size;
+            readonly byte[] content;
 
-            public SlowFile(int size)
+            public SlowFile(byte[] content)
             {
-                this.size = size;
+                this.content = content;
                 listener.Start();
                 Task.Run(Serve);
             }
@@ -583,6 +630,8 @@ namespace SurgeonApp.Tests
             public Task Requested => requested.Task;
 
             public void SendHalf() => half.TrySetResult(true);
+
+            public void SendRest() => rest.TrySetResult(true);
 
             async Task Serve()
             {
@@ -595,11 +644,13 @@ namespace SurgeonApp.Tests
                         var buffer = new byte[1024];
                         while (!request.ToString().Contains("\r\n\r\n"))
                             request.Append(Encoding.ASCII.GetString(buffer, 0, await stream.ReadAsync(buffer, 0, buffer.Length)));
-                        var headers = Encoding.ASCII.GetBytes($"HTTP/1.1 200 OK\r\nContent-Type: video/mp4\r\nContent-Length: {size}\r\n\r\n");
+                        var headers = Encoding.ASCII.GetBytes($"HTTP/1.1 200 OK\r\nContent-Type: application/octet-stream\r\nContent-Length: {content.Length}\r\n\r\n");
                         await stream.WriteAsync(headers, 0, headers.Length);
                         requested.TrySetResult(true);
                         await half.Task;
-                        await stream.WriteAsync(new byte[size / 2], 0, size / 2);
+                        await stream.WriteAsync(content, 0, content.Length / 2);
+                        await rest.Task;
+                        await stream.WriteAsync(content, content.Length / 2, content.Length - content.Length / 2);
                         // Until the client closes the connection.
                         while (await stream.ReadAsync(buffer, 0, buffer.Length) > 0)
                         {
@@ -614,6 +665,7 @@ namespace SurgeonApp.Tests
             public void Dispose()
             {
                 half.TrySetResult(true);
+                rest.TrySetResult(true);
                 listener.Stop();
             }
         }

@@ -74,9 +74,9 @@ namespace SurgeonApp.Tests
             Assert.Equal("1001", (await repository.GetAssetByIdAsync("1001")).Id);
 
             var videoTypes = await SurgeonApp.Common.Constants.Lists.Shared.GetPrioritizedSubsetOfVideoTypes();
-            Assert.Equal(new[] { "1001", "1002", "1003" }, (await repository.GetLatestVideosAsync(10, "en", videoTypes.ToArray())).Select(a => a.Id));
-            Assert.Equal(new[] { "1", "2", "3", "4" }, (await repository.GetWhatsNewAsync(10, ViewType.WhatsNew)).Select(f => f.Id));
-            Assert.Equal(new[] { "2001", "2002" }, (await repository.GetCuratedCollectionsAsync(null, ViewType.AllLibrary, null, null, 10)).Select(c => c.Id));
+            Assert.Equal(new[] { "1001", "1002", "1003", "1013", "1014", "1015", "1016", "1017", "1018", "1019" }, (await repository.GetLatestVideosAsync(10, "en", videoTypes.ToArray())).Select(a => a.Id));
+            Assert.Equal(new[] { "1", "2", "3", "4", "13", "14", "15", "16" }, (await repository.GetWhatsNewAsync(10, ViewType.WhatsNew)).Select(f => f.Id));
+            Assert.Equal(new[] { "2001", "2002", "2003", "2004", "2005", "2006", "2007", "2008", "2009", "2010" }, (await repository.GetCuratedCollectionsAsync(null, ViewType.AllLibrary, null, null, 10)).Select(c => c.Id));
             Assert.Equal(new[] { "1001", "1004", "1006", "1011" }, (await repository.GetCollectionAssetsAsync("2001")).Select(a => a.Id).OrderBy(id => id));
         }
 

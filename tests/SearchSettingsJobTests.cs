@@ -53,8 +53,10 @@ namespace SurgeonApp.Tests
                 // The server's hits, shown as the local assets (with their local titles), and the matching collections.
                 app.Driver.Type("searchView_general", "knee");
                 app.Driver.Tap("search_go_btn");
-                Assert.Equal(new[] { "Patient Education - Your New Knee", "Total Knee Arthroplasty - Medial Parapatellar Approach", "Knee System Surgical Technique Guide" }, Texts(app, "SurgeryListItemViewTitleTextView"));
+                var kneeHits = new[] { "Patient Education - Your New Knee", "Total Knee Arthroplasty - Medial Parapatellar Approach", "Knee System Surgical Technique Guide" };
+                Assert.Equal(kneeHits, Texts(app, "SurgeryListItemViewTitleTextView"));
                 Assert.Equal(new[] { "Knee Arthroplasty Essentials" }, Texts(app, "title_text"));
+
 
                 app.Driver.Back();
                 Assert.Equal("MainActivity", app.Driver.ActivityName);
@@ -64,6 +66,15 @@ namespace SurgeonApp.Tests
                 // On the next visit the suggestions are for the new text, not the last visit's.
                 app.Driver.Type("searchView_general", "hip");
                 Assert.Equal(new[] { "Direct Anterior Hip Replacement", "Hip Stem Product Brochure" }, Texts(app, "list_item_line1"));
+
+                // Back from the suggestions for a new text shows the earlier results again, once each.
+                app.Driver.Type("searchView_general", "knee");
+                app.Driver.Tap("search_go_btn");
+                app.Driver.Type("searchView_general", "spinal");
+                app.Driver.Back();
+                Assert.Equal(kneeHits, Texts(app, "SurgeryListItemViewTitleTextView"));
+                Assert.Equal(new[] { "Knee Arthroplasty Essentials" }, Texts(app, "title_text"));
+                Assert.Empty(Texts(app, "list_item_line1"));
             }
         }
 

@@ -1,9 +1,11 @@
 // A stand-in of the Android host for running the app on a plain .NET machine: the driver, a
 // finger and a pair of eyes for a host program or a test. It reads the screen of a running
 // Device as text (the top activity, each shown view by its id name with its text, dialogs,
-// menus, and the toasts, notifications and intents for other apps since the last action) and
-// does what a finger does: tap a view, type into it, answer a dialog, pick a menu item, press
-// Back. After each action it waits until the app has settled. Android.Host is not an Android API.
+// menus, scheduled jobs, and the toasts, notifications and intents for other apps since the
+// last action) and does what a finger does: tap a view, type into it, answer a dialog, pick a
+// menu item, press Back; and what the host delivers: a link from another app, a due job, a
+// system broadcast, a page's script. After each action it waits until the app has settled.
+// Android.Host is not an Android API.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -170,9 +172,23 @@ namespace Android.Host
             return () => Device.RunJob(job);
         });
 
+        /// <summary>Opens a link as another app would (Device.OpenLink).</summary>
+        public void OpenLink(string url) => Act(() => () => Device.OpenLink(url));
+
+        /// <summary>Sends a system broadcast with this action, such as android.intent.action.BOOT_COMPLETED.</summary>
+        public void Broadcast(string action) => Act(() => () => Device.SendBroadcast(null, new Android.Content.Intent(action), false));
+
+        /// <summary>Runs a script of the page in the shown web view, as the page itself would.</summary>
+        public void RunPageScript(string script) => Act(() =>
+        {
+            var page = Roots().SelectMany(r => Views(r, true)).OfType<Android.Webkit.WebView>().FirstOrDefault()
+                ?? throw new InvalidOperationException("No web view is shown");
+            return () => page.EvaluateJavascript(script, null);
+        });
+
         /// <summary>
-        /// Does one typed action: tap ID, type ID TEXT, dialog BUTTON, menu ID, back. An empty
-        /// line or one starting with # does nothing.
+        /// Does one typed action: tap ID, type ID TEXT, dialog BUTTON, menu ID, back, link URL,
+        /// job TAG, broadcast ACTION, page SCRIPT. An empty line or one starting with # does nothing.
         /// </summary>
         public void Perform(string line)
         {
@@ -197,8 +213,20 @@ namespace Android.Host
                 case "back" when parts.Length == 1:
                     Back();
                     break;
+                case "link" when parts.Length == 2:
+                    OpenLink(parts[1]);
+                    break;
+                case "job" when parts.Length == 2:
+                    RunJob(parts[1]);
+                    break;
+                case "broadcast" when parts.Length == 2:
+                    Broadcast(parts[1]);
+                    break;
+                case "page" when parts.Length >= 2:
+                    RunPageScript(line.Substring(parts[0].Length).Trim());
+                    break;
                 default:
-                    throw new FormatException("Actions: tap <id>, type <id> <text>, dialog <button|ok|cancel>, menu <item id>, back");
+                    throw new FormatException("Actions: tap <id>, type <id> <text>, dialog <button|ok|cancel>, menu <item id>, back, link <url>, job <tag>, broadcast <action>, page <script>");
             }
         }
 
@@ -296,8 +324,8 @@ namespace Android.Host
         /// <summary>
         /// The screen as text: the top activity (and its title), each shown view that has an id
         /// name, as "id: text", the options menu, the drawer's items, shown dialogs and popup
-        /// menus, and the toasts, notifications, intents for other apps and crashes since the
-        /// last action.
+        /// menus, the scheduled jobs' tags, and the toasts, notifications, intents for other apps
+        /// and crashes since the last action.
         /// </summary>
         public string Screen() => Device.Run(() =>
         {
@@ -344,6 +372,11 @@ namespace Android.Host
             {
                 foreach (var popup in Device.PopupMenus)
                     text.AppendLine("[popup] " + string.Join(", ", ((Android.Views.Menu)popup.Menu).Items.Where(i => i.IsVisible).Select(ItemText)));
+            }
+            lock (Device.Jobs)
+            {
+                if (Device.Jobs.Count > 0)
+                    text.AppendLine("[jobs] " + string.Join(", ", Device.Jobs.Select(j => j.Tag)));
             }
             lock (Device.Toasts)
             {
@@ -403,7 +436,17 @@ namespace Android.Host
             var extras = intent.Extras;
             if (extras == null)
                 return string.Empty;
-            return " " + string.Join(" ", extras.KeySet().Select(k => k + "=" + OneLine(extras.Get(k)?.ToString())));
+            return " " + string.Join(" ", extras.KeySet().Select(k => k + "=" + Extra(extras, k)));
+        }
+
+        /// <summary>An extra's value: a string array's items, an intent with its extras, else the value.</summary>
+        static string Extra(Android.OS.Bundle extras, string key)
+        {
+            if (extras.GetStringArray(key) is string[] items)
+                return "[" + string.Join(", ", items.Select(OneLine)) + "]";
+            if (extras.GetParcelable(key) is Android.Content.Intent inner)
+                return "(" + inner + Extras(inner) + ")";
+            return OneLine(extras.Get(key)?.ToString());
         }
 
         static string OneLine(string value)

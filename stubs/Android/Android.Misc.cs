@@ -550,8 +550,8 @@ namespace Android.Webkit
     /// and tells its client when a page starts and finishes loading. It fetches and renders
     /// nothing, so what the page's own script does is left to a driver, through EvaluateJavascript:
     /// a call of an object handed to the page (Name.method('text')), or a navigation
-    /// (location.href = 'url'), which the client may take over. As on Android, an object handed
-    /// over reaches a page only from the next load on.
+    /// (location.href = 'url'), which the client may take over. As on Android, a page gets the
+    /// objects handed over before it loads, after the UI thread's current work.
     /// </summary>
     public class WebView : ViewGroup
     {
@@ -583,9 +583,9 @@ namespace Android.Webkit
         {
             Url = url;
             Data = null;
-            pageInterfaces = new Dictionary<string, Java.Lang.Object>(javascriptInterfaces);
             Android.OS.Looper.MainLooper.Post(() =>
             {
+                pageInterfaces = new Dictionary<string, Java.Lang.Object>(javascriptInterfaces);
                 Client?.OnPageStarted(this, url, null);
                 Client?.OnPageFinished(this, url);
             });

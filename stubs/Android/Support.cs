@@ -255,7 +255,7 @@ namespace Android.Support.V4.App
     {
         readonly List<Fragment> added = new List<Fragment>();
         readonly List<FragmentTransaction> backStack = new List<FragmentTransaction>();
-        readonly List<FragmentTransaction> pending = new List<FragmentTransaction>();
+        readonly List<Action> pending = new List<Action>();
         readonly List<IOnBackStackChangedListener> backStackChangedListeners = new List<IOnBackStackChangedListener>();
 
         internal FragmentManager(FragmentActivity activity, Fragment parent)
@@ -283,19 +283,33 @@ namespace Android.Support.V4.App
 
         internal int Enqueue(FragmentTransaction transaction)
         {
-            lock (pending)
-                pending.Add(transaction);
-            Looper.MainLooper.Post(() => ExecutePendingTransactions());
+            Post(() =>
+            {
+                transaction.Run(this, false);
+                if (transaction.AddToBackStackRequested)
+                {
+                    backStack.Add(transaction);
+                    NotifyBackStackChanged();
+                }
+            });
             return transaction.AddToBackStackRequested ? backStack.Count : -1;
         }
 
-        /// <summary>Runs the committed transactions now; returns whether there were any.</summary>
+        /// <summary>Queues a commit or a pop, to run in the order asked on the UI thread's looper.</summary>
+        void Post(Action operation)
+        {
+            lock (pending)
+                pending.Add(operation);
+            Looper.MainLooper.Post(() => ExecutePendingTransactions());
+        }
+
+        /// <summary>Runs the queued commits and pops now; returns whether there were any.</summary>
         public bool ExecutePendingTransactions()
         {
             var ran = false;
             while (true)
             {
-                FragmentTransaction next;
+                Action next;
                 lock (pending)
                 {
                     if (pending.Count == 0)
@@ -304,21 +318,21 @@ namespace Android.Support.V4.App
                     pending.RemoveAt(0);
                 }
                 ran = true;
-                next.Run(this, false);
-                if (next.AddToBackStackRequested)
-                {
-                    backStack.Add(next);
-                    NotifyBackStackChanged();
-                }
+                next();
             }
         }
 
-        public void PopBackStack() => Looper.MainLooper.Post(() => PopBackStackImmediate());
+        public void PopBackStack() => Post(() => Pop());
 
-        /// <summary>Reverses the last transaction added to the back stack; false when it is empty.</summary>
+        /// <summary>Runs what is queued, then reverses the last transaction added to the back stack; false when it is empty.</summary>
         public bool PopBackStackImmediate()
         {
             ExecutePendingTransactions();
+            return Pop();
+        }
+
+        bool Pop()
+        {
             if (backStack.Count == 0)
                 return false;
             var last = backStack[backStack.Count - 1];

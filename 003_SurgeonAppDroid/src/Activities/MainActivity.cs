@@ -475,6 +475,7 @@ namespace SurgeonApp.Droid.Activities
                     fragment = GroupedFeatureListFragment.NewInstance(viewType);
                     break;
                 case ViewType.IndicationLibrary:
+                case ViewType.Videos:
                     // With the null-conditional, a missing Lists.Shared yields a null task, and
                     // awaiting it throws before assetTypes is used.
                     var assetTypes = await Lists.Shared?.GetPrioritizedSubsetOfVideoTypes();

@@ -258,8 +258,11 @@ namespace SurgeonApp.Droid.Fragments
 		
 			// Empty or null lists are filtered out. The first non-empty list creates the adapter
 			// and sets its items. Later lists are appended as further pages, so the adapter must
-			// be reset to null before a fresh result set arrives.
-			disposibleBag.Add(ViewModel.ItemsObservable()
+			// be reset to null before a fresh result set arrives. A view made again for the
+			// retained instance gets the kept adapter, and the replayed last page is skipped.
+			if (adapter != null)
+				mAssetRecyclerView.SetAdapter(adapter);
+			disposibleBag.Add(ViewModel.ItemsObservable().Skip(adapter == null ? 0 : 1)
 						.ObserveOn(SynchronizationContext.Current)
 			.Where(list => list != null && list.Any())
 						.Subscribe(list =>
@@ -392,6 +395,8 @@ namespace SurgeonApp.Droid.Fragments
 				var collectionRecyclerView = view.FindViewById<RecyclerView>(Resource.Id.collectionRecyclerView);
 				collectionRecyclerView.SetLayoutManager(new LinearLayoutManager(Context, LinearLayoutManager.Horizontal, false));
 				var rv_weak = new WeakReference(collectionRecyclerView);
+				if (collectionAdapter != null)
+					collectionRecyclerView.SetAdapter(collectionAdapter);
 
 				// The collection adapter is filled once, from the first non-empty list. Later
 				// emissions are ignored until the filter dialog resets collectionAdapter to null.

@@ -61,19 +61,13 @@ namespace SurgeonApp.Common.Managers
             try {
                 var obsoleteAssets = await repository.GetObsoleteAssetDownloadsAsync ()
                     .ConfigureAwait (false);
-                // Int32.MaxValue stands for no limit, so every asset with Downloaded status is
-                // fetched.
-                var downloadedAssets = await repository.GetDownloadedAssetsAsync (Int32.MaxValue,
-                    new List<DownloadStatus> { DownloadStatus.Downloaded })
-                    .ConfigureAwait (false);
                 var tasks = new List<Task> ();
                 if (obsoleteAssets.Count > 0) {
                     tasks.Add (Task.Run (async () => await ManagerBase<DownloadManager>.Shared
                                           .DeleteAssetFilesAsync (obsoleteAssets as List<IDownloadedItem>, ViewType.ObsoleteAssets, true)));
                 }
-                // Every downloaded asset is deleted, not only those in the obsolete list, and one
-                // analytics event is sent per asset.
-                foreach (var asset in downloadedAssets) {
+                // Only the obsolete downloads are deleted, with one analytics event per asset.
+                foreach (var asset in obsoleteAssets) {
                     ManagerBase<LogManager>.Shared?.SendEvent(Strings.AnalyticsCategorySync, Strings.AnalyticsActionDelete, Strings.LabelForDelete(asset));
                     // Deletions run in parallel on the thread pool; the first failure surfaces
                     // from WhenAll and is rethrown to PromoteDatabase.

@@ -128,10 +128,10 @@ namespace SurgeonApp.Common.Managers
 
                     await assetRepository.DeleteTempDatabaseAsync (default (CancellationToken)).ConfigureAwait (false);
                     assetRepository = null;
+
+                    return new AsyncResponse<bool> (new ApiException (device.GetString ("ERROR"), device.GetString ("DATABASE_CREATE_ERROR")));
                 }
 
-                // Also reached after the catch, so an exception still reports success to the
-                // caller; only the faulted-task path returns an error.
                 return new AsyncResponse<bool> ();
             }
         }
