@@ -2,9 +2,10 @@
 -- upgrade when the device is offline (OnUpdatedBroadcastReceiver -> SyncRepository.RunUpdateScript,
 -- ISQLite.ExecuteNonQuery) so that the 1.9 screens work on the old content until the next content
 -- build replaces the whole database. It adds what the 1.9 queries read: curated collections,
--- features, the filter tables and the asset type filter order. It is safe to run on a database
--- that already has them: tables and indexes are only created when missing, and the one ALTER comes
--- last, so when the column already exists its failure stops nothing else.
+-- features, the filter tables, the asset item view and the asset type filter order. It is safe to
+-- run on a database that already has them: tables, indexes and the view are only created when
+-- missing, and the one ALTER comes last, so when the column already exists its failure stops
+-- nothing else.
 
 CREATE TABLE IF NOT EXISTS WhatsNew (
     Id INTEGER PRIMARY KEY NOT NULL,
@@ -74,5 +75,32 @@ CREATE TABLE IF NOT EXISTS TaxaFilters (
     viewtype INTEGER NOT NULL,
     UNIQUE (taxaid, viewtype) ON CONFLICT IGNORE
 );
+
+-- The columns of 001 Models/AssetItem for each asset, with its presenter (the one kept per asset)
+-- and the titles of its asset types: the asset queries select V.* from it, joined on V.id = A.Id.
+CREATE VIEW IF NOT EXISTS AssetItemRows AS
+SELECT A.Id AS id,
+       A.Title AS title,
+       A.fixedtitle AS fixedtitle,
+       A.LiteratureNumber AS literaturenumber,
+       A.Content AS content,
+       A.assetfiletypeid AS assetfiletypeid,
+       A.ThumbnailJPG AS thumbnailJPG,
+       A.thumbnailPNG AS thumbnailPNG,
+       A.downloadUrl AS downloadUrl,
+       A.streamUrl AS streamUrl,
+       A.url AS url,
+       A.RevisionDate AS revisiondate,
+       A.Duration AS duration,
+       A.FileSize AS filesize,
+       A.Hash AS hash,
+       P.FirstName AS firstname,
+       P.LastName AS lastname,
+       P.Suffix AS suffix,
+       P.Prefix AS prefix,
+       (SELECT group_concat(T.Title, ', ') FROM AssetTypeAssets X JOIN AssetTypes T ON T.Id = X.AssetTypeId
+        WHERE X.AssetId = A.Id) AS assettypes
+FROM Assets A
+LEFT JOIN Presenters P ON P.Id = (SELECT MIN(AP.PresenterId) FROM AssetPresenters AP WHERE AP.AssetId = A.Id);
 
 ALTER TABLE AssetTypes ADD COLUMN filterorder INTEGER;

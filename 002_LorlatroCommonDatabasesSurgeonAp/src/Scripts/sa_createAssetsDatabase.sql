@@ -73,6 +73,33 @@ CREATE TABLE IF NOT EXISTS AssetTypeAssets (
 CREATE INDEX IF NOT EXISTS IX_AssetTypeAssets_AssetId ON AssetTypeAssets (AssetId);
 CREATE INDEX IF NOT EXISTS IX_AssetTypeAssets_AssetTypeId ON AssetTypeAssets (AssetTypeId, AssetId);
 
+-- The columns of 001 Models/AssetItem for each asset, with its presenter (the one kept per asset)
+-- and the titles of its asset types: the asset queries select V.* from it, joined on V.id = A.Id.
+CREATE VIEW IF NOT EXISTS AssetItemRows AS
+SELECT A.Id AS id,
+       A.Title AS title,
+       A.fixedtitle AS fixedtitle,
+       A.LiteratureNumber AS literaturenumber,
+       A.Content AS content,
+       A.assetfiletypeid AS assetfiletypeid,
+       A.ThumbnailJPG AS thumbnailJPG,
+       A.thumbnailPNG AS thumbnailPNG,
+       A.downloadUrl AS downloadUrl,
+       A.streamUrl AS streamUrl,
+       A.url AS url,
+       A.RevisionDate AS revisiondate,
+       A.Duration AS duration,
+       A.FileSize AS filesize,
+       A.Hash AS hash,
+       P.FirstName AS firstname,
+       P.LastName AS lastname,
+       P.Suffix AS suffix,
+       P.Prefix AS prefix,
+       (SELECT group_concat(T.Title, ', ') FROM AssetTypeAssets X JOIN AssetTypes T ON T.Id = X.AssetTypeId
+        WHERE X.AssetId = A.Id) AS assettypes
+FROM Assets A
+LEFT JOIN Presenters P ON P.Id = (SELECT MIN(AP.PresenterId) FROM AssetPresenters AP WHERE AP.AssetId = A.Id);
+
 -- Dtos/Closure.cs (taxonomy ancestry: one row per ancestor/descendant pair)
 CREATE TABLE IF NOT EXISTS Closures (
     Ancestor TEXT,

@@ -1,29 +1,9 @@
 -- The assets of one asset type group of a taxon (see sa_filteredAssetTypesForTaxa), read into
 -- 001 Models/AssetItem (Repository.AssetsForTaxaAsync, GetAssetGroupsAsync2, GetAssetsForTaxaAsync),
 -- with the same filters, ordered and paged as the caller asks (newest revision first by default).
-SELECT A.Id AS id,
-       A.Title AS title,
-       A.fixedtitle AS fixedtitle,
-       A.LiteratureNumber AS literaturenumber,
-       A.Content AS content,
-       A.assetfiletypeid AS assetfiletypeid,
-       A.ThumbnailJPG AS thumbnailJPG,
-       A.thumbnailPNG AS thumbnailPNG,
-       A.downloadUrl AS downloadUrl,
-       A.streamUrl AS streamUrl,
-       A.url AS url,
-       A.RevisionDate AS revisiondate,
-       A.Duration AS duration,
-       A.FileSize AS filesize,
-       A.Hash AS hash,
-       P.FirstName AS firstname,
-       P.LastName AS lastname,
-       P.Suffix AS suffix,
-       P.Prefix AS prefix,
-       (SELECT group_concat(T.Title, ', ') FROM AssetTypeAssets X JOIN AssetTypes T ON T.Id = X.AssetTypeId
-        WHERE X.AssetId = A.Id) AS assettypes
+SELECT V.*
 FROM Assets A
-LEFT JOIN Presenters P ON P.Id = (SELECT MIN(AP.PresenterId) FROM AssetPresenters AP WHERE AP.AssetId = A.Id)
+JOIN AssetItemRows V ON V.id = A.Id
 WHERE EXISTS (SELECT 1 FROM AssetTypeAssets ATA WHERE ATA.AssetId = A.Id AND ATA.AssetTypeId = :AssetTypeId)
   AND (:TaxaId = 'lorlatro'
        OR A.Id IN (SELECT AC.AssetId FROM AssetClassifications AC

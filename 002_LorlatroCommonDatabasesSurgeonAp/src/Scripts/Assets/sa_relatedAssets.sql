@@ -2,29 +2,9 @@
 -- (Repository.GetReleatedAssetsAsync): other assets classified under at least one of the asset's
 -- taxa, in the device locale or a locale checked for the view type, with the view type's asset
 -- type and taxa filters, ordered as the caller asks and limited to the rows asked for.
-SELECT A.Id AS id,
-       A.Title AS title,
-       A.fixedtitle AS fixedtitle,
-       A.LiteratureNumber AS literaturenumber,
-       A.Content AS content,
-       A.assetfiletypeid AS assetfiletypeid,
-       A.ThumbnailJPG AS thumbnailJPG,
-       A.thumbnailPNG AS thumbnailPNG,
-       A.downloadUrl AS downloadUrl,
-       A.streamUrl AS streamUrl,
-       A.url AS url,
-       A.RevisionDate AS revisiondate,
-       A.Duration AS duration,
-       A.FileSize AS filesize,
-       A.Hash AS hash,
-       P.FirstName AS firstname,
-       P.LastName AS lastname,
-       P.Suffix AS suffix,
-       P.Prefix AS prefix,
-       (SELECT group_concat(T.Title, ', ') FROM AssetTypeAssets X JOIN AssetTypes T ON T.Id = X.AssetTypeId
-        WHERE X.AssetId = A.Id) AS assettypes
+SELECT V.*
 FROM Assets A
-LEFT JOIN Presenters P ON P.Id = (SELECT MIN(AP.PresenterId) FROM AssetPresenters AP WHERE AP.AssetId = A.Id)
+JOIN AssetItemRows V ON V.id = A.Id
 WHERE A.Id <> :AssetId
   AND A.Id IN (SELECT AC2.AssetId FROM AssetClassifications AC1
                JOIN AssetClassifications AC2 ON AC2.TaxonId = AC1.TaxonId
