@@ -42,8 +42,8 @@ namespace SurgeonApp.Tests
 
                 app.Driver.Tap("createAccount");
                 app.Driver.Dialog("ok");
-                Assert.Equal(Text(app, "ApiBaseUrl_Prod") + "account/create-account", LastExternalIntent(app).Data.ToString());
-                Assert.Equal(Intent.ActionView, LastExternalIntent(app).Action);
+                Assert.Equal(app.Text("ApiBaseUrl_Prod") + "account/create-account", app.LastExternalIntent().Data.ToString());
+                Assert.Equal(Intent.ActionView, app.LastExternalIntent().Action);
 
                 app.Driver.Tap("signIn");
                 Assert.Equal("LoginActivity", app.Driver.ActivityName);
@@ -67,7 +67,7 @@ namespace SurgeonApp.Tests
                 }
 
                 Assert.Equal("UnAuthorizedActivity", app.Driver.ActivityName);
-                Assert.Equal(Text(app, "ErrorMessage_NoInternetConnection"), DialogMessage(app));
+                Assert.Equal(app.Text("ErrorMessage_NoInternetConnection"), DialogMessage(app));
             }
         }
 
@@ -78,7 +78,7 @@ namespace SurgeonApp.Tests
             {
                 SignIn(app, "jmiller", "scalpel-2024");
                 Assert.Equal("UnAuthorizedActivity", app.Driver.ActivityName);
-                Assert.Equal(Text(app, "TermsConditionsButton_Agree"), ((AlertDialog)app.Driver.TopDialog).Buttons[AlertDialog.ButtonPositive].Text);
+                Assert.Equal(app.Text("TermsConditionsButton_Agree"), ((AlertDialog)app.Driver.TopDialog).Buttons[AlertDialog.ButtonPositive].Text);
 
                 app.Driver.Dialog("ok");
 
@@ -101,28 +101,28 @@ namespace SurgeonApp.Tests
 
                 // Empty fields are refused by the screen itself: no request, no dialog.
                 app.Driver.Tap("signIn");
-                Assert.Equal(Text(app, "ErrorMessage_Required"), app.Driver.Find<TextInputLayout>("textInputLayout1").Error);
-                Assert.Equal(Text(app, "ErrorMessage_Required"), app.Driver.Find<TextInputLayout>("passwordTextInputLayout").Error);
+                Assert.Equal(app.Text("ErrorMessage_Required"), app.Driver.Find<TextInputLayout>("textInputLayout1").Error);
+                Assert.Equal(app.Text("ErrorMessage_Required"), app.Driver.Find<TextInputLayout>("passwordTextInputLayout").Error);
                 Assert.Null(app.Driver.TopDialog);
 
                 // Blank text passes the screen but is refused before any request.
                 app.Driver.Type("txtEmail", "   ");
                 app.Driver.Type("txtPassword", "scalpel-2024");
                 app.Driver.Tap("signIn");
-                Assert.Equal(Text(app, "PROVIDE_USERNAME_PASSWORD"), DialogMessage(app));
+                Assert.Equal(app.Text("PROVIDE_USERNAME_PASSWORD"), DialogMessage(app));
                 app.Driver.Dialog("ok");
 
                 app.Driver.Type("txtEmail", "jmiller");
                 app.Driver.Type("txtPassword", "wrong-password");
                 app.Driver.Tap("signIn");
-                Assert.Equal(Text(app, "INVALID_GRANT"), DialogMessage(app));
+                Assert.Equal(app.Text("INVALID_GRANT"), DialogMessage(app));
                 app.Driver.Dialog("ok");
                 Assert.Equal(string.Empty, app.Driver.Find<Android.Widget.EditText>("txtPassword").Text);
 
                 app.Driver.Type("txtEmail", "kdiaz");
                 app.Driver.Type("txtPassword", "clamp-2024");
                 app.Driver.Tap("signIn");
-                Assert.Equal(Text(app, "INVALID_USER_GROUPS"), DialogMessage(app));
+                Assert.Equal(app.Text("INVALID_USER_GROUPS"), DialogMessage(app));
 
                 Assert.Equal("LoginActivity", app.Driver.ActivityName);
                 Assert.False(ManagerBase<AccountManager>.Shared.IsLoggedIn());
@@ -148,7 +148,7 @@ namespace SurgeonApp.Tests
         [Fact]
         public void UpdateContentInSettingsBuildsTheContentAgain()
         {
-            using (var app = StartSignedIn())
+            using (var app = signedIn.Start(Home))
             {
                 var built = Settings.ContentBuildDate;
 
@@ -157,18 +157,18 @@ namespace SurgeonApp.Tests
 
                 Assert.Equal("MainActivity", app.Driver.ActivityName);
                 Assert.True(Settings.ContentBuildDate > built);
-                Assert.Contains(app.Device.Toasts, t => t.Text == Text(app, "content_update_complete_message"));
+                Assert.Contains(app.Device.Toasts, t => t.Text == app.Text("content_update_complete_message"));
                 Assert.Equal(3, new Repository().GetSpecialtiesAsync().Result.Count);
             }
 
             // An update that fails (the server no longer takes the token) says so and keeps the content.
-            using (var app = StartSignedIn())
+            using (var app = signedIn.Start(Home))
             {
                 var built = Settings.ContentBuildDate;
                 Settings.AuthenticationToken = "revoked";
                 app.Driver.Menu("nav_settings");
                 app.Driver.Tap("fragment_settings_click_update_content");
-                Assert.Equal(Text(app, "content_update_error_message"), app.Device.Toasts.Last().Text);
+                Assert.Equal(app.Text("content_update_error_message"), app.LastToast());
                 Assert.Equal(built, Settings.ContentBuildDate);
             }
         }
@@ -188,9 +188,9 @@ namespace SurgeonApp.Tests
 
                 // The page sends its form (a page of the same site, kept in the web view) and
                 // the next page tells the app the gate is passed.
-                RunPageScript(app, page, $"location.href = '{consentUrl}/done'");
+                app.Driver.RunPageScript($"location.href = '{consentUrl}/done'");
                 Assert.Equal(consentUrl + "/done", page.Url);
-                RunPageScript(app, page, "Android.loginGateCompleted('{\"success\":true}')");
+                app.Driver.RunPageScript("Android.loginGateCompleted('{\"success\":true}')");
 
                 Assert.Equal("MainActivity", app.Driver.ActivityName);
                 Assert.Equal(string.Empty, Settings.ConsentFormUrl);
@@ -226,15 +226,15 @@ namespace SurgeonApp.Tests
                 Assert.Equal("ForgotPasswordActivity", app.Driver.ActivityName);
 
                 app.Driver.Tap("forgot_password_reset_button");
-                Assert.Equal(Text(app, "PLEASE_FILL_OUT_USERNAME_OR_EMAIL"), LastToast(app));
+                Assert.Equal(app.Text("PLEASE_FILL_OUT_USERNAME_OR_EMAIL"), app.LastToast());
 
                 app.Driver.Type("forgot_password_input_field", "nobody@example.com");
                 app.Driver.Tap("forgot_password_reset_button");
-                Assert.Equal(Text(app, "GENERIC_ERROR"), LastToast(app));
+                Assert.Equal(app.Text("GENERIC_ERROR"), app.LastToast());
 
                 app.Driver.Type("forgot_password_input_field", "jane.miller@example.com");
                 app.Driver.Tap("forgot_password_reset_button");
-                Assert.Equal(Text(app, "FORGOT_PASSWORD_SUCCESS"), LastToast(app));
+                Assert.Equal(app.Text("FORGOT_PASSWORD_SUCCESS"), app.LastToast());
 
                 // Opened again, the screen starts empty.
                 app.Driver.Back();
@@ -246,7 +246,7 @@ namespace SurgeonApp.Tests
         [Fact]
         public async Task LogoutRemovesTheUsersDataAndKeepsTheDownloads()
         {
-            using (var app = StartSignedIn())
+            using (var app = signedIn.Start(Home))
             {
                 await ManagerBase<SearchManager>.Shared.AddRecentSearch(new RecentSearch { Id = "1", Text1 = "knee" });
                 var downloaded = new TaskCompletionSource<DownloadStatus>(TaskCreationOptions.RunContinuationsAsynchronously);
@@ -279,7 +279,7 @@ namespace SurgeonApp.Tests
         [Fact]
         public void UserCheckKeepsAnActiveUserAndRefreshesTheUser()
         {
-            using (var app = StartSignedIn())
+            using (var app = signedIn.Start(Home))
             {
                 Assert.Null(Settings.LastUserSync);
                 app.Device.Run(() => CheckUserJobService.Schedule(app.Device.Application));
@@ -305,7 +305,7 @@ namespace SurgeonApp.Tests
                 app.Driver.RunJob(CheckUserJobService.TAG);
 
                 Assert.Equal("UnAuthorizedActivity", app.Driver.ActivityName);
-                Assert.Equal(Text(app, "InvalidUsernameErrorText"), DialogMessage(app));
+                Assert.Equal(app.Text("InvalidUsernameErrorText"), DialogMessage(app));
                 Assert.False(ManagerBase<AccountManager>.Shared.IsLoggedIn());
                 Assert.False(File.Exists(ContentDatabasePath()));
                 Assert.Empty(ScheduledJobs(app));
@@ -317,13 +317,13 @@ namespace SurgeonApp.Tests
         {
             using (var app = AppHost.Start())
             {
-                Broadcast(app, Intent.ActionBootCompleted);
+                app.Driver.Broadcast(Intent.ActionBootCompleted);
                 Assert.Empty(ScheduledJobs(app));
             }
 
-            using (var app = StartSignedIn())
+            using (var app = signedIn.Start(Home))
             {
-                Broadcast(app, Intent.ActionBootCompleted);
+                app.Driver.Broadcast(Intent.ActionBootCompleted);
 
                 Assert.Equal(new[] { CheckUserJobService.TAG, ContentUpdateJobService.TAG, UpdateCurrentFeatureJobService.TAG }, ScheduledJobs(app));
                 var check = app.Device.Jobs.Single(j => j.Tag == CheckUserJobService.TAG);
@@ -334,23 +334,23 @@ namespace SurgeonApp.Tests
         [Fact]
         public void PackageUpdateRebuildsTheContentOnlineAndRunsTheUpdateScriptOffline()
         {
-            using (var app = StartSignedIn())
+            using (var app = signedIn.Start(Home))
             {
                 var built = Settings.ContentBuildDate;
 
-                Broadcast(app, "android.intent.action.MY_PACKAGE_REPLACED");
+                app.Driver.Broadcast("android.intent.action.MY_PACKAGE_REPLACED");
 
                 Assert.True(Settings.ContentBuildDate > built);
                 Assert.Equal(new[] { CheckUserJobService.TAG, ContentUpdateJobService.TAG, UpdateCurrentFeatureJobService.TAG }, ScheduledJobs(app));
             }
 
-            using (var app = StartSignedIn())
+            using (var app = signedIn.Start(Home))
             {
                 var built = Settings.ContentBuildDate;
                 CrossConnectivity.Current.SetConnected(false);
                 try
                 {
-                    Broadcast(app, "android.intent.action.MY_PACKAGE_REPLACED");
+                    app.Driver.Broadcast("android.intent.action.MY_PACKAGE_REPLACED");
                 }
                 finally
                 {
@@ -372,51 +372,15 @@ namespace SurgeonApp.Tests
             app.Driver.Tap("signIn");
         }
 
-        /// <summary>The app launched on a copy of the signed-in device, at the main screen.</summary>
-        AppHost StartSignedIn()
-        {
-            var app = AppHost.Start();
-            signedIn.CopyTo(Home);
-            app.Launch();
-            Assert.Equal("MainActivity", app.Driver.ActivityName);
-            return app;
-        }
-
-        /// <summary>The page's script runs in the web view, and the app settles.</summary>
-        static void RunPageScript(AppHost app, WebView page, string script)
-        {
-            app.Device.Run(() => page.EvaluateJavascript(script, null));
-            app.Driver.Settle();
-        }
-
-        /// <summary>A broadcast from the system, delivered to the receivers the app declares, and the app settled.</summary>
-        static void Broadcast(AppHost app, string action)
-        {
-            app.Device.Run(() => app.Device.SendBroadcast(null, new Intent(action), false));
-            app.Driver.Settle();
-        }
-
         static string[] ScheduledJobs(AppHost app)
         {
             lock (app.Device.Jobs)
                 return app.Device.Jobs.Where(j => j.Recurring).Select(j => j.Tag).OrderBy(t => t).ToArray();
         }
 
-        static string Text(AppHost app, string name) => app.Device.ResourceTable.GetString(app.Device.ResourceTable.GetId("string", name));
 
         static string DialogMessage(AppHost app) => ((AlertDialog)app.Driver.TopDialog)?.Message;
 
-        static string LastToast(AppHost app)
-        {
-            lock (app.Device.Toasts)
-                return app.Device.Toasts.LastOrDefault()?.Text;
-        }
-
-        static Intent LastExternalIntent(AppHost app)
-        {
-            lock (app.Device.ExternalIntents)
-                return app.Device.ExternalIntents.Last();
-        }
 
         static string ContentDatabasePath() => ServiceLocator.Current.GetInstance<ISQLite>().GetPath() + DatabaseNames.DATABASE_NAME;
     }

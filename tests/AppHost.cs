@@ -70,6 +70,34 @@ namespace SurgeonApp.Tests
 
         public void Dispose() => EndProcess();
 
+        /// <summary>The app's string resource with this name.</summary>
+        public string Text(string name) => Device.ResourceTable.GetString(Device.ResourceTable.GetId("string", name));
+
+        /// <summary>The texts of the shown views with this id name, in screen order.</summary>
+        public System.Collections.Generic.List<string> Texts(string idName)
+        {
+            var texts = new System.Collections.Generic.List<string>();
+            for (var i = 1; ; i++)
+            {
+                var view = Driver.Find<Android.Widget.TextView>(idName + "#" + i);
+                if (view == null)
+                    return texts;
+                texts.Add(view.Text);
+            }
+        }
+
+        public string LastToast()
+        {
+            lock (Device.Toasts)
+                return Device.Toasts.LastOrDefault()?.Text;
+        }
+
+        public Android.Content.Intent LastExternalIntent()
+        {
+            lock (Device.ExternalIntents)
+                return Device.ExternalIntents.Last();
+        }
+
         void Boot()
         {
             Device = new Device { DataRoot = DataFolder };

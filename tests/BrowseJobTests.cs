@@ -259,7 +259,7 @@ namespace SurgeonApp.Tests
             Assert.Contains("Knieendoprothetik - Medialer Zugang", Texts("SurgeryListItemViewTitleTextView"));
 
             driver.Menu("menu_share");
-            var email = (Android.Content.Intent)LastIntent().GetParcelableExtra(Android.Content.Intent.ExtraIntent);
+            var email = (Android.Content.Intent)app.LastExternalIntent().GetParcelableExtra(Android.Content.Intent.ExtraIntent);
             Assert.Equal(Android.Content.Intent.ActionSendto, email.Action);
             Assert.StartsWith("mailto:", email.Data.ToString());
             Assert.Contains("Knee%20Arthroplasty%20Essentials", email.Data.ToString());
@@ -284,7 +284,7 @@ namespace SurgeonApp.Tests
             Assert.Null(driver.Find("video_view_progress_bar"));
 
             driver.Menu("action_share");
-            var send = (Android.Content.Intent)LastIntent().GetParcelableExtra(Android.Content.Intent.ExtraIntent);
+            var send = (Android.Content.Intent)app.LastExternalIntent().GetParcelableExtra(Android.Content.Intent.ExtraIntent);
             Assert.Equal(Android.Content.Intent.ActionSend, send.Action);
             Assert.EndsWith("/assets/1001", send.GetStringExtra(Android.Content.Intent.ExtraText));
         }
@@ -309,7 +309,7 @@ namespace SurgeonApp.Tests
                     slow.SendRest();
                     driver.Settle();
 
-                    var view = LastIntent();
+                    var view = app.LastExternalIntent();
                     Assert.Equal(Android.Content.Intent.ActionView, view.Action);
                     Assert.Equal("application/pdf", view.Type);
                     var asset = Asset("1004");
@@ -454,7 +454,7 @@ namespace SurgeonApp.Tests
 
             driver.Tap("SurgeryListItemViewActionButton#2");
             driver.Menu("share_book_menu_share");
-            var send = (Android.Content.Intent)LastIntent().GetParcelableExtra(Android.Content.Intent.ExtraIntent);
+            var send = (Android.Content.Intent)app.LastExternalIntent().GetParcelableExtra(Android.Content.Intent.ExtraIntent);
             Assert.Equal(Android.Content.Intent.ActionSend, send.Action);
 
             driver.Tap("SurgeryListItemViewActionButton#2");
@@ -467,15 +467,15 @@ namespace SurgeonApp.Tests
         [Fact]
         public void LinkToAnAssetOpensItAndAnUnknownOneOffersTheBrowser()
         {
-            OpenLink("https://www.surgeon-resources.example/resources/MTAwMQ/knee-video");
+            driver.OpenLink("https://www.surgeon-resources.example/resources/MTAwMQ/knee-video");
             Assert.Equal("AssetDetailActivity", driver.ActivityName);
             Assert.Equal("Total Knee Arthroplasty - Medial Parapatellar Approach", Text("titleTextView"));
 
             const string unknown = "https://www.surgeon-resources.example/resources/OTk5OQ/gone";
-            OpenLink(unknown);
+            driver.OpenLink(unknown);
             Assert.Equal("InterceptActivity", driver.ActivityName);
             driver.Dialog("ok");
-            var browse = LastIntent();
+            var browse = app.LastExternalIntent();
             Assert.Equal(Android.Content.Intent.ActionView, browse.Action);
             Assert.Equal(unknown, browse.Data.ToString());
             Assert.Equal("AssetDetailActivity", driver.ActivityName);
@@ -519,18 +519,7 @@ namespace SurgeonApp.Tests
 
         string Text(string id) => driver.Find<TextView>(id)?.Text;
 
-        /// <summary>The texts of the shown views with this id name, in screen order.</summary>
-        List<string> Texts(string id)
-        {
-            var texts = new List<string>();
-            for (var i = 1; ; i++)
-            {
-                var view = driver.Find<TextView>(id + "#" + i);
-                if (view == null)
-                    return texts;
-                texts.Add(view.Text);
-            }
-        }
+        List<string> Texts(string id) => app.Texts(id);
 
         /// <summary>The texts of the views with this id name inside the shown view named list.</summary>
         List<string> TextsIn(string list, string id)
@@ -559,12 +548,6 @@ namespace SurgeonApp.Tests
             return Enumerable.Range(0, menu.Size()).Select(menu.GetItem).Where(i => i.IsVisible).Select(i => driver.Device.ResourceTable.GetName(i.ItemId)).ToList();
         });
 
-        Android.Content.Intent LastIntent()
-        {
-            lock (driver.Device.ExternalIntents)
-                return driver.Device.ExternalIntents.Last();
-        }
-
         void OpenKneeArthroplasty()
         {
             driver.Menu("nav_browse_specialties");
@@ -578,12 +561,6 @@ namespace SurgeonApp.Tests
         void OnMainActivity(Action<MainActivity> action)
         {
             driver.Device.Run(() => action((MainActivity)driver.Device.TopActivity));
-            driver.Settle();
-        }
-
-        void OpenLink(string url)
-        {
-            driver.Device.Run(() => driver.Device.OpenLink(url));
             driver.Settle();
         }
 
@@ -680,8 +657,7 @@ namespace SurgeonApp.Tests
             ContentServerFixture.EnsureStarted();
             using (var app = AppHost.Start())
             {
-                app.Driver.Device.Run(() => app.Driver.Device.OpenLink("https://www.surgeon-resources.example/resources/MTAwNA/knee-guide"));
-                app.Driver.Settle();
+                app.Driver.OpenLink("https://www.surgeon-resources.example/resources/MTAwNA/knee-guide");
                 Assert.Equal("InterceptActivity", app.Driver.ActivityName);
 
                 app.Driver.Dialog("neutral");

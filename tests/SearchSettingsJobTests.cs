@@ -31,57 +31,57 @@ namespace SurgeonApp.Tests
         [Fact]
         public void SearchSuggestsOnlineShowsTheHitsAsLocalAssetsAndKeepsAHitAsRecent()
         {
-            using (var app = StartSignedIn())
+            using (var app = signedIn.Start(Home))
             {
                 app.Driver.Menu("nav_search");
                 Assert.Equal("SearchActivity", app.Driver.ActivityName);
-                Assert.Equal(Text(app, "SEARCH_DESCRIPTION"), app.Driver.Find<TextView>("no_results_text_view").Text);
+                Assert.Equal(app.Text("SEARCH_DESCRIPTION"), app.Driver.Find<TextView>("no_results_text_view").Text);
 
                 // A search that finds nothing says so, and is not kept.
                 app.Driver.Type("searchView_general", "zzqx");
                 app.Driver.Tap("search_go_btn");
-                Assert.Equal(Text(app, "TRY_CHANGING_YOUR_FILTERS"), app.Driver.Find<TextView>("no_results_text").Text);
+                Assert.Equal(app.Text("TRY_CHANGING_YOUR_FILTERS"), app.Driver.Find<TextView>("no_results_text").Text);
                 Assert.Null(app.Driver.Find("content_layout"));
-                Assert.Empty(Texts(app, "SurgeryListItemViewTitleTextView"));
+                Assert.Empty(app.Texts("SurgeryListItemViewTitleTextView"));
 
                 // Under three letters the suggestions are recent searches (none yet); from three the server's titles.
                 app.Driver.Type("searchView_general", "kn");
-                Assert.Empty(Texts(app, "list_item_line1"));
+                Assert.Empty(app.Texts("list_item_line1"));
                 app.Driver.Type("searchView_general", "kne");
-                Assert.Equal(new[] { "Patient Education: Your New Knee", "Total Knee Arthroplasty: Medial Parapatellar Approach", "Knee System Surgical Technique Guide" }, Texts(app, "list_item_line1"));
+                Assert.Equal(new[] { "Patient Education: Your New Knee", "Total Knee Arthroplasty: Medial Parapatellar Approach", "Knee System Surgical Technique Guide" }, app.Texts("list_item_line1"));
 
                 // The server's hits, shown as the local assets (with their local titles), and the matching collections.
                 app.Driver.Type("searchView_general", "knee");
                 app.Driver.Tap("search_go_btn");
                 var kneeHits = new[] { "Patient Education - Your New Knee", "Total Knee Arthroplasty - Medial Parapatellar Approach", "Knee System Surgical Technique Guide" };
-                Assert.Equal(kneeHits, Texts(app, "SurgeryListItemViewTitleTextView"));
-                Assert.Equal(new[] { "Knee Arthroplasty Essentials" }, Texts(app, "title_text"));
+                Assert.Equal(kneeHits, app.Texts("SurgeryListItemViewTitleTextView"));
+                Assert.Equal(new[] { "Knee Arthroplasty Essentials" }, app.Texts("title_text"));
 
 
                 app.Driver.Back();
                 Assert.Equal("MainActivity", app.Driver.ActivityName);
                 app.Driver.Menu("nav_search");
-                Assert.Equal(new[] { "knee" }, Texts(app, "list_item_line1"));
+                Assert.Equal(new[] { "knee" }, app.Texts("list_item_line1"));
 
                 // On the next visit the suggestions are for the new text, not the last visit's.
                 app.Driver.Type("searchView_general", "hip");
-                Assert.Equal(new[] { "Direct Anterior Hip Replacement", "Hip Stem Product Brochure" }, Texts(app, "list_item_line1"));
+                Assert.Equal(new[] { "Direct Anterior Hip Replacement", "Hip Stem Product Brochure" }, app.Texts("list_item_line1"));
 
                 // Back from the suggestions for a new text shows the earlier results again, once each.
                 app.Driver.Type("searchView_general", "knee");
                 app.Driver.Tap("search_go_btn");
                 app.Driver.Type("searchView_general", "spinal");
                 app.Driver.Back();
-                Assert.Equal(kneeHits, Texts(app, "SurgeryListItemViewTitleTextView"));
-                Assert.Equal(new[] { "Knee Arthroplasty Essentials" }, Texts(app, "title_text"));
-                Assert.Empty(Texts(app, "list_item_line1"));
+                Assert.Equal(kneeHits, app.Texts("SurgeryListItemViewTitleTextView"));
+                Assert.Equal(new[] { "Knee Arthroplasty Essentials" }, app.Texts("title_text"));
+                Assert.Empty(app.Texts("list_item_line1"));
             }
         }
 
         [Fact]
         public void RecentSearchesRerunAndAreRemovedOneByOneOrAllAtOnce()
         {
-            using (var app = StartSignedIn())
+            using (var app = signedIn.Start(Home))
             {
                 foreach (var keywords in new[] { "knee", "hip" })
                 {
@@ -91,33 +91,33 @@ namespace SurgeonApp.Tests
                     app.Driver.Back();
                 }
                 app.Driver.Menu("nav_search");
-                Assert.Equal(new[] { "hip", "knee" }, Texts(app, "list_item_line1"));
+                Assert.Equal(new[] { "hip", "knee" }, app.Texts("list_item_line1"));
 
                 // Tapping a recent search runs it again, and it moves to the top.
                 app.Driver.Tap("list_item_line1#2");
                 Assert.Equal("knee", app.Driver.Find<Android.Support.V7.Widget.SearchView>("searchView_general").Query);
-                Assert.Equal(3, Texts(app, "SurgeryListItemViewTitleTextView").Length);
+                Assert.Equal(3, app.Texts("SurgeryListItemViewTitleTextView").Count);
                 app.Driver.Back();
                 app.Driver.Menu("nav_search");
-                Assert.Equal(new[] { "knee", "hip" }, Texts(app, "list_item_line1"));
+                Assert.Equal(new[] { "knee", "hip" }, app.Texts("list_item_line1"));
 
                 app.Driver.Tap("delete_image#2");
                 Assert.Equal("Remove hip from recent searches?", ((AlertDialog)app.Driver.TopDialog).Message);
                 app.Driver.Dialog("ok");
-                Assert.Equal(new[] { "knee" }, Texts(app, "list_item_line1"));
+                Assert.Equal(new[] { "knee" }, app.Texts("list_item_line1"));
 
                 app.Driver.Tap("fragmentTitle_ClearAllButton");
-                Assert.Equal(Text(app, "ButtonClearRecents"), ((AlertDialog)app.Driver.TopDialog).Message);
+                Assert.Equal(app.Text("ButtonClearRecents"), ((AlertDialog)app.Driver.TopDialog).Message);
                 app.Driver.Dialog("ok");
                 Assert.Null(app.Driver.Find("parentView"));
-                Assert.Equal(Text(app, "SEARCH_DESCRIPTION"), app.Driver.Find<TextView>("no_results_text_view").Text);
+                Assert.Equal(app.Text("SEARCH_DESCRIPTION"), app.Driver.Find<TextView>("no_results_text_view").Text);
             }
         }
 
         [Fact]
         public void OfflineSearchSuggestsRecentSearchesAndSearchesTheLocalDatabase()
         {
-            using (var app = StartSignedIn())
+            using (var app = signedIn.Start(Home))
             {
                 app.Driver.Menu("nav_search");
                 app.Driver.Type("searchView_general", "knee");
@@ -129,17 +129,17 @@ namespace SurgeonApp.Tests
                 {
                     app.Driver.Menu("nav_search");
                     app.Driver.Type("searchView_general", "kne");
-                    Assert.Equal(new[] { "knee" }, Texts(app, "list_item_line1"));
+                    Assert.Equal(new[] { "knee" }, app.Texts("list_item_line1"));
 
                     app.Driver.Type("searchView_general", "hip");
                     app.Driver.Tap("search_go_btn");
-                    Assert.Equal(Text(app, "CONNECT_TO_INTERNET_FOR_SEARCH"), app.Driver.Find<TextView>("message_text_view").Text);
-                    Assert.Equal(new[] { "Direct Anterior Hip Replacement", "Hip Stem Product Brochure" }, Texts(app, "SurgeryListItemViewTitleTextView"));
+                    Assert.Equal(app.Text("CONNECT_TO_INTERNET_FOR_SEARCH"), app.Driver.Find<TextView>("message_text_view").Text);
+                    Assert.Equal(new[] { "Direct Anterior Hip Replacement", "Hip Stem Product Brochure" }, app.Texts("SurgeryListItemViewTitleTextView"));
 
                     app.Driver.Type("searchView_general", "zzqx");
                     app.Driver.Tap("search_go_btn");
-                    Assert.Equal(Text(app, "TRY_CHANGING_YOUR_FILTERS"), app.Driver.Find<TextView>("no_results_text").Text);
-                    Assert.Empty(Texts(app, "SurgeryListItemViewTitleTextView"));
+                    Assert.Equal(app.Text("TRY_CHANGING_YOUR_FILTERS"), app.Driver.Find<TextView>("no_results_text").Text);
+                    Assert.Empty(app.Texts("SurgeryListItemViewTitleTextView"));
                 }
                 finally
                 {
@@ -151,7 +151,7 @@ namespace SurgeonApp.Tests
         [Fact]
         public async Task OnlineSearchPagesByTheServersTotalCountAndOfflineByTheLocalCount()
         {
-            using (var app = StartSignedIn())
+            using (var app = signedIn.Start(Home))
             {
                 var search = ManagerBase<SearchManager>.Shared;
 
@@ -171,26 +171,26 @@ namespace SurgeonApp.Tests
         [Fact]
         public void SettingsHandsAccountDetailsAndContactToOtherAppsAndUpdatesTheContent()
         {
-            using (var app = StartSignedIn())
+            using (var app = signedIn.Start(Home))
             {
                 app.Driver.Menu("nav_settings");
                 Assert.Equal("jane.miller@example.com", app.Driver.Find<TextView>("fragment_settings_account_details").Text);
 
                 app.Driver.Tap("fragment_settings_click_account_details");
                 app.Driver.Dialog("ok");
-                var browse = LastExternalIntent(app);
+                var browse = app.LastExternalIntent();
                 Assert.Equal(Intent.ActionView, browse.Action);
-                Assert.Equal(Text(app, "WebSiteDomain") + "account/authenticate?token=" + Settings.AuthenticationToken + "&go=/account", browse.Data.ToString());
+                Assert.Equal(app.Text("WebSiteDomain") + "account/authenticate?token=" + Settings.AuthenticationToken + "&go=/account", browse.Data.ToString());
 
                 app.Driver.Tap("fragment_settings_click_contact");
-                var email = LastExternalIntent(app);
+                var email = app.LastExternalIntent();
                 Assert.Equal(Intent.ActionSend, email.Action);
                 Assert.Equal(new[] { "support@example.com" }, email.GetStringArrayExtra(Intent.ExtraEmail));
-                Assert.Equal(Text(app, "CONTACT_SUBJECT"), email.GetStringExtra(Intent.ExtraSubject));
+                Assert.Equal(app.Text("CONTACT_SUBJECT"), email.GetStringExtra(Intent.ExtraSubject));
 
                 var built = Settings.ContentBuildDate;
                 app.Driver.Tap("fragment_settings_click_update_content");
-                Assert.Equal(Text(app, "content_update_complete_message"), LastToast(app));
+                Assert.Equal(app.Text("content_update_complete_message"), app.LastToast());
                 Assert.True(Settings.ContentBuildDate > built);
                 Assert.Equal("MainActivity", app.Driver.ActivityName);
 
@@ -207,7 +207,7 @@ namespace SurgeonApp.Tests
                 {
                     CrossConnectivity.Current.SetConnected(true);
                 }
-                Assert.Equal(Text(app, "settings_network_connection_required_sc_Message"), ((AlertDialog)app.Driver.TopDialog).Message);
+                Assert.Equal(app.Text("settings_network_connection_required_sc_Message"), ((AlertDialog)app.Driver.TopDialog).Message);
                 lock (app.Device.ExternalIntents)
                     Assert.Equal(intents, app.Device.ExternalIntents.Count);
             }
@@ -216,7 +216,7 @@ namespace SurgeonApp.Tests
         [Fact]
         public void PrivacySwitchIsKeptAndTurnsAnalyticsOffAndOn()
         {
-            using (var app = StartSignedIn())
+            using (var app = signedIn.Start(Home))
             {
                 var analytics = Android.Gms.Analytics.GoogleAnalytics.GetInstance(app.Device.Application);
                 app.Driver.Menu("nav_settings");
@@ -239,12 +239,12 @@ namespace SurgeonApp.Tests
         [Fact]
         public async Task VideoQualityChoiceIsStoredAndTheNextBuildAsksForThatRendition()
         {
-            using (var app = StartSignedIn())
+            using (var app = signedIn.Start(Home))
             {
                 app.Driver.Menu("nav_settings");
                 Assert.Equal("Low", app.Driver.Find<TextView>("fragment_settings_video_quality").Text);
                 app.Driver.Tap("fragment_settings_click_video_quality");
-                Assert.Equal(new[] { "High definition", "High", "Medium", "Low" }, Texts(app, "android:text1"));
+                Assert.Equal(new[] { "High definition", "High", "Medium", "Low" }, app.Texts("android:text1"));
                 var list = app.Driver.Find<ListView>("android:list");
                 Assert.True(list.IsItemChecked(3));
 
@@ -253,45 +253,17 @@ namespace SurgeonApp.Tests
                 Assert.Null(app.Driver.TopDialog);
 
                 app.Driver.Tap("android:text1#2");
-                Assert.Equal(Text(app, "surgeon_settings_VideoQuality_SelectionWarning"), ((AlertDialog)app.Driver.TopDialog).Message);
+                Assert.Equal(app.Text("surgeon_settings_VideoQuality_SelectionWarning"), ((AlertDialog)app.Driver.TopDialog).Message);
                 app.Driver.Dialog("ok");
                 Assert.Equal("h264-high-540", Settings.VideoQuality);
                 Assert.True(list.IsItemChecked(1));
-                Assert.Equal(Text(app, "content_update_complete_message"), LastToast(app));
+                Assert.Equal(app.Text("content_update_complete_message"), app.LastToast());
                 var video = await new Repository().GetAssetByIdAsync("1001");
                 Assert.EndsWith("&rendition=h264-high-540", video.DownloadUrl);
 
                 app.Driver.Back();
                 Assert.Equal("High", app.Driver.Find<TextView>("fragment_settings_video_quality").Text);
             }
-        }
-
-        /// <summary>The app launched on a copy of the signed-in device, at the main screen.</summary>
-        AppHost StartSignedIn()
-        {
-            var app = AppHost.Start();
-            signedIn.CopyTo(Home);
-            app.Launch();
-            Assert.Equal("MainActivity", app.Driver.ActivityName);
-            return app;
-        }
-
-        /// <summary>The texts of the shown views with this id name, in screen order.</summary>
-        static string[] Texts(AppHost app, string idName) =>
-            Enumerable.Range(1, 100).Select(i => app.Driver.Find<TextView>(idName + "#" + i)).TakeWhile(v => v != null).Select(v => v.Text).ToArray();
-
-        static string Text(AppHost app, string name) => app.Device.ResourceTable.GetString(app.Device.ResourceTable.GetId("string", name));
-
-        static string LastToast(AppHost app)
-        {
-            lock (app.Device.Toasts)
-                return app.Device.Toasts.LastOrDefault()?.Text;
-        }
-
-        static Intent LastExternalIntent(AppHost app)
-        {
-            lock (app.Device.ExternalIntents)
-                return app.Device.ExternalIntents.Last();
         }
     }
 }

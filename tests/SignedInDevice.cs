@@ -45,6 +45,17 @@ namespace SurgeonApp.Tests
             Copy(Path.Combine(kept, "home"), home);
         }
 
+        /// <summary>The app launched on a fresh device with a copy of the kept files, at the main screen.</summary>
+        public AppHost Start(string home)
+        {
+            var app = AppHost.Start();
+            CopyTo(home);
+            app.Launch();
+            if (app.Driver.ActivityName != "MainActivity")
+                throw new InvalidOperationException("The signed-in app did not open at the main screen:\n" + app.Driver.Screen());
+            return app;
+        }
+
         public void Dispose()
         {
             try { Directory.Delete(kept, true); } catch (IOException) { }
