@@ -117,9 +117,10 @@ namespace Lorlatro.Common.Databases.SurgeonApp
                     sqlite.ExecuteNonQuery(DatabaseNames.DOWNLOADS_DATABASE_NAME, Sql.Read(sqlFileName));
                     return true;
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    return true; // assume it's because column already exists
+                    Logging.Shared.Error(ex, sqlFileName);
+                    return false;
                 }
             }).Result;
         }
