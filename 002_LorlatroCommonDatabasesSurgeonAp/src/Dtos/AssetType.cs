@@ -20,15 +20,14 @@ namespace Lorlatro.Common.Databases.SurgeonApp.Dtos
         public int? SortOrder { get; set; }
 
         /// <summary>
-        /// The sortOrder cast to int throws when the key is missing or null, even though the
-        /// property is nullable.
+        /// A missing or null sortOrder leaves the nullable property null.
         /// </summary>
         public AssetType(JObject json)
         {
             Id = (string)json["id"];
             ParentId = (string)json["parent"];
             Title = (string)json["title"];
-            SortOrder = (int)json["sortOrder"];
+            SortOrder = (int?)json["sortOrder"];
         }
 
         // required for SQLite
