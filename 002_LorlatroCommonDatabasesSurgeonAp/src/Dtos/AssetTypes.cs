@@ -26,7 +26,7 @@ namespace Lorlatro.Common.Databases.SurgeonApp.Dtos
 
 
 		/// <summary>
-		/// Both order casts throw when the key is missing or null, even though the properties are
+		/// Both order values are left null when the key is missing or null, as the properties are
 		/// nullable.
 		/// </summary>
 		public AssetTypes(JObject json)
@@ -35,8 +35,8 @@ namespace Lorlatro.Common.Databases.SurgeonApp.Dtos
 			Parent = (string)json["parent"];
 			Description = (string)json["description"];
 			Title = (string)json["title"];
-			SortOrder = (int)json["sortorder"];
-			FilterOrder = (int)json["filterorder"];
+			SortOrder = (int?)json["sortorder"];
+			FilterOrder = (int?)json["filterorder"];
 
 		}
 
