@@ -18,8 +18,8 @@ namespace Lorlatro.Common.Databases.SurgeonApp.Dtos
 
 		public override string RequestJSONString()
 		{
-			// The string ends in "&'", so the last character becomes part of the query text.
-			return "locales?select=id,label,countryid&'";
+			// Selects only the id, label and countryid fields.
+			return "locales?select=id,label,countryid&";
 		}
 
 		public Locale()
