@@ -202,7 +202,7 @@ namespace Lorlatro.Common.Databases.SurgeonApp
                 collections = await DbAsync.QueryAsync<Collection>(Sql.Collections()).ConfigureAwait(false);
             }
 
-            return collections.Take(rows).ToList();
+            return collections.Skip(skip).Take(rows).ToList();
         }
 
         /// <summary>
