@@ -488,13 +488,13 @@ namespace Lorlatro.Common.Databases.SurgeonApp
                 };
 
                 await InsertAssetTypesAsync(items.Concat(new List<AssetType>() { collectionsParent }))
-                    .ContinueWith((arg) => ct.ThrowIfCancellationRequested())
+                    .ContinueWith((arg) => { arg.GetAwaiter().GetResult(); ct.ThrowIfCancellationRequested(); })
                     .ConfigureAwait(false);
 
                 // The UPDATE statements only touch rows that already exist, so this must run after
                 // the insert above.
                 await UpdateAssetTypesFilterOrder(filterOrders)
-                    .ContinueWith((arg) => ct.ThrowIfCancellationRequested())
+                    .ContinueWith((arg) => { arg.GetAwaiter().GetResult(); ct.ThrowIfCancellationRequested(); })
                     .ConfigureAwait(false);
 
                 analytics.SendTiming(ANALYTIC_CATEGORY, GetCaller(), stopwatch.Elapsed.TotalMilliseconds);
@@ -521,7 +521,7 @@ namespace Lorlatro.Common.Databases.SurgeonApp
                 ct.ThrowIfCancellationRequested();
 
                 await InsertAssetClassificationsAsync(items)
-                    .ContinueWith((arg) => ct.ThrowIfCancellationRequested())
+                    .ContinueWith((arg) => { arg.GetAwaiter().GetResult(); ct.ThrowIfCancellationRequested(); })
                     .ConfigureAwait(false);
 
                 analytics.SendTiming(ANALYTIC_CATEGORY, GetCaller(), stopwatch.Elapsed.TotalMilliseconds);
@@ -548,7 +548,7 @@ namespace Lorlatro.Common.Databases.SurgeonApp
                 ct.ThrowIfCancellationRequested();
 
                 await InsertAssetsAsync(items)
-                    .ContinueWith((arg) => ct.ThrowIfCancellationRequested())
+                    .ContinueWith((arg) => { arg.GetAwaiter().GetResult(); ct.ThrowIfCancellationRequested(); })
                     .ConfigureAwait(false);
 
                 analytics.SendTiming(ANALYTIC_CATEGORY, GetCaller(), stopwatch.Elapsed.TotalMilliseconds);
@@ -592,7 +592,7 @@ namespace Lorlatro.Common.Databases.SurgeonApp
                 ct.ThrowIfCancellationRequested();
 
                 await TempDbAsync.InsertAllAsync(items, true)
-                    .ContinueWith((arg) => ct.ThrowIfCancellationRequested())
+                    .ContinueWith((arg) => { arg.GetAwaiter().GetResult(); ct.ThrowIfCancellationRequested(); })
                     .ConfigureAwait(false);
 
                 analytics.SendTiming(ANALYTIC_CATEGORY, GetCaller(), stopwatch.Elapsed.TotalMilliseconds);
@@ -619,7 +619,7 @@ namespace Lorlatro.Common.Databases.SurgeonApp
                 ct.ThrowIfCancellationRequested();
 
                 await InsertPresentersAsync(items)
-                    .ContinueWith((arg) => ct.ThrowIfCancellationRequested())
+                    .ContinueWith((arg) => { arg.GetAwaiter().GetResult(); ct.ThrowIfCancellationRequested(); })
                     .ConfigureAwait(false);
 
                 analytics.SendTiming(ANALYTIC_CATEGORY, GetCaller(), stopwatch.Elapsed.TotalMilliseconds);
@@ -646,7 +646,7 @@ namespace Lorlatro.Common.Databases.SurgeonApp
                 ct.ThrowIfCancellationRequested();
 
                 await InsertAssetPresentersAsync(items)
-                    .ContinueWith((arg) => ct.ThrowIfCancellationRequested())
+                    .ContinueWith((arg) => { arg.GetAwaiter().GetResult(); ct.ThrowIfCancellationRequested(); })
                     .ConfigureAwait(false);
 
                 analytics.SendTiming(ANALYTIC_CATEGORY, GetCaller(), stopwatch.Elapsed.TotalMilliseconds);
@@ -673,7 +673,7 @@ namespace Lorlatro.Common.Databases.SurgeonApp
                 ct.ThrowIfCancellationRequested();
 
                 await InsertAssetTypeAssetsAsync(items)
-                    .ContinueWith((arg) => ct.ThrowIfCancellationRequested())
+                    .ContinueWith((arg) => { arg.GetAwaiter().GetResult(); ct.ThrowIfCancellationRequested(); })
                     .ConfigureAwait(false);
 
                 analytics.SendTiming(ANALYTIC_CATEGORY, GetCaller(), stopwatch.Elapsed.TotalMilliseconds);
@@ -700,7 +700,7 @@ namespace Lorlatro.Common.Databases.SurgeonApp
                 ct.ThrowIfCancellationRequested();
 
                 await InsertClosuresAsync(items)
-                    .ContinueWith((arg) => ct.ThrowIfCancellationRequested())
+                    .ContinueWith((arg) => { arg.GetAwaiter().GetResult(); ct.ThrowIfCancellationRequested(); })
                     .ConfigureAwait(false);
 
                 analytics.SendTiming(ANALYTIC_CATEGORY, GetCaller(), stopwatch.Elapsed.TotalMilliseconds);
@@ -727,7 +727,7 @@ namespace Lorlatro.Common.Databases.SurgeonApp
                 ct.ThrowIfCancellationRequested();
 
                 await InsertTaxaAsync(items)
-                    .ContinueWith((arg) => ct.ThrowIfCancellationRequested())
+                    .ContinueWith((arg) => { arg.GetAwaiter().GetResult(); ct.ThrowIfCancellationRequested(); })
                     .ConfigureAwait(false);
 
                 analytics.SendTiming(ANALYTIC_CATEGORY, GetCaller(), stopwatch.Elapsed.TotalMilliseconds);
@@ -754,7 +754,7 @@ namespace Lorlatro.Common.Databases.SurgeonApp
                 ct.ThrowIfCancellationRequested();
 
                 await InsertTaxonGroupsAsync(items)
-                    .ContinueWith((arg) => ct.ThrowIfCancellationRequested())
+                    .ContinueWith((arg) => { arg.GetAwaiter().GetResult(); ct.ThrowIfCancellationRequested(); })
                     .ConfigureAwait(false);
 
                 analytics.SendTiming(ANALYTIC_CATEGORY, GetCaller(), stopwatch.Elapsed.TotalMilliseconds);
@@ -781,7 +781,7 @@ namespace Lorlatro.Common.Databases.SurgeonApp
                 ct.ThrowIfCancellationRequested();
 
                 await InsertLocalesAsync(items)
-                    .ContinueWith((arg) => ct.ThrowIfCancellationRequested())
+                    .ContinueWith((arg) => { arg.GetAwaiter().GetResult(); ct.ThrowIfCancellationRequested(); })
                     .ConfigureAwait(false);
 
                 analytics.SendTiming(ANALYTIC_CATEGORY, GetCaller(), stopwatch.Elapsed.TotalMilliseconds);
@@ -815,7 +815,7 @@ namespace Lorlatro.Common.Databases.SurgeonApp
                 }
 
                 await TempDbAsync.InsertAllAsync(items, true)
-                    .ContinueWith((arg) => ct.ThrowIfCancellationRequested())
+                    .ContinueWith((arg) => { arg.GetAwaiter().GetResult(); ct.ThrowIfCancellationRequested(); })
                     .ConfigureAwait(false);
 
                 analytics.SendTiming(ANALYTIC_CATEGORY, GetCaller(), stopwatch.Elapsed.TotalMilliseconds);
@@ -844,7 +844,7 @@ namespace Lorlatro.Common.Databases.SurgeonApp
                 if (objects != null)
                 {
                     await TempDbAsync.InsertAllAsync(objects, true)
-                        .ContinueWith((arg) => ct.ThrowIfCancellationRequested())
+                        .ContinueWith((arg) => { arg.GetAwaiter().GetResult(); ct.ThrowIfCancellationRequested(); })
                         .ConfigureAwait(false);
 
                     // Each collection's child asset and taxa rows are inserted after all
@@ -855,7 +855,7 @@ namespace Lorlatro.Common.Databases.SurgeonApp
                         if (item.CollectionAssets != null)
                         {
                             await TempDbAsync.InsertAllAsync(item.CollectionAssets, true)
-                                .ContinueWith((arg) => ct.ThrowIfCancellationRequested())
+                                .ContinueWith((arg) => { arg.GetAwaiter().GetResult(); ct.ThrowIfCancellationRequested(); })
                                 .ConfigureAwait(false);
                         }
 
@@ -863,7 +863,7 @@ namespace Lorlatro.Common.Databases.SurgeonApp
                         if (item.CollectionTaxa != null)
                         {
                             await TempDbAsync.InsertAllAsync(item.CollectionTaxa, true)
-                                .ContinueWith((arg) => ct.ThrowIfCancellationRequested())
+                                .ContinueWith((arg) => { arg.GetAwaiter().GetResult(); ct.ThrowIfCancellationRequested(); })
                                 .ConfigureAwait(false);
                         }
                     }
