@@ -485,6 +485,9 @@ namespace SurgeonApp.Droid.Activities
 				videoView.Pause();
 
 			outState.PutString("asset", Intent.GetStringExtra("asset"));
+			outState.PutString("com.Lorlatro.SurgeonApp.EXTRA_ASSET_ID", Intent.GetStringExtra("com.Lorlatro.SurgeonApp.EXTRA_ASSET_ID"));
+			outState.PutInt("com.Lorlatro.SurgeonApp.EXTRA_ASSET_POSITION", Intent.GetIntExtra("com.Lorlatro.SurgeonApp.EXTRA_ASSET_POSITION", -1));
+			outState.PutBoolean("com.Lorlatro.SurgeonApp.EXTRA_SOS_ITEM", Intent.GetBooleanExtra("com.Lorlatro.SurgeonApp.EXTRA_SOS_ITEM", false));
 			outState.PutBoolean("wasVideoPlaying", wasVideoPlaying);
 			outState.PutInt("currentPosition", currentPosition);
 		}
@@ -606,7 +609,7 @@ namespace SurgeonApp.Droid.Activities
 
 			// Status events arrive for every asset and may come from a background thread, so only
 			// this asset triggers a refresh, and that refresh is posted to the UI thread.
-			if (ViewModel.Asset.Id == args.Id)
+			if (ViewModel.Asset != null && ViewModel.Asset.Id == args.Id)
 			{
 				// Needs to be called in main thread
 				Android.App.Application.SynchronizationContext.Post(o =>
@@ -776,6 +779,11 @@ namespace SurgeonApp.Droid.Activities
 		public bool OnError(MediaPlayer mp, [GeneratedEnum] MediaError what, int extra)
 		{
 			video_view_progress_bar.Visibility = ViewStates.Gone;
+			UnPrep();
+			placeholderImageView.Visibility = ViewStates.Visible;
+			playImageView.Visibility = ViewStates.Visible;
+			playImageView.Click -= BackgroundImageView_Click;
+			playImageView.Click += BackgroundImageView_Click;
 
 			var dialog = new OKDialogFragment();
 			dialog.SetMessage(this.Resources.GetText(Resource.String.asset_detail_network_loading_error));
