@@ -89,9 +89,9 @@ namespace SurgeonApp.Droid.Activities
             if (savedInstanceState == null)
             {
                 var id = Intent.GetStringExtra(CollectionIdExtra);
-                // ConfigureAwait(false) lets the code after the await resume off the UI thread,
-                // yet the fragment transaction and toolbar setup below touch views.
-                await ViewModel.Init(id).ConfigureAwait(false);
+                // The code after the await resumes on the UI thread, as the fragment transaction
+                // and toolbar setup below touch views.
+                await ViewModel.Init(id);
 
                 // Both fragments share this ViewModel, so the collection and its assets shown left
                 // and right always come from the same Init call.
