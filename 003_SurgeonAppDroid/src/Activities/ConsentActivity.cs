@@ -81,7 +81,7 @@ namespace SurgeonApp.Droid.Activities
             }
             else
             {
-                return true;
+                return base.DispatchKeyEvent(e);
             }
         }
 
