@@ -107,16 +107,17 @@ namespace SurgeonApp.Droid.Activities
             // Initialize SQLiteBattery
             SQLitePCL.Batteries_V2.Init();
 
+            SetupActionBar();
+
             // only replace frament if this is a new activity
             if (savedInstanceState == null)
             {
-                SetupActionBar();
-
                 var fragmentTransaction = SupportFragmentManager.BeginTransaction();
                 // The cast assumes the discover fragment implements ITag; any other first fragment
                 // would throw here.
                 fragmentTransaction.Replace(Resource.Id.content_frame, currentFragment, ((ITag)currentFragment).TAG);
                 fragmentTransaction.Commit();
+            }
 
                 navigationView = FindViewById<NavigationView>(Resource.Id.nav_View);
                 navigationView.SetNavigationItemSelectedListener(this);
@@ -155,9 +156,12 @@ namespace SurgeonApp.Droid.Activities
                     }
                 }
 
-                // The back-stack listener is registered only on a fresh create, so after a restore
-                // with saved state, OnBackStackChanged is not wired here.
+                // The back-stack listener is registered on every create, including a restore
+                // with saved state, so OnBackStackChanged stays wired.
                 SupportFragmentManager.AddOnBackStackChangedListener(this);
+
+            if (savedInstanceState == null)
+            {
                 // The back stack is empty at this point, so this call only falls through to the
                 // base implementation.
                 OnSupportNavigateUp();
