@@ -77,8 +77,8 @@ namespace SurgeonApp.Droid.Activities
 
                 // A missing or unrecognised saved value falls back to Unknown, which shows the
                 // plain search screen.
-                searchState = (SearchState) savedInstanceState.GetInt(BUNDLE_SEARCH_STATE, (int) SearchState.Unknown);
-                switch (searchState)
+                SearchState restoredState = (SearchState) savedInstanceState.GetInt(BUNDLE_SEARCH_STATE, (int) SearchState.Unknown);
+                switch (restoredState)
                 {
                     case SearchState.Unknown:
                     case SearchState.Search:
@@ -150,10 +150,19 @@ namespace SurgeonApp.Droid.Activities
                 }
                 else if (SupportFragmentManager.BackStackEntryCount > 0)
                 {
+                    bool backToResults = searchState == SearchState.Suggest && previousSearchInput != null;
                     SupportFragmentManager.PopBackStack();
+                    if (backToResults)
+                    {
+                        keywordInputListener = null;
+                    }
                     // After popping, the query text is put back to the last searched keywords, not
                     // the text typed since.
                     setSearchQuery(previousSearchInput);
+                    if (backToResults)
+                    {
+                        searchState = SearchState.Result;
+                    }
                 }
                 else
                 {
