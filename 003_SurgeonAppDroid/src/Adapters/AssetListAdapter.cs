@@ -39,13 +39,16 @@ namespace SurgeonApp.Droid.Adapters
         }
 
         /// <summary>
-        /// If the item is not in the list, IndexOf returns -1 and that position is passed to
-        /// NotifyItemChanged.
+        /// If the item is not in the list, IndexOf returns -1 and no row is notified.
         /// </summary>
         public override void ItemChanged(AssetItem item)
         {
             if (Items != null)
-                NotifyItemChanged(Items.IndexOf(item));
+            {
+                var index = Items.IndexOf(item);
+                if (index >= 0)
+                    NotifyItemChanged(index);
+            }
         }
     }
 }

@@ -132,7 +132,7 @@ namespace SurgeonApp.Droid.Adapters
 
         public virtual void ItemChanged(T item)
         {
-            if (item != null)
+            if (item != null && Items.IndexOf(item) >= 0)
                 NotifyItemChanged(Items.IndexOf(item));
         }
 
