@@ -102,12 +102,15 @@ namespace SurgeonApp.Droid.Adapters
                       case DownloadStatus.Downloaded:
                       case DownloadStatus.Downloading:
                           {
-                              // The news list holds only downloaded items, so a finished or
-                              // started download inserts the row there, while other lists just
+                              // The news list holds only downloaded items, so a finished
+                              // download inserts the row there, while other lists just
                               // redraw it.
                               if (viewType == ViewType.ViewNews)
                               {
-                                  AddItem(assetItem);
+                                  if (status == DownloadStatus.Downloaded)
+                                  {
+                                      AddItem(assetItem);
+                                  }
                               }
                               else 
                               {
