@@ -64,14 +64,14 @@ namespace SurgeonApp.Droid.Adapters
         /// </summary>
         public virtual void RemoveItem(T index)
         {
-			var position = _items.IndexOf(index);
+			var position = Items.IndexOf(index);
 			_items.Remove(index);
             base.NotifyItemRemoved(position);
         }
 
         public virtual void AddItem(T index)
         {
-            _items.Add(index);
+            Items.Add(index);
             // If the item already appears earlier, IndexOf returns that earlier position rather
             // than the inserted one.
             base.NotifyItemInserted(_items.IndexOf(index));
@@ -79,7 +79,7 @@ namespace SurgeonApp.Droid.Adapters
 
         public virtual void ItemChanged(T index)
         {
-            base.NotifyItemChanged(_items.IndexOf(index));
+            base.NotifyItemChanged(Items.IndexOf(index));
         }
 
         public virtual void SetItems(RangeObservableCollection<T> items)
