@@ -103,7 +103,10 @@ namespace SurgeonApp.Droid.Adapters
                               // redrawn.
                               if (viewType == ViewType.ViewNews)
                               {
-                                  AddItem(collection);
+                                  if (!Items.Any(i => i != null && i.Id == collection.Id))
+                                  {
+                                      AddItem(collection);
+                                  }
                               }
                               else
                               { 

@@ -141,7 +141,8 @@ namespace SurgeonApp.Droid.Adapters
 							{
                                 // Any non-Feature item turns into null here and is passed on as
                                 // null.
-                                AddItem(args.Item as Feature);
+                                if (!Items.Any(i => i != null && i.Id == (args.Item as Feature)?.Id))
+                                    AddItem(args.Item as Feature);
 							}
 							else
 							{
