@@ -17,6 +17,7 @@ namespace SurgeonApp.Droid.Adapters
     public class GroupedAssetListAdapter : BaseAssetListAdapter
     {
         readonly System.Action<AssetGroup, ActionType> assetGroupHeaderClicked;
+        readonly Dictionary<RecyclerView.ViewHolder, AssetItem> boundAssets = new Dictionary<RecyclerView.ViewHolder, AssetItem>();
 
         private IList<AssetGroup> assetGroups;
         protected IList<AssetGroup> AssetGroups
@@ -122,11 +123,12 @@ namespace SurgeonApp.Droid.Adapters
                 AssetItem model = (item as AssetItem);
 				// Before rebinding a recycled holder, the progress listener of the asset it showed
 				// is removed so download progress is not sent to the wrong row.
-				if (holder?.OldPosition >= 0 && Items[holder.OldPosition] is AssetItem assetItem)
+				if (holder != null && boundAssets.TryGetValue(holder, out var assetItem))
 				{
 					DownloadManager.Shared.RemoveProgressListenerForAsset(assetItem.Id);
 				}
 				(holder as AssetListItemViewHolder).Bind(model, position);
+				boundAssets[holder] = model;
 			}
             else if(item is AssetGroup)
 			{
@@ -184,9 +186,9 @@ namespace SurgeonApp.Droid.Adapters
 						index++;
 					}
 				}
-				// If no matching Id was found, Position stays -1 and that value is passed on
-				// unchanged.
-				base.NotifyItemChanged(item.Position);
+				// If no matching Id was found, Position stays -1 and no row is notified.
+				if (item.Position >= 0)
+					base.NotifyItemChanged(item.Position);
 			}
 		}
 
