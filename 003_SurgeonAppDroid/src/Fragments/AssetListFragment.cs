@@ -81,6 +81,7 @@ namespace SurgeonApp.Droid.Fragments
 			arguments.PutInt(Constant.ARG_FILTER_TYPE, (int)FilterViewingState.Specialty);
 			arguments.PutString("title", taxa.Title);
 			assetListFragment.Arguments = arguments;
+			assetListFragment.ViewModel = targetViewModel;
 			return assetListFragment;
 		}
 	}
