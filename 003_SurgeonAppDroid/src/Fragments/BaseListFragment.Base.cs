@@ -130,6 +130,11 @@ namespace SurgeonApp.Droid.Fragments
 			HockeyApp.Android.Tracking.StopUsage ( Activity );
 		}
 
+        public override void OnDestroyView () {
+            disposibleBag.Clear ();
+            base.OnDestroyView ();
+        }
+
         public override void OnDestroy () {
             base.OnDestroy ();
 
@@ -147,8 +152,8 @@ namespace SurgeonApp.Droid.Fragments
 					HideMessage ();
 				};
 			}
-			// Each subscription goes into the disposable bag, which BaseFragment clears in
-			// OnDestroy. Updates are marshalled to the context current here, which is the UI
+			// Each subscription goes into the disposable bag, which is cleared in
+			// OnDestroyView. Updates are marshalled to the context current here, which is the UI
 			// thread during OnViewCreated.
 			disposibleBag.Add ( ViewModel.IsListEmptyObservable ()
 	   .ObserveOn ( SynchronizationContext.Current )

@@ -321,6 +321,12 @@ namespace SurgeonApp.Droid.Fragments
             SetupUI(view);
         }
 
+        public override void OnDestroyView()
+        {
+            disposibleBag.Clear();
+            base.OnDestroyView();
+        }
+
 		public override void OnAttach(Context context)
 		{
 			base.OnAttach(context);

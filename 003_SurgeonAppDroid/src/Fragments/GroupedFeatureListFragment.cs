@@ -174,6 +174,12 @@ namespace SurgeonApp.Droid.Fragments
             SetupUI();
         }
 
+        public override void OnDestroyView()
+        {
+            disposibleBag.Clear();
+            base.OnDestroyView();
+        }
+
         /// <summary>
         /// Lifecycle Callback
         /// </summary>
