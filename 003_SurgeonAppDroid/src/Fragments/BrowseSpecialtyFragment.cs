@@ -57,11 +57,13 @@ namespace SurgeonApp.Droid.Fragments {
 		}
 
         /// <summary>
-        /// Runs on the finalizer thread and unhooks the view model's handlers. ViewModel is null if
-        /// OnCreate never ran.
+        /// Runs on the finalizer thread and unhooks the view model's handlers unless it is still the
+        /// shared instance. ViewModel is null if OnCreate never ran.
         /// </summary>
         ~BrowseSpecialtyFragment () {
-            ViewModel.RemoveEventHandlers ();
+            if ( ViewModel != null && !ReferenceEquals ( ViewModel , ViewModelLocator.Shared.BrowseSpecialty ) ) {
+                ViewModel.RemoveEventHandlers ();
+            }
         }
 
 		#region LifeCycle
@@ -138,7 +140,10 @@ namespace SurgeonApp.Droid.Fragments {
 		}
 
 		public override void OnDestroyView () {
-			
+			foreach ( var binding in bindings ) {
+				binding.Detach ();
+			}
+			bindings.Clear ();
 			base.OnDestroyView ();
 		}
 
