@@ -73,7 +73,7 @@ namespace SurgeonApp.Droid.Fragments
 			// Runs on the finalizer thread when the fragment is collected. It detaches the view
 			// model's handlers, since the view model comes from the shared locator and outlives
 			// this fragment.
-			ViewModel.RemoveEventHandlers();
+			ViewModel?.RemoveEventHandlers();
 		}
 
 		public override void OnAttach(Context context)
@@ -134,6 +134,7 @@ namespace SurgeonApp.Droid.Fragments
 			// the old and new layouts from stacking. Inflate with a root attaches the new layout
 			// to viewGroup.
 			viewGroup.RemoveAllViewsInLayout();
+			disposibleBag.Clear();
 			var view = inflater.Inflate(Resource.Layout.fragment_discover, viewGroup);
 
 			mMessageGroup = view.FindViewById<LinearLayout>(Resource.Id.fragment_discover_message);
@@ -192,13 +193,15 @@ namespace SurgeonApp.Droid.Fragments
 			// replaced.
 			WeakReference imageView_weak = new WeakReference(imageView);
 			WeakReference featuredCardView_weak = new WeakReference(featuredCardView);
+			Action featureClick = null;
+			featuredCardView.Click += (sender, e) => featureClick?.Invoke();
 
 			disposibleBag.Add(ViewModel.FeaturedItemObservable()
 				.ObserveOn(SynchronizationContext.Current)
 				.Where(item => item != null)
 				.Subscribe(feature =>
 				{
-					(featuredCardView_weak.Target as CardView).Click += (sender, e) =>
+					featureClick = () =>
 					{
 						(weakListenerRefernce.Target as IAssetListNavigationListener).OnDisplayFeatureSelected(feature);
 						// The section tag in the label tells analytics which section the view came
@@ -314,7 +317,9 @@ namespace SurgeonApp.Droid.Fragments
 			disposibleBag.Add(ViewModel.IsSosResearchEmptyObservable()
 				.ObserveOn(SynchronizationContext.Current)
 					.Subscribe(isEmpty => { 
-						(restrictedContent_weak.Target as LinearLayout).Visibility = isEmpty ? ViewStates.Gone : ViewStates.Visible;
+						var layout = restrictedContent_weak.Target as LinearLayout;
+						if (layout != null)
+							layout.Visibility = isEmpty ? ViewStates.Gone : ViewStates.Visible;
 				})
 			);
 
@@ -326,7 +331,8 @@ namespace SurgeonApp.Droid.Fragments
 					// Only the latest single item is shown. Receiving one makes the section
 					// visible even if the empty flag earlier hid it.
 					adapter.SetItems(new List<Feature> { sositem }, false);
-					layout_.Visibility = ViewStates.Visible;
+					if (layout_ != null)
+						layout_.Visibility = ViewStates.Visible;
 				})
 			);
 		}
@@ -359,7 +365,11 @@ namespace SurgeonApp.Droid.Fragments
 			WeakReference viewAllTextView_weak = new WeakReference(viewAllTextView);
 			disposibleBag.Add(ViewModel.ShowLatestVideosListViewMoreObservable()
 				.ObserveOn(SynchronizationContext.Current)
-					.Subscribe(showViewMore => { (viewAllTextView_weak.Target as TextView).Visibility = showViewMore ? ViewStates.Visible : ViewStates.Gone; })
+					.Subscribe(showViewMore => {
+						var textView = viewAllTextView_weak.Target as TextView;
+						if (textView != null)
+							textView.Visibility = showViewMore ? ViewStates.Visible : ViewStates.Gone;
+					})
 				);
 
 			disposibleBag.Add(ViewModel.LatestVideosItemsObservable()
@@ -408,7 +418,11 @@ namespace SurgeonApp.Droid.Fragments
 			WeakReference viewAllTextView_weak = new WeakReference(viewAllTextView);
 			disposibleBag.Add(ViewModel.ShowTechniqueGuideListViewMoreObservable()
 				.ObserveOn(SynchronizationContext.Current)
-					.Subscribe(showViewMore => { (viewAllTextView_weak.Target as TextView).Visibility = showViewMore ? ViewStates.Visible : ViewStates.Gone; })
+					.Subscribe(showViewMore => {
+						var textView = viewAllTextView_weak.Target as TextView;
+						if (textView != null)
+							textView.Visibility = showViewMore ? ViewStates.Visible : ViewStates.Gone;
+					})
 				);
 
 			disposibleBag.Add(ViewModel.TechniqeGuideItemsObservable()

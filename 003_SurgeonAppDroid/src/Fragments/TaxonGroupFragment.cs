@@ -67,7 +67,7 @@ namespace SurgeonApp.Droid.Fragments
         /// </summary>
         ~TaxonGroupFragment()
         {
-            ViewModel.RemoveEventHandlers();
+            ViewModel?.RemoveEventHandlers();
         }
 
         #region Lifecycle
