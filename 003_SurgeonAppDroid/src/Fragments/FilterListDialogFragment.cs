@@ -172,6 +172,14 @@ namespace SurgeonApp.Droid.Fragments {
         }
 
         /// <summary>
+        /// Raises the destroy view event.
+        /// </summary>
+        public override void OnDestroyView() {
+            disposibleBag.Clear();
+            base.OnDestroyView();
+        }
+
+        /// <summary>
         /// Raises the destroy event.
         /// </summary>
         public override void OnDestroy() {
