@@ -211,6 +211,7 @@ namespace SurgeonApp.Droid.Fragments
 		public override void OnDestroyView()
 		{
 			base.OnDestroyView();
+			disposibleBag.Clear();
             LocalBroadcastManager.GetInstance(Context).UnregisterReceiver(interactionReceiver);
         }
 
