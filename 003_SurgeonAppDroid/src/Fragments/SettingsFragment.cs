@@ -60,7 +60,7 @@ namespace SurgeonApp.Droid.Fragments
         /// </summary>
         ~SettingsFragment()
         {
-            ViewModel.RemoveEventHandlers();
+            ViewModel?.RemoveEventHandlers();
         }
 
         #region Lifecycle
