@@ -59,11 +59,13 @@ namespace SurgeonApp.Droid.Fragments {
         }
 
         /// <summary>
-        /// The finalizer detaches the view model's handlers, because the view model comes from the
-        /// shared locator and outlives this fragment.
+        /// Runs on the finalizer thread and unhooks the view model's handlers unless it is still the
+        /// shared instance. ViewModel is null if OnCreate never ran.
         /// </summary>
         ~TaxaFragment() {
-            ViewModel.RemoveEventHandlers();
+            if (ViewModel != null && !ReferenceEquals(ViewModel, ViewModelLocator.Shared.Taxa)) {
+                ViewModel.RemoveEventHandlers();
+            }
         }
 
         public override void OnAttach(Context context) {
@@ -123,6 +125,14 @@ namespace SurgeonApp.Droid.Fragments {
                 adapter = new TaxaListAdapter(ViewModel.Taxas, itemClicked);
                 recyclerView.SwapAdapter(adapter, false);
             }));
+        }
+
+        public override void OnDestroyView() {
+            foreach (var binding in bindings) {
+                binding.Detach();
+            }
+            bindings.Clear();
+            base.OnDestroyView();
         }
 
         protected void itemClicked(Taxa taxa, ActionType actionType) {
