@@ -96,11 +96,12 @@ namespace SurgeonApp.Droid.Fragments
 		{
 			if (keyCode == Keycode.Back)
 			{
-				listener.OnBackCalled();
+				if (e.Action == KeyEventActions.Up)
+					listener.OnBackCalled();
 				return false;
 			} else
 			{
-				return true;
+				return false;
 			}
 		}
 	}
