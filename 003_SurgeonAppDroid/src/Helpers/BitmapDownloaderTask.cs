@@ -107,8 +107,8 @@ namespace SurgeonApp.Droid.Helpers
 
         private async Task<Bitmap> DownloadRemoteImage(string url)
         {
-            // These argument checks throw before the try block, so the error propagates out of
-            // RunInBackground.
+            // The empty-url check throws before the try block, so the error propagates out of
+            // RunInBackground. A url that is not an absolute URI yields no image.
             if (string.IsNullOrWhiteSpace(url))
             {
                 throw new ArgumentException("url must not be null, empty, or whitespace");
@@ -117,7 +117,7 @@ namespace SurgeonApp.Droid.Helpers
             Uri uri;
             if (!Uri.TryCreate(url, UriKind.Absolute, out uri))
             {
-                throw new ArgumentException("Invalid url");
+                return null;
             }
 
             try
