@@ -30,18 +30,14 @@ namespace SurgeonApp.Droid.Helpers
         private static Dictionary<string, Task> downloadTasks = new Dictionary<string, Task>();
 
         /// <summary>
-        /// The token is read lazily on first use and then kept. If the first read is empty, it is
-        /// retried on the next access.
+        /// The token is read again on every access, so a new sign-in's token is used.
         /// </summary>
         private string AuthorizationKey
         {
             get
             {
-                if (string.IsNullOrEmpty(authorizationKey))
-                {
-                    var apiParams = ServiceLocator.Current.GetInstance<IApiParameters>();
-                    authorizationKey = apiParams.Get().AuthenticationToken;
-                }
+                var apiParams = ServiceLocator.Current.GetInstance<IApiParameters>();
+                authorizationKey = apiParams.Get().AuthenticationToken;
 
                 return authorizationKey;
             }
@@ -124,8 +120,15 @@ namespace SurgeonApp.Droid.Helpers
             {
                 var filePath = Path.Combine(this.device.LocationForType(type), fileName);
 
-                // An existing file is returned without checking its age or completeness.
-                if (File.Exists(filePath))
+                bool cached;
+                lock (locker)
+                {
+                    cached = !downloadTasks.ContainsKey(filePath) && File.Exists(filePath);
+                }
+
+                // An existing file is returned without checking its age, unless its download is
+                // still running.
+                if (cached)
                 {
                     return filePath;
                 }
@@ -135,24 +138,27 @@ namespace SurgeonApp.Droid.Helpers
                     Directory.CreateDirectory(new FileInfo(filePath).Directory.FullName);
 
                     var downloadTask = createAndStartDownloadTask(url, filePath, secure);
-                    await downloadTask;
-
-                    // The entry is removed once the download ends, so a later call starts a fresh
-                    // download instead of reusing a finished task.
-                    removeTask(filePath);
-
-                    // A faulted task throws at the await above, so this branch and the cleanup are
-                    // reached only when no exception escaped.
-                    if (downloadTask.IsCanceled || downloadTask.IsFaulted)
+                    try
                     {
-                        if (File.Exists(filePath))
+                        await downloadTask;
+                    }
+                    finally
+                    {
+                        // The entry is removed once the download ends, so a later call starts a fresh
+                        // download instead of reusing a finished task.
+                        removeTask(filePath);
+
+                        // A faulted or cancelled task throws at the await above, and this cleanup
+                        // still runs on that path before the exception escapes.
+                        if (downloadTask.IsCanceled || downloadTask.IsFaulted)
                         {
-                            File.Delete(filePath);
+                            if (File.Exists(filePath))
+                            {
+                                File.Delete(filePath);
+                            }
                         }
                     }
 
-                    // The path is returned even when the download was cancelled and its file
-                    // deleted.
                     return filePath;
                 }
 
