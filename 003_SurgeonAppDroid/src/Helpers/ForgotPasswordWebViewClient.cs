@@ -48,7 +48,7 @@ namespace SurgeonApp.Droid.Helpers
             aTimer.Stop();
             aTimer.Enabled = false;
             // Elapsed runs on a thread-pool thread, not the UI thread.
-            ScrollView.FullScroll(FocusSearchDirection.Down);
+            ScrollView.Post(() => ScrollView.FullScroll(FocusSearchDirection.Down));
         }
 
         public override bool ShouldOverrideUrlLoading(WebView view, string url)
