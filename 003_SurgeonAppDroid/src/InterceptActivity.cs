@@ -143,11 +143,26 @@ namespace SurgeonApp.Droid
 			return UrlValidator.GetBase64Id(uri);
 		}
 
-		void validateAndShowAsset(Android.Net.Uri uri, string base64Id)
+		async void validateAndShowAsset(Android.Net.Uri uri, string base64Id)
 		{
-			// Blocks the calling thread until the lookup finishes; running it through Task.Run
-			// keeps the awaited continuation off this thread, so the wait cannot deadlock on it.
-			AssetItem assetItem = Task.Run(async () => await ViewModelLocator.Shared.AssetDetail.GetAssetItem(base64Id)).Result;
+			// Awaits the lookup so the calling thread stays free; a lookup that fails counts as
+			// not found.
+			AssetItem assetItem = null;
+			try
+			{
+				assetItem = await ViewModelLocator.Shared.AssetDetail.GetAssetItem(base64Id);
+			}
+			catch (Exception)
+			{
+				assetItem = null;
+			}
+
+			// The user may have left this screen while the lookup ran; a dialog shown on a
+			// finished activity would crash.
+			if (IsFinishing || IsDestroyed)
+			{
+				return;
+			}
 
 			// An item without an Id counts as not found, just like a null result.
 			if (assetItem != null && assetItem.Id != null)
