@@ -366,7 +366,11 @@ namespace SurgeonApp.Droid.Interfaces
 
         static string MD5(string input)
         {
-            byte[] source = checksum.ComputeHash(Encoding.UTF8.GetBytes(input));
+            byte[] source;
+            lock (checksum)
+            {
+                source = checksum.ComputeHash(Encoding.UTF8.GetBytes(input));
+            }
             char[] target = new char[16 * 2];
 
             // Each of the 16 hash bytes becomes two hex characters, high nibble first, so 0xAB
