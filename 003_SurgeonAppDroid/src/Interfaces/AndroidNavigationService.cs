@@ -53,8 +53,9 @@ namespace SurgeonApp.Droid.Interfaces
             Type pageType;
             // An unknown key leaves the page type null.
             pages.TryGetValue(pageKey, out pageType);
-            // No NewTask flag is set here, although the start comes from the application context.
+            // The start comes from the application context, so the NewTask flag is set.
             var intent = new Intent(global::Android.App.Application.Context, pageType);
+            intent.SetFlags(ActivityFlags.NewTask);
             global::Android.App.Application.Context.StartActivity(intent);
         }
 
