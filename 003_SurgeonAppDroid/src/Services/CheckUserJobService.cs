@@ -18,7 +18,7 @@ using SurgeonApp.Droid.ViewModels;
 
 namespace SurgeonApp.Droid.Services
 {
-    [Service(Name = "com.Lorlatro.SurgeonApp.CheckUserJobService", Permission = "BIND_JOB_SERVICE")]
+    [Service(Name = "com.Lorlatro.SurgeonApp.CheckUserJobService", Permission = "BIND_JOB_SERVICE", Exported = false)]
     [IntentFilter(new[] { "com.firebase.jobdispatcher.ACTION_EXECUTE" })]
     public class CheckUserJobService : BaseJobService, IAnalyticsScreen
     {

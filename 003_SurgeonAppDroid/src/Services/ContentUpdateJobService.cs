@@ -15,7 +15,7 @@ using SurgeonApp.Droid.Interfaces;
 
 namespace SurgeonApp.Droid.Services
 {
-    [Service(Name = "com.Lorlatro.SurgeonApp.ContentUpdateJobService", Permission = "BIND_JOB_SERVICE")]
+    [Service(Name = "com.Lorlatro.SurgeonApp.ContentUpdateJobService", Permission = "BIND_JOB_SERVICE", Exported = false)]
     [IntentFilter(new[] { "com.firebase.jobdispatcher.ACTION_EXECUTE" })]
     public class ContentUpdateJobService : BaseJobService, IAnalyticsScreen
     {

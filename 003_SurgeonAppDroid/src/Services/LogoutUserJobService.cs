@@ -20,7 +20,7 @@ namespace SurgeonApp.Droid.Services
     /// Runs as a Firebase JobDispatcher job: the intent filter is the action the dispatcher uses to
     /// start it, so the service name and filter must stay matched with how the job is scheduled.
     /// </summary>
-    [Service(Name = "com.Lorlatro.SurgeonApp.LogoutUserJobService"), IntentFilter(new[] { "com.firebase.jobdispatcher.ACTION_EXECUTE" })]
+    [Service(Name = "com.Lorlatro.SurgeonApp.LogoutUserJobService", Exported = false), IntentFilter(new[] { "com.firebase.jobdispatcher.ACTION_EXECUTE" })]
     public class LogoutUserJobService : BaseJobService
     {
         public static readonly string TAG = "LogoutUserJobService";

@@ -4,7 +4,7 @@ using Firebase.JobDispatcher;
 
 namespace SurgeonApp.Droid.Services
 {
-    [Service(Name = "com.Lorlatro.SurgeonApp.ScheduleAlarmsJobService", Permission = "BIND_JOB_SERVICE")]
+    [Service(Name = "com.Lorlatro.SurgeonApp.ScheduleAlarmsJobService", Permission = "BIND_JOB_SERVICE", Exported = false)]
     [IntentFilter(new[] { "com.firebase.jobdispatcher.ACTION_EXECUTE" })]
     public class ScheduleAlarmsJobService : BaseJobService
     {

@@ -22,7 +22,7 @@ using Application = Android.App.Application;
 
 namespace SurgeonApp.Droid.Services
 {
-    [Service(Name = "com.Lorlatro.SurgeonApp.UpdateCurrentFeatureJobService", Permission = "BIND_JOB_SERVICE")]
+    [Service(Name = "com.Lorlatro.SurgeonApp.UpdateCurrentFeatureJobService", Permission = "BIND_JOB_SERVICE", Exported = false)]
     [IntentFilter(new[] { "com.firebase.jobdispatcher.ACTION_EXECUTE" })]
     public class UpdateCurrentFeatureJobService : BaseJobService, IAnalyticsScreen
     {
