@@ -190,6 +190,7 @@ namespace SurgeonApp.Common.Helpers
             }
             catch (Exception)
             {
+                State = DownloadState.Errored;
             }
             return false;
         }
@@ -213,12 +214,15 @@ namespace SurgeonApp.Common.Helpers
         }
         public async Task WaitForComplete()
         {
-            if (State == DownloadState.Downloaded || State == DownloadState.Downloading || State == DownloadState.Cached || State == DownloadState.Caching)
+            if (State == DownloadState.Downloaded || State == DownloadState.Cached)
             {
                 return;
             }
             await StartDownload();
-            await downloadTask;
+            if (downloadTask != null)
+            {
+                await downloadTask;
+            }
 
         }
 
@@ -271,6 +275,10 @@ namespace SurgeonApp.Common.Helpers
             }
             finally
             {
+                DownloadStream?.Dispose();
+                DownloadStream = null;
+                response?.Dispose();
+                response = null;
                 semaphore.Release();
             }
 
