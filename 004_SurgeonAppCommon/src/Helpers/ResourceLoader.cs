@@ -20,15 +20,15 @@ namespace SurgeonApp.Common.Helpers
 	{
 
 		/// <summary>
-		/// Static, so the token is shared by every instance and read from Settings only while it is
-		/// still empty. After a login change it stays stale unless the field is reset.
+		/// Static, so the token is shared by every instance and refreshed from Settings whenever
+		/// the stored token changes.
 		/// </summary>
 		static string authorizationKey = "";
 		string AuthorizationKey
 		{
 			get
 			{
-				if (string.IsNullOrEmpty(authorizationKey))
+				if (authorizationKey != Settings.AuthenticationToken)
 				{
 					authorizationKey = Settings.AuthenticationToken; 
 				} 
@@ -69,9 +69,8 @@ namespace SurgeonApp.Common.Helpers
 				
 				try
 				{
-					// .Result blocks the calling thread until headers arrive, and could deadlock
-					// on a UI synchronization context.
-					using (var response = client.GetAsync(resourceUrl).Result)
+					// Awaited, so the calling thread is not blocked while headers arrive.
+					using (var response = await client.GetAsync(resourceUrl))
 					{
 						// Non-2xx statuses throw here instead of returning the body of an error
 						// page.
