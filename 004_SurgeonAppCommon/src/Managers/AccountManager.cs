@@ -595,7 +595,8 @@ namespace SurgeonApp.Common.Managers
         await db.DeleteDatabaseAsync(ct).ConfigureAwait(false);
         var file = (await FileSystem.Current.GetFileFromPathAsync(
           device.LocationForType("xml") + Strings.SETTINGS_PLIST_FILENAME).ConfigureAwait(false));
-        await file.DeleteAsync().ConfigureAwait(false);
+        if (file != null)
+          await file.DeleteAsync().ConfigureAwait(false);
         // The content build date and version are reset together with the deleted content database
         // and settings file.
         Settings.ContentBuildDate = null;
