@@ -188,7 +188,7 @@ namespace SurgeonApp.Common.Managers
 
         /// <summary>
         /// Returns false as soon as one file fails to delete, and stops processing the rest. With
-        /// markObsolete false, the loop breaks after the first file, so only one file is deleted.
+        /// markObsolete false, the files are deleted but not marked obsolete.
         /// </summary>
         public async Task<bool> DeleteAssetFilesAsync(IList<IDownloadedItem> assets, ViewType viewType, bool markObsolete = true)
         {
@@ -200,8 +200,10 @@ namespace SurgeonApp.Common.Managers
                 foreach (var asset in assets)
                 {
                     success = localFileSystem.DeleteFile(asset.LocalUrl);
-                    if (!(success && markObsolete))
+                    if (!success)
 						break;
+                    if (!markObsolete)
+						continue;
 						
                     // The status updates run at the same time as each other. They touch the shared
                     // list without a lock.
@@ -473,7 +475,7 @@ namespace SurgeonApp.Common.Managers
                         await DeleteDownloadedItem(downloadItem.Id).ConfigureAwait(false);
                         // Passing false stops DeleteAssetAsync from sending its own delete event.
                         // The cancel event below is sent instead.
-                        await DeleteAssetAsync(downloadItem, viewType, helper.CancelToken, null, false).ConfigureAwait(false);
+                        await DeleteAssetAsync(downloadItem, viewType, CancellationToken.None, null, false).ConfigureAwait(false);
                         if (downloadItem is IAnalyticsResourceAsset)
                             ManagerBase<LogManager>.Shared?.SendEvent(Strings.AnalyticsCategoryFromViewType(viewType), Strings.AnalyticsActionCancel, Strings.LabelForAssetDetails(downloadItem as IAnalyticsResourceAsset));
                         break;
@@ -483,7 +485,7 @@ namespace SurgeonApp.Common.Managers
                         // A failed cache-only fetch also removes the partial file and its record.
                         if (cached)
                         {
-                            await DeleteAssetAsync(downloadItem, viewType, helper.CancelToken, null, true).ConfigureAwait(false);
+                            await DeleteAssetAsync(downloadItem, viewType, CancellationToken.None, null, true).ConfigureAwait(false);
                         }
                         // Here the state was already Errored when this branch was entered, so this
                         // normally reports Error.
