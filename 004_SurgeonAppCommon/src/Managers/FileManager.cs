@@ -73,7 +73,7 @@ namespace SurgeonApp.Common.Managers
             {
                 // An existing file is returned without downloading when this comparison holds;
                 // otherwise it is fetched again.
-                if (this.localFileSystem.FileInfo(fullPath) < DateTime.Now.AddDays(7))
+                if (this.localFileSystem.FileInfo(fullPath) > DateTime.Now.AddDays(-7))
                 {
                     return currentFile.Path;
                 }
