@@ -114,13 +114,14 @@ namespace SurgeonApp.Common.Managers
             if (syncTokenSource != null)
                 syncTokenSource.Cancel();
 
-            syncTokenSource = new CancellationTokenSource();
+            var cts = new CancellationTokenSource();
+            syncTokenSource = cts;
 
-            var token = syncTokenSource.Token;
+            var token = cts.Token;
 
             try
             {
-                await DownloadPLists(syncTokenSource).ConfigureAwait(false);
+                await DownloadPLists(cts).ConfigureAwait(false);
                 return new AsyncResponse<bool>();
             }
             catch (OperationCanceledException)
@@ -137,8 +138,9 @@ namespace SurgeonApp.Common.Managers
             }
             finally
             {
-                syncTokenSource.Dispose();
-                syncTokenSource = null;
+                if (syncTokenSource == cts)
+                    syncTokenSource = null;
+                cts.Dispose();
             }
         }
 

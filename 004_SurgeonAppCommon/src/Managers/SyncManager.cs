@@ -138,9 +138,10 @@ namespace SurgeonApp.Common.Managers
 
         public async Task<AsyncResponse<bool>> PromoteDatabase ()
         {
-            syncTokenSource = new CancellationTokenSource ();
-            var token = syncTokenSource.Token;
-            var repository = new Repository (syncTokenSource);
+            var cts = new CancellationTokenSource ();
+            syncTokenSource = cts;
+            var token = cts.Token;
+            var repository = new Repository (cts);
 
             try {
                 // Short-circuits: obsolete files are removed only after the promotion succeeds,
@@ -161,8 +162,9 @@ namespace SurgeonApp.Common.Managers
                 HandleException (e);
                 return new AsyncResponse<bool> (new ApiException ("DATABASE_CREATE_ERROR"));
             } finally {
-                syncTokenSource.Dispose ();
-                syncTokenSource = null;
+                if (syncTokenSource == cts)
+                    syncTokenSource = null;
+                cts.Dispose ();
                 repository = null;
             }
         }
