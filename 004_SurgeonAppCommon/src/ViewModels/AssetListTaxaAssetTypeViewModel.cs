@@ -26,6 +26,8 @@ namespace SurgeonApp.Common.ViewModels
         public void Init(ViewType type, Taxa taxa, AssetGroup assetGroup)
         {
             InitType(type);
+            Taxa = taxa;
+            AssetType = assetGroup;
             Items = new List<AssetGroup>();
         }
 
