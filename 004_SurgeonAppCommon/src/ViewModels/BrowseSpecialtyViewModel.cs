@@ -91,8 +91,8 @@ namespace SurgeonApp.Common.ViewModels
 
         public void RefreshData()
         {
-            // IsBusy is reset only on a non-empty successful load; an error, a null or empty list,
-            // an exception or a cancel leaves it true.
+            // IsBusy is reset once the fetch ends, whatever its result; a cancel before the fetch
+            // begins leaves it true.
             Device.InvokeOnUiThread(() => IsBusy = true);
 
             // A refresh in flight is cancelled so an older result cannot arrive after a newer one;
@@ -139,9 +139,13 @@ namespace SurgeonApp.Common.ViewModels
 
                         }
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-
+                        System.Diagnostics.Debug.WriteLine(ex);
+                    }
+                    finally
+                    {
+                        Device.InvokeOnUiThread(() => IsBusy = false);
                     }
 
                 }, token);
