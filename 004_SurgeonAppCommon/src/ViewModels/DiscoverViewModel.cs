@@ -287,6 +287,8 @@ namespace SurgeonApp.Common.ViewModels
         {
             int numberOfItemsToDisplay = 7;
             mIsWhatsNewItemsBusy.OnNext(true);
+            try
+            {
             var featuredItemsResponse = await AssetManager.Shared.Features((int)FeatureType.WhatsNew, ViewType.Discover, numberOfItemsToDisplay).ConfigureAwait(false);
             mShowWhatsNewListViewViewMoreSubject.OnNext(featuredItemsResponse.Count() > numberOfItemsToDisplay);
             mIsWhatsNewItemsEmptySubject.OnNext(!featuredItemsResponse.Any());
@@ -299,12 +301,18 @@ namespace SurgeonApp.Common.ViewModels
                 mFeaturedItemSubject.OnNext(featuredItemsResponse[0]);
                 mWhatsNewItemsSubject.OnNext(featuredItemsResponse.Take(numberOfItemsToDisplay));
             }
+            }
+            finally
+            {
             mIsWhatsNewItemsBusy.OnNext(false);
+            }
         }
 
         private async Task GetLatestVideosAsync()
         {
             mIsLatestVideosBusy.OnNext(true);
+            try
+            {
             // The request uses the field directly while the checks use the property; both read the
             // same value.
             var latestVideos = await AssetManager.Shared.LatestVideos(numberToDisplay, Settings.Locale, true).ConfigureAwait(false);
@@ -315,12 +323,18 @@ namespace SurgeonApp.Common.ViewModels
             {
                 mLatestVideosItemsSubject.OnNext(latestVideos.Take(NumberOfItemsToDisplay));
             }
+            }
+            finally
+            {
             mIsLatestVideosBusy.OnNext(false);
+            }
         }
 
         private async Task GetLatestTechniqueGuidesAsync()
         {        
             mIsTechniqeGuidesBusy.OnNext(true);
+            try
+            {
 
             // forceRefresh is false, so cached content may be returned.
             var techniqueGuides = await AssetManager.Shared.TechniqueGuides(numberToDisplay, Settings.Locale, forceRefresh: false).ConfigureAwait(false);
@@ -330,13 +344,19 @@ namespace SurgeonApp.Common.ViewModels
             {
                 mTechniqeGuideItemsSubject.OnNext(techniqueGuides.Take(NumberOfItemsToDisplay));
             }
+            }
+            finally
+            {
             mIsTechniqeGuidesBusy.OnNext(false);
+            }
 
         }
 
         private async Task GetLatestPatientEducationAnimationAsync()
         {
             mIsPatientEducationAnimationBusy.OnNext(true);
+            try
+            {
 
             var patientEducationAnimation = await AssetManager.Shared.LatestPatientEducationAnimationAsync(numberToDisplay, Settings.Locale, forceRefresh: false).ConfigureAwait(false);
             mShowPatientEducationListViewViewMoreSubject.OnNext(patientEducationAnimation.Count() > NumberOfItemsToDisplay);
@@ -345,7 +365,11 @@ namespace SurgeonApp.Common.ViewModels
             {
                 mPatientEducationAnimationItemsSubject.OnNext(patientEducationAnimation.Take(NumberOfItemsToDisplay));
             }
+            }
+            finally
+            {
             mIsPatientEducationAnimationBusy.OnNext(false);
+            }
            
         }
 
@@ -355,6 +379,8 @@ namespace SurgeonApp.Common.ViewModels
         private async Task GetDiscoverQuickLinkSectionsForUserGoups()
         {
             mIsSalesResourcesBusy.OnNext(true);
+            try
+            {
             var userQuickLinkSections = await AssetManager.Shared.SalesResourceSectionItems(forceRefresh: false).ConfigureAwait(false);
             // Empty results leave the previous sections in the subject; only the empty flag flips.
             mIsSalesResourceSectionItemEmptySubject.OnNext(!userQuickLinkSections.Any());
@@ -362,7 +388,11 @@ namespace SurgeonApp.Common.ViewModels
             {
                 mSalesResourceSectionItemSubject.OnNext(userQuickLinkSections);
             }
+            }
+            finally
+            {
             mIsSalesResourcesBusy.OnNext(false);
+            }
         }
 
         /// <summary>
@@ -372,13 +402,19 @@ namespace SurgeonApp.Common.ViewModels
         {
             int itemsToDisplay = 1;
             mIsSosResearchBusySubject.OnNext(true);
+            try
+            {
             var sOSResearch = await AssetManager.Shared.Features((int)FeatureType.SOSResearch, ViewType.Discover, itemsToDisplay, supportViewMore: false).ConfigureAwait(false);
             mIsSosResearchEmptySubject.OnNext(!sOSResearch.Any());
             if (sOSResearch.Any())
             {
                 mSosResearchItemSubject.OnNext(sOSResearch[0]);
             }
+            }
+            finally
+            {
             mIsSosResearchBusySubject.OnNext(false);
+            }
         }
 
         /// <summary>
@@ -388,13 +424,19 @@ namespace SurgeonApp.Common.ViewModels
         {
             int maximun = 3;
             mIsWPSATAItemsBusy.OnNext(true);
+            try
+            {
             var wPSATA = await AssetManager.Shared.Features((int)FeatureType.WhatSurgeonsAreTalkingAbout, ViewType.Discover, maximun, supportViewMore: false).ConfigureAwait(false);
             mIsWPSATAItemsEmptySubject.OnNext(!wPSATA.Any());
             if (wPSATA.Any())
             {                
                 mWPSATAItemsSubject.OnNext(wPSATA.Take(maximun));
             }
+            }
+            finally
+            {
             mIsWPSATAItemsBusy.OnNext(false);
+            }
         }
     }
 }
