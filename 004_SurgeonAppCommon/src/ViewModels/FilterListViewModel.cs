@@ -205,10 +205,9 @@ namespace SurgeonApp.Common.ViewModels
 					if (response.HasError)
 					{
 						mIsBusySubject.OnNext(false);
-						// The failure path calls RefreshData again. While this load is still
-						// running, its task is not yet completed, so that call returns the same
-						// task and this await never finishes.
-						await RefreshData();
+						// The failure path ends this load, and the filters stay at their last
+						// published value.
+						return;
 					}
 					else if (response.ResponseObject != null)
 					{
