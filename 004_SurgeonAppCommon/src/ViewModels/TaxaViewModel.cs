@@ -126,7 +126,14 @@ namespace SurgeonApp.Common.ViewModels
                             {
                                 Taxas = response.ResponseObject as List<Taxa>;
                             }
-                            // On an error response IsBusy is never reset.
+                            // An error response resets IsBusy in the branch below.
+                            IsBusy = false;
+                        });
+                    }
+                    else
+                    {
+                        Device.InvokeOnUiThread(() =>
+                        {
                             IsBusy = false;
                         });
                     }
