@@ -126,15 +126,25 @@ namespace SurgeonApp.Common.ViewModels
                 {
                     AsyncResponse<IList<TaxonGroupSet>> response = await assetManager.GetTaxonGroupSetsAsync(Specialty).ConfigureAwait(false);
 
-                    // On an error or an empty result IsBusy stays true and the previous groups
-                    // remain.
+                    // On an error or an empty result the previous groups remain.
                     if (!response.HasError && response.ResponseObject != null && response.ResponseObject.Count > 0)
                     {
                         Device.InvokeOnUiThread(() =>
                         {
+                            if (token.IsCancellationRequested)
+                            {
+                                return;
+                            }
                             // The cast gives null if the manager returns an IList that is not a
                             // List.
                             TaxonGroupSets = response.ResponseObject as List<TaxonGroupSet>;
+                            IsBusy = false;
+                        });
+                    }
+                    else
+                    {
+                        Device.InvokeOnUiThread(() =>
+                        {
                             IsBusy = false;
                         });
                     }
