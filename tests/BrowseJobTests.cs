@@ -290,6 +290,28 @@ namespace SurgeonApp.Tests
         }
 
         [Fact]
+        public void PlayTheServerRefusesOffersPlayAgain()
+        {
+            var token = Settings.AuthenticationToken;
+            Settings.AuthenticationToken = "revoked";
+            try
+            {
+                driver.Tap("asset_list_item_title#1");
+                driver.Tap("playImageView");
+                driver.Dialog("ok");
+            }
+            finally
+            {
+                Settings.AuthenticationToken = token;
+            }
+
+            // The play button is back, ready for another try.
+            var play = driver.Find("playImageView");
+            Assert.NotNull(play);
+            Assert.True(play.HasClickHandlers);
+        }
+
+        [Fact]
         public async Task OpeningADocumentFetchesItAndHandsItToAViewer()
         {
             // The document comes as over a network, after the screen has shown that it is loading.
@@ -317,6 +339,35 @@ namespace SurgeonApp.Tests
                     // Not a download the user asked for.
                     Assert.Null(driver.Find("Action_Remove_Downloaded_File"));
                     Assert.True(driver.Device.Run(() => driver.Device.OptionsMenu(driver.Device.TopActivity).FindItem(SurgeonApp.Droid.Resource.Id.action_download).IsVisible));
+                }
+                finally
+                {
+                    await SetStreamUrl("1004", ContentServerFixture.Url + "/api/assets/1004/download");
+                }
+            }
+        }
+
+        [Fact]
+        public async Task LeavingADocumentWhileItLoadsDeletesThePartialFile()
+        {
+            using (var slow = new SlowFile(ServerFile("1004.pdf")))
+            {
+                await SetStreamUrl("1004", slow.Url);
+                try
+                {
+                    driver.Tap("asset_list_item_title#12");
+                    var play = driver.Find("playImageView");
+                    driver.Device.Run(() => play.PerformClick());
+                    await slow.Requested.WaitAsync(TimeSpan.FromSeconds(30));
+                    slow.SendHalf();
+                    var asset = Asset("1004");
+                    await Until(() => File.Exists(asset.LocalUrl));
+
+                    // Leaving the screen cancels the fetch.
+                    driver.Back();
+                    driver.Settle();
+                    await Until(() => !File.Exists(asset.LocalUrl));
+                    Assert.Equal(DownloadStatus.Unknown, StatusOf(asset));
                 }
                 finally
                 {
@@ -504,6 +555,11 @@ namespace SurgeonApp.Tests
 
             Assert.Equal("New: medial parapatellar approach to the knee", Text("discover_featured_text_title"));
             Assert.Equal(1, await new Repository().GetFeatureCountForIdAsync(1));
+
+            // The hero opens the new feature only.
+            driver.Tap("discover_featured");
+            Assert.Equal(new[] { "MainActivity", "AssetDetailActivity" }, driver.Device.Run(() => driver.Device.Activities.Select(a => a.GetType().Name).ToList()));
+            Assert.Equal("Total Knee Arthroplasty - Medial Parapatellar Approach", Text("titleTextView"));
         }
 
         /// <summary>A new process of the app on the same data, launched.</summary>

@@ -75,6 +75,10 @@ namespace SurgeonApp.Tests
                 Assert.Equal(kneeHits, app.Texts("SurgeryListItemViewTitleTextView"));
                 Assert.Equal(new[] { "Knee Arthroplasty Essentials" }, app.Texts("title_text"));
                 Assert.Empty(app.Texts("list_item_line1"));
+
+                // Typing again from those results suggests for the new text.
+                app.Driver.Type("searchView_general", "hip");
+                Assert.Equal(new[] { "Direct Anterior Hip Replacement", "Hip Stem Product Brochure" }, app.Texts("list_item_line1"));
             }
         }
 
