@@ -58,7 +58,7 @@ namespace Lorlatro.Common.Databases.SurgeonApp
             this.cts = cts ?? new CancellationTokenSource();
         }
 
-        class temp
+        class MonthRow
         {
             public string month { get; set; }
         }
@@ -390,17 +390,17 @@ namespace Lorlatro.Common.Databases.SurgeonApp
 
             string queryString = Sql.sa_featureMonths();
 
-            var resultMonth = await ASYNC_CONNECTION.QueryAsync<temp>(queryString).ConfigureAwait(false);
+            var resultMonth = await ASYNC_CONNECTION.QueryAsync<MonthRow>(queryString).ConfigureAwait(false);
             var groupedFeatures = new List<FeatureGroup> { };
-            foreach (temp aResult in resultMonth)
+            foreach (MonthRow monthRow in resultMonth)
             {
                 try
                 {
-                    queryString = Sql.sa_filteredWhatsNewItemsForMonth((int)viewType, aResult.month);
+                    queryString = Sql.sa_filteredWhatsNewItemsForMonth((int)viewType, monthRow.month);
                     var result = await ASYNC_CONNECTION.QueryAsync<Feature>(queryString).ConfigureAwait(false);
                     if (result.Count() > 0)
                     {
-                        groupedFeatures.Add(new FeatureGroup { Items = result.ToList(), TotalCount = result.Count(), Title = aResult.month });
+                        groupedFeatures.Add(new FeatureGroup { Items = result.ToList(), TotalCount = result.Count(), Title = monthRow.month });
                     }
                 }
                 catch (Exception ex)
