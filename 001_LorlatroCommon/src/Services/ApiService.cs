@@ -137,16 +137,16 @@ namespace Lorlatro.Common.Services
                     if (res.IsSuccessStatusCode)
                     {
                         propValue = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
-                        var retval = typeof(T);
+                        var resultType = typeof(T);
                         // Primitives, decimal and string are URL-decoded and converted directly
                         // instead of parsed as JSON.
-                        if (retval.GetTypeInfo().IsPrimitive || retval == typeof(decimal) ||
-                            retval == typeof(string))
+                        if (resultType.GetTypeInfo().IsPrimitive || resultType == typeof(decimal) ||
+                            resultType == typeof(string))
                         {
                             propValue = WebUtility.UrlDecode(propValue);
                             return (T)Convert.ChangeType(propValue, typeof(T));
                         }
-                        else if (retval == typeof(ExpandoObject))
+                        else if (resultType == typeof(ExpandoObject))
                         {
                             var expandoConverter = new ExpandoObjectConverter();
                             var ex = JsonConvert.DeserializeObject<T>(propValue, expandoConverter);
