@@ -149,8 +149,7 @@ namespace Lorlatro.Common.Services
                         else if (resultType == typeof(ExpandoObject))
                         {
                             var expandoConverter = new ExpandoObjectConverter();
-                            var ex = JsonConvert.DeserializeObject<T>(propValue, expandoConverter);
-                            return ex;
+                            return JsonConvert.DeserializeObject<T>(propValue, expandoConverter);
                         }
                         else
                         {
