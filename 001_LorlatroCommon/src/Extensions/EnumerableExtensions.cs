@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 namespace Lorlatro.Common.Extensions
 {
-    public static class IEnumberableExtension
+    public static class EnumerableExtensions
     {
         /// <summary>
         /// Joins with a bare comma and no spaces; an empty sequence gives an empty string.
