@@ -219,7 +219,7 @@ namespace SurgeonApp.Common.Managers
         /// </summary>
         /// <param name="userGroupIds">User group ids.</param>
         /// <param name="ct">Ct.</param>
-        async Task GetDiscoverQuickLinkSectionsForUserGoups (IEnumerable<string> userGroupIds, CancellationToken ct)
+        async Task StoreDiscoverQuickLinkSectionsForUserGroups (IEnumerable<string> userGroupIds, CancellationToken ct)
         {
             try {
                 var path = device.LocationForType ("xml") + Strings.SETTINGS_PLIST_FILENAME;
@@ -228,8 +228,8 @@ namespace SurgeonApp.Common.Managers
                     pList.Load (path);
                     dynamic localizations = pList ["Localizations"];
                     // Only the first quick-link section in the file is read.
-                    PList qls = pList ["DiscoverQuickLinkSections"] [0];
-                    dynamic itemUserGroups = qls ["usergroupids"];
+                    PList quickLinkSection = pList ["DiscoverQuickLinkSections"] [0];
+                    dynamic itemUserGroups = quickLinkSection ["usergroupids"];
 
                     //check if user group is in quicklink sections
                     var match = false;
@@ -244,15 +244,15 @@ namespace SurgeonApp.Common.Managers
                     //if the quicklink section was found
                     if (match) {
                         //save in our settings the data to adjust UI
-                        var ql = new SalesResourceSection ();
-                        string sectionTitleKey = qls ["sectiontitle"];
+                        var section = new SalesResourceSection ();
+                        string sectionTitleKey = quickLinkSection ["sectiontitle"];
 
                         //default language and title
-                        ql.Title = localizations [sectionTitleKey].ContainsKey (Settings.Locale) ? 
+                        section.Title = localizations [sectionTitleKey].ContainsKey (Settings.Locale) ? 
                             localizations [sectionTitleKey] [Settings.Locale]
                             : localizations [sectionTitleKey] ["en"];
 
-                        List<object> quickLinks = qls ["quicklinks"];
+                        List<object> quickLinks = quickLinkSection ["quicklinks"];
                         foreach (dynamic item in quickLinks) {
                             PList itemPList = (PList)item;
                             // The image type is cast straight to ResourceType, so its number must
@@ -265,10 +265,10 @@ namespace SurgeonApp.Common.Managers
                                 localizations [titleKey] [Settings.Locale]
                                 : localizations [titleKey] ["en"];
 
-                            ql.Items.Add (new SalesResourceSectionItem (title, (ResourceType)imageType, assetTypes.Cast<string> ().ToList ()));
+                            section.Items.Add (new SalesResourceSectionItem (title, (ResourceType)imageType, assetTypes.Cast<string> ().ToList ()));
                         }
 
-                        Settings.DiscoverQuickLinkSections = ql;
+                        Settings.DiscoverQuickLinkSections = section;
                     } else {
                         // Cleared so a user with no matching group sees no quick-link section left
                         // over from an earlier sync.

@@ -117,7 +117,7 @@ namespace SurgeonApp.Common.Managers
 
                     // Both steps read the settings file downloaded above, so they must run after
                     // WhenAll.
-                    await GetDiscoverQuickLinkSectionsForUserGoups (Settings.UserGroups, token).ConfigureAwait (false);
+                    await StoreDiscoverQuickLinkSectionsForUserGroups (Settings.UserGroups, token).ConfigureAwait (false);
                     await UpdateAssetTypeFilterOrders (token, assetRepository).ConfigureAwait (false);
 
                     stopwatch.Stop ();
