@@ -335,9 +335,9 @@ namespace SurgeonApp.Droid.Activities
 			}
 			else
 			{
-				AssetDetailMetaDataFragment fragmentDemo = AssetDetailMetaDataFragment.NewInstance();
+				AssetDetailMetaDataFragment metaDataFragment = AssetDetailMetaDataFragment.NewInstance();
 				Android.Support.V4.App.FragmentTransaction transaction = SupportFragmentManager.BeginTransaction();
-				transaction.Add(Resource.Id.fragmentContainer, fragmentDemo);
+				transaction.Add(Resource.Id.fragmentContainer, metaDataFragment);
 				transaction.Commit();
 			}
 
