@@ -28,10 +28,10 @@ namespace SurgeonApp.Droid.Fragments
         // Newinstance constructor for creating fragment with arguments
         public static CollectionAssetsFragment NewInstance()
         {
-            var frag6 = new CollectionAssetsFragment();
+            var fragment = new CollectionAssetsFragment();
             var args = new Bundle();
-            frag6.Arguments = args;
-            return frag6;
+            fragment.Arguments = args;
+            return fragment;
         }
 
         public override void OnAttach(Android.Content.Context context)

@@ -47,10 +47,10 @@ namespace SurgeonApp.Droid.Fragments
         // Newinstance constructor for creating fragment with arguments
         public static DownloadListFragment NewInstance()
         {
-            var frag1 = new DownloadListFragment();
+            var fragment = new DownloadListFragment();
             var args = new Bundle();
-            frag1.Arguments = args;
-            return frag1;
+            fragment.Arguments = args;
+            return fragment;
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

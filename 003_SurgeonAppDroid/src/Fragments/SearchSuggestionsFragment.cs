@@ -41,10 +41,10 @@ namespace SurgeonApp.Droid.Fragments
 		// Newinstance constructor for creating fragment with arguments
 		public static SearchSuggestionsFragment NewInstance()
         {
-            var frag1 = new SearchSuggestionsFragment();
+            var fragment = new SearchSuggestionsFragment();
             var args = new Bundle();
-            frag1.Arguments = args;
-            return frag1;
+            fragment.Arguments = args;
+            return fragment;
         }
 
         public override void OnAttach(Android.Content.Context context)
