@@ -94,16 +94,16 @@ namespace Lorlatro.Common.Extensions
                             formattedString, AKTagSmallCaps, true);
                     // Sup and sub contents get wrapped in a double small tag so they render
                     // smaller still.
-                    var str2 = string.Format("<{0}><{1}>", AKTagSmallCaps, AKTagSmallCaps);
-                    var str3 = string.Format("</{0}></{1}>", AKTagSmallCaps, AKTagSmallCaps);
+                    var doubleSmallOpen = string.Format("<{0}><{1}>", AKTagSmallCaps, AKTagSmallCaps);
+                    var doubleSmallClose = string.Format("</{0}></{1}>", AKTagSmallCaps, AKTagSmallCaps);
                     formattedSmallCapsString = formattedSmallCapsString.Replace(
-                        "<sup>", string.Format("<sup>{0}", str2));
+                        "<sup>", string.Format("<sup>{0}", doubleSmallOpen));
                     formattedSmallCapsString = formattedSmallCapsString.Replace(
-                        "</sup>", string.Format("{0}</sup>", str3));
+                        "</sup>", string.Format("{0}</sup>", doubleSmallClose));
                     formattedSmallCapsString = formattedSmallCapsString.Replace(
-                        "<sub>", string.Format("<sub>{0}", str2));
+                        "<sub>", string.Format("<sub>{0}", doubleSmallOpen));
                     formattedSmallCapsString = formattedSmallCapsString.Replace(
-                        "</sub>", string.Format("{0}</sub>", str3));
+                        "</sub>", string.Format("{0}</sub>", doubleSmallClose));
                     returnValue = formattedSmallCapsString;
                 }
                 else
@@ -128,21 +128,21 @@ namespace Lorlatro.Common.Extensions
             foreach (Match match in regex.Matches(str))
             {
                 var outerMatchRange = regex.RangeOfFirstMatchInString(str);
-                var str2 = str.Substring(outerMatchRange.Start, outerMatchRange.Length);
-                var openRange = openRegex.RangeOfFirstMatchInString(str2);
+                var matchText = str.Substring(outerMatchRange.Start, outerMatchRange.Length);
+                var openRange = openRegex.RangeOfFirstMatchInString(matchText);
                 if (convertToUpperCase)
                 {
-                    var closeRangeTemp = closeRegex.RangeOfFirstMatchInString(str2);
+                    var closeRangeTemp = closeRegex.RangeOfFirstMatchInString(matchText);
                     // Covers the text between the opening match and the close match, which is
                     // upper-cased to imitate small caps.
                     var range = new Range(openRange.Start + openRange.Length, closeRangeTemp.Start - (openRange.Start + openRange.Length));
-                    var str6 = str2.Substring(range.Start, range.Length).ToUpper();
-                    str2 = str2.StringByReplacingCharactersInRange(range, str6);
+                    var upperCased = matchText.Substring(range.Start, range.Length).ToUpper();
+                    matchText = matchText.StringByReplacingCharactersInRange(range, upperCased);
                 }
-                str2 = str2.StringByReplacingCharactersInRange(openRange, string.Format("<{0}>", tag));
-                var closeRange = closeRegex.RangeOfFirstMatchInString(str2);
-                str2 = str2.StringByReplacingCharactersInRange(closeRange, string.Format("</{0}>", tag));
-                str = str.StringByReplacingCharactersInRange(outerMatchRange, str2);
+                matchText = matchText.StringByReplacingCharactersInRange(openRange, string.Format("<{0}>", tag));
+                var closeRange = closeRegex.RangeOfFirstMatchInString(matchText);
+                matchText = matchText.StringByReplacingCharactersInRange(closeRange, string.Format("</{0}>", tag));
+                str = str.StringByReplacingCharactersInRange(outerMatchRange, matchText);
             }
             return str;
         }
