@@ -148,19 +148,19 @@ namespace SurgeonApp.Droid.Adapters
 
         public override int GetItemViewType(int position)
         {
-			int item = 0;
+			int rowViewType = 0;
 			// Anything that is not a Collection, including a group header, maps to the header view
 			// type.
 			if (!(Items[position] is Collection))
 			{
-				item = 0;
+				rowViewType = 0;
 			}
 			else
 			{
-				item = 3;
+				rowViewType = 3;
 			}
 
-			return item;
+			return rowViewType;
         }
 
         public override void RemoveEventHandlers()
