@@ -148,12 +148,12 @@ namespace SurgeonApp.Droid.Adapters
 
         public override int GetItemViewType(int position)
         {
-			int rowViewType = 0;
+			int rowViewType = HEADER_VIEW_TYPE;
 			// Anything that is not a Collection, including a group header, maps to the header view
 			// type.
 			if (!(Items[position] is Collection))
 			{
-				rowViewType = 0;
+				rowViewType = HEADER_VIEW_TYPE;
 			}
 			else
 			{
