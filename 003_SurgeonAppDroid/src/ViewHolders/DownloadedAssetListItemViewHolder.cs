@@ -42,7 +42,7 @@ namespace SurgeonApp.Droid.ViewHolders
 		/// <summary>
 		/// Neither listener is stored or called anywhere in the shown code.
 		/// </summary>
-		public DownloadedAssetListItemViewHolder(View itemView, System.Action<AssetClickEventArgs> listener2, System.Action<AssetClickEventArgs> listenerLong) : base(itemView)
+		public DownloadedAssetListItemViewHolder(View itemView, System.Action<AssetClickEventArgs> clickListener, System.Action<AssetClickEventArgs> listenerLong) : base(itemView)
         {
             DateLabel = itemView.Context.GetString(Resource.String.revised) + ": ";
             FileSizeLabel = itemView.Context.GetString(Resource.String.FILE_SIZE) + ": ";
