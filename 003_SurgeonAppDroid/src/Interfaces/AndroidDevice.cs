@@ -328,7 +328,7 @@ namespace SurgeonApp.Droid.Interfaces
             var stat = new StatFs(global::Android.OS.Environment.DataDirectory.Path);
             // API 17 and later use the long getters; the older branch multiplies in int and can
             // overflow above 2 GB.
-            if((int)Build.VERSION.SdkInt >= 17)
+            if(Build.VERSION.SdkInt >= BuildVersionCodes.JellyBeanMr1)
             {
                 long bytesAvailable = (long)stat.BlockSizeLong * (long)stat.BlockCountLong;
                 return global::Android.Text.Format.Formatter.FormatFileSize(global::Android.App.Application.Context, (long)bytesAvailable);
@@ -343,7 +343,7 @@ namespace SurgeonApp.Droid.Interfaces
         public string FreeDiskSpace()
         {
 			var stat = new StatFs(global::Android.OS.Environment.DataDirectory.Path);
-            if ((int)Build.VERSION.SdkInt >= 17)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.JellyBeanMr1)
             {
                 long bytesAvailable = (long)stat.BlockSizeLong * (long)stat.AvailableBlocksLong;
                 return global::Android.Text.Format.Formatter.FormatFileSize(global::Android.App.Application.Context, (long)bytesAvailable);
