@@ -330,12 +330,12 @@ namespace SurgeonApp.Droid.Interfaces
             // overflow above 2 GB.
             if(Build.VERSION.SdkInt >= BuildVersionCodes.JellyBeanMr1)
             {
-                long bytesAvailable = (long)stat.BlockSizeLong * (long)stat.BlockCountLong;
-                return global::Android.Text.Format.Formatter.FormatFileSize(global::Android.App.Application.Context, (long)bytesAvailable);
+                long bytesAvailable = stat.BlockSizeLong * stat.BlockCountLong;
+                return global::Android.Text.Format.Formatter.FormatFileSize(global::Android.App.Application.Context, bytesAvailable);
             }
             else 
             {
-                int bytesAvailable = (int)stat.BlockSize * (int)stat.BlockCount;
+                int bytesAvailable = stat.BlockSize * stat.BlockCount;
                 return global::Android.Text.Format.Formatter.FormatFileSize(global::Android.App.Application.Context, (long)bytesAvailable);
             }
         }
@@ -345,8 +345,8 @@ namespace SurgeonApp.Droid.Interfaces
 			var stat = new StatFs(global::Android.OS.Environment.DataDirectory.Path);
             if (Build.VERSION.SdkInt >= BuildVersionCodes.JellyBeanMr1)
             {
-                long bytesAvailable = (long)stat.BlockSizeLong * (long)stat.AvailableBlocksLong;
-                return global::Android.Text.Format.Formatter.FormatFileSize(global::Android.App.Application.Context, (long)bytesAvailable);
+                long bytesAvailable = stat.BlockSizeLong * stat.AvailableBlocksLong;
+                return global::Android.Text.Format.Formatter.FormatFileSize(global::Android.App.Application.Context, bytesAvailable);
             }
             else
             {
