@@ -290,7 +290,7 @@ namespace SurgeonApp.Droid.ViewHolders
 							DownloadStatusTextView.Visibility = ViewStates.Visible;
 							downloadProgressContainer.Visibility = ViewStates.Gone;
 							menuButton.Visibility = ViewStates.Visible;
-							DownloadStatusTextView.SetTextColor((ColorStateList)Android.Support.V4.Content.ContextCompat.GetColorStateList(ItemView.Context, Resource.Color.download_availible));
+							DownloadStatusTextView.SetTextColor(Android.Support.V4.Content.ContextCompat.GetColorStateList(ItemView.Context, Resource.Color.download_availible));
 						});
 					}
 					break;
@@ -300,7 +300,7 @@ namespace SurgeonApp.Droid.ViewHolders
 						downloadProgressContainer.Visibility = ViewStates.Gone;
 						menuButton.Visibility = ViewStates.Visible;
 						DownloadStatusTextView.Visibility = ViewStates.Visible;
-						DownloadStatusTextView.SetTextColor((ColorStateList)Android.Support.V4.Content.ContextCompat.GetColorStateList(ItemView.Context, Resource.Color.color_text_secondary));
+						DownloadStatusTextView.SetTextColor(Android.Support.V4.Content.ContextCompat.GetColorStateList(ItemView.Context, Resource.Color.color_text_secondary));
 					});
 					break;
 				case DownloadStatus.Errored:
@@ -309,7 +309,7 @@ namespace SurgeonApp.Droid.ViewHolders
 						downloadProgressContainer.Visibility = ViewStates.Gone;
 						menuButton.Visibility = ViewStates.Visible;
 						DownloadStatusTextView.Visibility = ViewStates.Visible;
-						DownloadStatusTextView.SetTextColor((ColorStateList)Android.Support.V4.Content.ContextCompat.GetColorStateList(ItemView.Context, Resource.Color.textAccessSave));
+						DownloadStatusTextView.SetTextColor(Android.Support.V4.Content.ContextCompat.GetColorStateList(ItemView.Context, Resource.Color.textAccessSave));
 					});
 					break;
 				case DownloadStatus.Unknown:
