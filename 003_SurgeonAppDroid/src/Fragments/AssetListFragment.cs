@@ -26,7 +26,7 @@ namespace SurgeonApp.Droid.Fragments
 	{
 		protected override string _analyticsKey { get => "";set { } }
 
-		public override string NavigationTitle => ((BaseViewModel)ViewModel).NavigationTitle;
+		public override string NavigationTitle => ViewModel.NavigationTitle;
 
 		protected override string _tag => "";
 
