@@ -494,7 +494,7 @@ namespace SurgeonApp.Droid.Fragments
 						ManagerBase<LogManager>.Shared?.SendEvent(AnalyticsKey, SurgeonApp.Common.Constants.Strings.AnalyticsActionShare, SurgeonApp.Common.Constants.Strings.LabelForAssetDetailsWithSearchDetails(assetItem, searchTerm, _vm.Page), adapter.ItemPosition(assetItem));
 						break;
 					case ActionType.Clicked:
-						(weakListenerReference.Target as IAssetListNavigationListener).OnDisplayAssetDetailSelected(assetItem as AssetItem, ViewModel.ViewType);
+						(weakListenerReference.Target as IAssetListNavigationListener).OnDisplayAssetDetailSelected(assetItem, ViewModel.ViewType);
 						ManagerBase<LogManager>.Shared?.SendEvent(AnalyticsKey, SurgeonApp.Common.Constants.Strings.AnalyticsActionViewed, SurgeonApp.Common.Constants.Strings.LabelForAssetDetailsWithSearchDetails(assetItem, searchTerm, _vm.Page), adapter.ItemPosition(assetItem));
 						break;
 					default:
