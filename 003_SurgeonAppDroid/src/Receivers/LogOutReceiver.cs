@@ -21,7 +21,7 @@ namespace SurgeonApp.Droid.Receivers
             if (intent.HasExtra("com.Lorlatro.SurgeonApp.EXTRA_DISPLAY_TITLE") && intent.HasExtra("com.Lorlatro.SurgeonApp.EXTRA_DISPLAY_TEXT"))
             {
                 eventArgs.DisplayMessage = true;
-                ((BuildStatusMessageEventArgs)eventArgs).Message = intent.GetStringExtra("com.Lorlatro.SurgeonApp.EXTRA_DISPLAY_TEXT");
+                eventArgs.Message = intent.GetStringExtra("com.Lorlatro.SurgeonApp.EXTRA_DISPLAY_TEXT");
                 eventArgs.Title = intent.GetStringExtra("com.Lorlatro.SurgeonApp.EXTRA_DISPLAY_TITLE");
             }
             UserLoggedOut?.Invoke(null, eventArgs);
