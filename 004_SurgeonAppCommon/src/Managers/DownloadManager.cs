@@ -210,7 +210,7 @@ namespace SurgeonApp.Common.Managers
                     tasks.Add(Task.Run(() => UpdateOrAddDownloadedItemAsync(asset, DownloadStatus.Obsolete)));
 
                     if (asset is IAnalyticsResourceAsset)
-                        ManagerBase<LogManager>.Shared?.SendEvent(Strings.AnalyticsCategoryFromViewType(viewType), Strings.AnalyticsActionDelete, Strings.LabelForAssetDetails(asset as IDownloadedItem as IAnalyticsResourceAsset));
+                        ManagerBase<LogManager>.Shared?.SendEvent(Strings.AnalyticsCategoryFromViewType(viewType), Strings.AnalyticsActionDelete, Strings.LabelForAssetDetails(asset as IAnalyticsResourceAsset));
                 }
                 // Any exception from these updates is swallowed below, and success reflects only
                 // the file deletions.
