@@ -138,10 +138,8 @@ namespace SurgeonApp.Droid.Helpers
         {
             var result = string.Copy(stringIn);
 
-            foreach (var obj in regex.Matches(result))
+            foreach (Match _ in regex.Matches(result))
             {
-                _ = (Match)obj;
-
                 var entireRange = regex.RangeOfFirstMatchInString(result);
                 var entireMatch = result.Substring(entireRange.Start, entireRange.Length);
                 var openRange = openRegex.RangeOfFirstMatchInString(entireMatch);
