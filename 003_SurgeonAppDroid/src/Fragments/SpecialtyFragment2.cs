@@ -50,7 +50,7 @@ namespace SurgeonApp.Droid.Fragments
             if (savedInstanceState == null)
             {
                 // A missing view type defaults to 1 here.
-                ViewType viewType = (ViewType)Arguments.GetInt(Constant.ARG_VIEW_TYPE, 1);
+                ViewType viewType = (ViewType)Arguments.GetInt(Constant.ARG_VIEW_TYPE, (int)ViewType.Browse);
                 string taxaString = Arguments.GetString(Constant.ARG_TAXA);
                 Taxa taxa = null;
                 if (!string.IsNullOrEmpty(taxaString))
