@@ -86,7 +86,7 @@ namespace SurgeonApp.Common.ViewModels
 
 				// The predictive service is used only with at least 3 characters, access and
 				// online search; else recent searches are matched locally.
-				if ((Keywords.Length >= 3) && SearchHelper.UserHasAcceessToSearchService() && SearchHelper.IsOnlineSearchAvailable())
+				if ((Keywords.Length >= SUGGESTIVE_SEARCH_THRESHOLD) && SearchHelper.UserHasAcceessToSearchService() && SearchHelper.IsOnlineSearchAvailable())
 				{
 					response = await searchManager.GetSuggestiveSearch(Keywords, MAX_RESULTS).ConfigureAwait(false);
 				}
