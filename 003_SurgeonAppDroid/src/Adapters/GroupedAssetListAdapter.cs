@@ -103,7 +103,7 @@ namespace SurgeonApp.Droid.Adapters
 		{
 			RecyclerView.ViewHolder myholder = null;
 			// Type 0 is a group header; see GetItemViewType.
-			if (rowViewType == 0)
+			if (rowViewType == (int)AssetListViewType.Header)
 			{
 				var view = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.row_assetgroup_header, parent, false);
 				myholder = new GroupedAssetListHeaderViewHolder(view, assetGroupHeaderClicked);
@@ -139,18 +139,18 @@ namespace SurgeonApp.Droid.Adapters
 
 		public override int GetItemViewType(int position)
 		{
-			var rowViewType = 0;
+			var rowViewType = (int)AssetListViewType.Header;
 
             // Any non-AssetItem row, a group header, yields type 0; audio/video assets yield 2,
             // others 1.
             var model = Items[position] as AssetItem;
             if (model == null)
 			{
-				rowViewType = 0;
+				rowViewType = (int)AssetListViewType.Header;
             }
 			else
 			{
-				rowViewType = model.AudioVideoType ? 2 : 1;
+				rowViewType = model.AudioVideoType ? (int)AssetListViewType.VideoItem : (int)AssetListViewType.DocumentItem;
 			}
 			return rowViewType;
 		}
