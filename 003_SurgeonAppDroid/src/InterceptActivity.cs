@@ -193,7 +193,7 @@ namespace SurgeonApp.Droid
 
 		void showAssetDetail(AssetItem assetItem)
 		{
-			var intent = Activities.AssetDetailActivity.GetStartIntent(this, assetItem.Id, assetItem.Position, "Main", false);
+			var intent = Activities.AssetDetailActivity.GetStartIntent(this, assetItem.Id, assetItem.Position, ExtraFromString.Main, false);
 			intent.SetAction(Intent.ActionView);
 			StartActivity(intent);
 			// Finishing removes this screen from the back stack, so Back from the detail screen
