@@ -351,7 +351,7 @@ namespace SurgeonApp.Droid.Fragments
                 case Resource.Id.menuFilter:
                     {
                         var assetTypeIdAndTitle = string.Format("List_Id:{0}", SurgeonApp.Common.Constants.Strings.ScreenName(ViewModel.ViewType));
-                        // OL-128 - Analytics may not be configured yet at this point for some reason
+                        // Analytics may not be configured yet at this point for some reason
                         // so let's make sure it's initialized before we create event
                         LogManager.Shared?.SendEvent(SurgeonApp.Common.Constants.Strings.AnalyticsCategoryFromViewType(ViewType), "Filter_Selected", assetTypeIdAndTitle);
 
@@ -549,7 +549,7 @@ namespace SurgeonApp.Droid.Fragments
             // implement it.
             viewAllTextView.Click += (sender, e) =>
             {
-                // OL-128 - Analytics may not be configured yet at this point for some reason
+                // Analytics may not be configured yet at this point for some reason
                 // so let's make sure it's initialized before we create event
                 LogManager.Shared?.SendEvent(AnalyticsKey, Common.Constants.Strings.AnalyticsActionViewAll, Common.Constants.Strings.AnalyticsScreenCollectionList);
                 (weakListenerReference.Target as IOnCollectionSelectedListener).OnViewAllCollectionsSelected(ViewType);
@@ -743,7 +743,7 @@ namespace SurgeonApp.Droid.Fragments
             if (actionType != ActionType.Clicked)
                 return;
 
-            // OL-128 - Analytics may not be configured yet at this point for some reason
+            // Analytics may not be configured yet at this point for some reason
             // so let's make sure it's initialized before we create event
             LogManager.Shared?.SendEvent(Common.Constants.Strings.AnalyticsCategoryFromViewType(ViewModel.ViewType), Common.Constants.Strings.AnalyticsActionViewed, Common.Constants.Strings.LabelForCollection(item));
 
@@ -783,7 +783,7 @@ namespace SurgeonApp.Droid.Fragments
             switch (actionType)
             {
                 case ActionType.Clicked:
-                    // OL-128 - Analytics may not be configured yet at this point for some reason
+                    // Analytics may not be configured yet at this point for some reason
                     // so let's make sure it's initialized before we create event
                     LogManager.Shared?.SendEvent(Common.Constants.Strings.AnalyticsCategoryFromViewType(ViewModel.ViewType), Common.Constants.Strings.AnalyticsActionViewed, Common.Constants.Strings.LabelForAssetDetails(assetItem));
                     (weakListenerReference.Target as IAssetListNavigationListener).OnDisplayAssetDetailSelected(assetItem, ViewModel.ViewType);
