@@ -498,7 +498,7 @@ namespace SurgeonApp.Droid.Activities
                     fragment = GroupedAssetListFragment.NewInstance(viewType, new AssetType { Id = assetType }, sectionName);
                     break;
                 case ViewType.Collection:
-                    fragment = CollectionListFragment2.NewInstance(CollectionListFragment2.VERTICAL, viewType, null, null);
+                    fragment = CollectionListFragment.NewInstance(CollectionListFragment.VERTICAL, viewType, null, null);
                     break;
                 default:
                     fragment = GroupedAssetListFragment.NewInstance(viewType, new AssetType { Id = assetType }, sectionName);

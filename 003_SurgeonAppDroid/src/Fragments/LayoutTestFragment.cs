@@ -8,7 +8,7 @@ namespace SurgeonApp.Droid.Fragments
 {
     /// <summary>
     /// Test screen that only inflates a fixed layout. It reports the same TAG as
-    /// SpecialtyFragment2.
+    /// SpecialtyFragment.
     /// </summary>
     public class LayoutTestFragment : Fragment, ITag
     {

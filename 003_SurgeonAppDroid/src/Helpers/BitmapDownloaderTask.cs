@@ -12,7 +12,7 @@ using System.Threading;
 namespace SurgeonApp.Droid.Helpers
 {
     /// <summary>
-    /// Loads one image off the UI thread through FileCache2. It applies the result only if the
+    /// Loads one image off the UI thread through FileCache. It applies the result only if the
     /// target still points at this task, and it stores the bitmap by URL.
     /// </summary>
     public class BitmapDownloaderTask : AsyncTask<string, Java.Lang.Void, Bitmap>
@@ -49,7 +49,7 @@ namespace SurgeonApp.Droid.Helpers
                 return null;
             }
 
-            // FileCache2.Download already blocks. Task.Run keeps any await continuation off this
+            // FileCache.Download already blocks. Task.Run keeps any await continuation off this
             // AsyncTask's thread.
             return Task.Run(async () => { return await DownloadRemoteImage(Url); }).Result;
         }
@@ -124,7 +124,7 @@ namespace SurgeonApp.Droid.Helpers
             {
                 _token.ThrowIfCancellationRequested();
 
-                var filePath = FileCache2.Current.Download(url);
+                var filePath = FileCache.Current.Download(url);
                 // This covers both offline (null) and a caught download error (empty).
                 if (string.IsNullOrEmpty(filePath))
                 {

@@ -13,16 +13,16 @@ namespace SurgeonApp.Droid.Fragments
     /// Hosts a grouped asset list in a child container. If taxa is given, the list is scoped to
     /// that specialty; otherwise it shows everything for the view type.
     /// </summary>
-    public class SpecialtyFragment2 : Fragment, ITag
+    public class SpecialtyFragment : Fragment, ITag
     {
         public string TAG => "SpecialtyFragment";
 
         protected int LayoutResource => Resource.Layout.fragment_content_specialty;
 
 
-        public static SpecialtyFragment2 NewInstance(ViewType viewType, Taxa taxa)
+        public static SpecialtyFragment NewInstance(ViewType viewType, Taxa taxa)
         {
-            SpecialtyFragment2 f = new SpecialtyFragment2();
+            SpecialtyFragment f = new SpecialtyFragment();
             Bundle arguments = new Bundle();
             arguments.PutInt(Constant.ARG_VIEW_TYPE, (int)viewType);
             if (taxa != null)

@@ -28,7 +28,7 @@ namespace SurgeonApp.Droid.Fragments
     /// Lists content collections through the shared CollectionList view model and forwards
     /// selections to the hosting activity, which must implement IOnCollectionSelectedListener.
     /// </summary>
-    public class CollectionListFragment2 : BaseListFragment<CollectionListAdapter, Collection, CollectionListViewModel>
+    public class CollectionListFragment : BaseListFragment<CollectionListAdapter, Collection, CollectionListViewModel>
     {
         private static string ARG_ORIENTATION = "orientation";
 
@@ -60,11 +60,11 @@ namespace SurgeonApp.Droid.Fragments
         protected override int LayoutResource => Resource.Layout.fragment_list2;
 
         // Newinstance constructor for creating fragment with arguments
-        public static CollectionListFragment2 NewInstance(int orientation, ViewType viewType, Taxa taxa, string searchTerm)
+        public static CollectionListFragment NewInstance(int orientation, ViewType viewType, Taxa taxa, string searchTerm)
         {
             // ViewType is set on the instance as well as stored in the arguments, so it is
             // available before InitViewModel reads the bundle.
-            var fragment = new CollectionListFragment2
+            var fragment = new CollectionListFragment
             {
                 ViewType = viewType
             };

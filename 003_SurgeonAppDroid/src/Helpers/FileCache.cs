@@ -15,9 +15,9 @@ namespace SurgeonApp.Droid.Helpers
     /// Process-wide cache of downloaded files. A file that already exists at its target path counts
     /// as cached, and it is never refetched.
     /// </summary>
-    public class FileCache2
+    public class FileCache
     {
-        static FileCache2 fileCache;
+        static FileCache fileCache;
 
         string authorizationKey;
 
@@ -43,13 +43,13 @@ namespace SurgeonApp.Droid.Helpers
             }
         }
 
-        public static FileCache2 Current
+        public static FileCache Current
         {
             get
             {
                 // This lazy init is not locked, so two threads racing here could each build an
                 // instance. Each instance shares only the static task table.
-                return fileCache ?? (fileCache = new FileCache2());
+                return fileCache ?? (fileCache = new FileCache());
             }
         }
 
