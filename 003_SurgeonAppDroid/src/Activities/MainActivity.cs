@@ -119,46 +119,46 @@ namespace SurgeonApp.Droid.Activities
                 fragmentTransaction.Commit();
             }
 
-                navigationView = FindViewById<NavigationView>(Resource.Id.nav_View);
-                navigationView.SetNavigationItemSelectedListener(this);
-                // Item 0 is assumed to be the discover entry, matching the fragment that was just
-                // committed.
-                navigationView.Menu.GetItem(0).SetChecked(true);
+            navigationView = FindViewById<NavigationView>(Resource.Id.nav_View);
+            navigationView.SetNavigationItemSelectedListener(this);
+            // Item 0 is assumed to be the discover entry, matching the fragment that was just
+            // committed.
+            navigationView.Menu.GetItem(0).SetChecked(true);
 
-                // display Developer items if this is a developer build
-                if (Lorlatro.Common.Helpers.Settings.DeveloperMode)
+            // display Developer items if this is a developer build
+            if (Lorlatro.Common.Helpers.Settings.DeveloperMode)
+            {
+                // These menu items stay hidden unless developer mode is on; selecting them
+                // triggers jobs without going through settings.
+                navigationView.Menu.FindItem(Resource.Id.nav_refresh_data).SetVisible(true);
+                navigationView.Menu.FindItem(Resource.Id.nav_update).SetVisible(true);
+                navigationView.Menu.FindItem(Resource.Id.nav_check_user_info).SetVisible(true);
+                navigationView.Menu.FindItem(Resource.Id.nav_layout_test).SetVisible(true);
+            }
+
+            // Header view 0 is the drawer header. The email field is filled only when the
+            // layout contains it.
+            TextView email = navigationView.GetHeaderView(0).FindViewById<TextView>(Resource.Id.header_text);
+            if (email != null)
+                email.Text = ViewModel.Email;
+
+            // The toggle is created only when the layout has a drawer. Code that dereferences
+            // toggle elsewhere assumes the drawer is present.
+            if (toggle == null)
+            {
+                var drawer = FindViewById<DrawerLayout>(Resource.Id.drawer_layout);
+
+                if (drawer != null)
                 {
-                    // These menu items stay hidden unless developer mode is on; selecting them
-                    // triggers jobs without going through settings.
-                    navigationView.Menu.FindItem(Resource.Id.nav_refresh_data).SetVisible(true);
-                    navigationView.Menu.FindItem(Resource.Id.nav_update).SetVisible(true);
-                    navigationView.Menu.FindItem(Resource.Id.nav_check_user_info).SetVisible(true);
-                    navigationView.Menu.FindItem(Resource.Id.nav_layout_test).SetVisible(true);
+                    toggle = new CustomActionBarDrawerToggle(this, drawer, Resource.String.open_drawer, Resource.String.close_drawer);
+                    drawer.SetDrawerListener(toggle);
+                    toggle.SyncState();
                 }
+            }
 
-                // Header view 0 is the drawer header. The email field is filled only when the
-                // layout contains it.
-                TextView email = navigationView.GetHeaderView(0).FindViewById<TextView>(Resource.Id.header_text);
-                if (email != null)
-                    email.Text = ViewModel.Email;
-
-                // The toggle is created only when the layout has a drawer. Code that dereferences
-                // toggle elsewhere assumes the drawer is present.
-                if (toggle == null)
-                {
-                    var drawer = FindViewById<DrawerLayout>(Resource.Id.drawer_layout);
-
-                    if (drawer != null)
-                    {
-                        toggle = new CustomActionBarDrawerToggle(this, drawer, Resource.String.open_drawer, Resource.String.close_drawer);
-                        drawer.SetDrawerListener(toggle);
-                        toggle.SyncState();
-                    }
-                }
-
-                // The back-stack listener is registered on every create, including a restore
-                // with saved state, so OnBackStackChanged stays wired.
-                SupportFragmentManager.AddOnBackStackChangedListener(this);
+            // The back-stack listener is registered on every create, including a restore
+            // with saved state, so OnBackStackChanged stays wired.
+            SupportFragmentManager.AddOnBackStackChangedListener(this);
 
             if (savedInstanceState == null)
             {
