@@ -22,11 +22,7 @@ namespace SurgeonApp.Tests
                 using (var app = AppHost.Start())
                 {
                     app.Launch();
-                    app.Driver.Tap("signIn");
-                    app.Driver.Type("txtEmail", "jmiller");
-                    app.Driver.Type("txtPassword", "scalpel-2024");
-                    app.Driver.Tap("signIn");
-                    app.Driver.Dialog("ok");
+                    SignedInApp.SignIn(app.Driver);
                     if (app.Driver.ActivityName != "MainActivity")
                         throw new InvalidOperationException("Signing in did not reach the main screen:\n" + app.Driver.Screen());
                 }

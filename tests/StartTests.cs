@@ -24,12 +24,7 @@ namespace SurgeonApp.Tests
             using (var app = AppHost.Start())
             {
                 app.Launch();
-                app.Driver.Tap("signIn");
-                app.Driver.Type("txtEmail", "jmiller");
-                app.Driver.Type("txtPassword", "scalpel-2024");
-                app.Driver.Tap("signIn");
-                // The terms dialog; accepting it runs the content update, which opens the main screen.
-                app.Driver.Dialog("ok");
+                SignedInApp.SignIn(app.Driver);
                 Assert.Equal("MainActivity", app.Driver.ActivityName);
 
                 app.Restart();
