@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -14,6 +15,7 @@ using Lorlatro.Common.Helpers;
 using Lorlatro.Common.Interfaces;
 using Lorlatro.Common.Models;
 using SurgeonApp.Common.Managers;
+using SurgeonApp.Common.ViewModels;
 using SurgeonApp.Droid.Activities;
 using SurgeonApp.Droid.Services;
 using Xunit;
@@ -180,6 +182,28 @@ namespace SurgeonApp.Tests
             Assert.Equal(new[] { "Total Knee Arthroplasty - Medial Parapatellar Approach", "Patient Education - Your New Knee", "Knee System Surgical Technique Guide" },
                 Texts("SurgeryListItemViewTitleTextView"));
             Assert.Equal(Collections.Take(10), TextsIn("collectionListRecyclerView", "title_text"));
+        }
+
+        [Fact]
+        public void BrowseViewModelsAreReleasedOnceTheirHandlersAreRemoved()
+        {
+            var device = CommonServiceLocator.ServiceLocator.Current.GetInstance<IDevice>();
+            var released = new[] { Released(() => new BrowseSpecialtyViewModel(device)), Released(() => new TaxaViewModel(device)),
+                Released(() => SurgeonApp.Droid.ViewModels.ViewModelLocator.Shared.TaxonGroup) };
+
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+            Assert.All(released, viewModel => Assert.False(viewModel.IsAlive));
+        }
+
+        /// <summary>A view model whose view went away, as its fragment leaves it.</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static WeakReference Released(Func<BaseViewModel> create)
+        {
+            var viewModel = create();
+            viewModel.RemoveEventHandlers();
+            return new WeakReference(viewModel);
         }
 
         [Fact]

@@ -63,6 +63,7 @@ namespace SurgeonApp.Common.ViewModels
 
         public override void RemoveEventHandlers()
         {
+            base.RemoveEventHandlers();
             Settings.ContentBuildDateChanged -= contentBuildDateChangedEventHandler;
         }
         #endregion

@@ -71,11 +71,11 @@ namespace SurgeonApp.Common.ViewModels
 		}
 
 		/// <summary>
-		/// Replaces the base behaviour without calling it, so the connectivity handler from the
-		/// base stays attached.
+		/// Detaches the base's connectivity handler as well as this view model's own handlers.
 		/// </summary>
 		public override void RemoveEventHandlers()
 		{
+			base.RemoveEventHandlers();
 			Settings.ContentBuildDateChanged -= contentBuildDateChangedEventHandler;
 			Settings.VideoQualityChanged -= videoQualityChangedEventHandler;
 		}

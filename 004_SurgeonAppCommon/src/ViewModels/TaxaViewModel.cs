@@ -64,6 +64,7 @@ namespace SurgeonApp.Common.ViewModels
 
         public override void RemoveEventHandlers()
         {
+            base.RemoveEventHandlers();
             Settings.ContentBuildDateChanged -= contentBuildDateChangedEventHandler;
         }
 

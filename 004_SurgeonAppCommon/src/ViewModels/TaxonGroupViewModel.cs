@@ -86,6 +86,7 @@ namespace SurgeonApp.Common.ViewModels
 
         public override void RemoveEventHandlers()
         {
+            base.RemoveEventHandlers();
             Settings.ContentBuildDateChanged -= contentBuildDateChangedEventHandler;
         }
 
