@@ -48,6 +48,11 @@ namespace SurgeonApp.Tests
             Assert.Equal(new[] { "a1", "a2" }, collection.CollectionAssets.Select(a => a.AssetId));
             Assert.All(collection.CollectionAssets, a => Assert.Equal("c1", a.CollectionId));
             Assert.Equal("x1", collection.CollectionTaxa.Single().TaxaId);
+
+            var withoutImage = new Collection(JObject.Parse(@"{ ""id"": ""c2"", ""collectiontitle"": ""Knees"", ""image"": [],
+                ""collectionassets"": [""a3""], ""collectiontaxa"": [""x2""] }"));
+            Assert.Equal("a3", withoutImage.CollectionAssets.Single().AssetId);
+            Assert.Equal("x2", withoutImage.CollectionTaxa.Single().TaxaId);
         }
     }
 }

@@ -126,9 +126,8 @@ namespace Lorlatro.Common.Databases.SurgeonApp.Dtos
 				// Every collection built from the service is marked as curated.
 				Curated = 1;
 
-				// If "image" is not an object, this cast throws and the link lists below are
-				// skipped.
-				JObject images = (JObject)json["image"];
+				// An "image" that is not an object is read as no image.
+				JObject images = json["image"] as JObject;
 				JToken descriptor;
 
 				if (images != null && images.HasValues)
