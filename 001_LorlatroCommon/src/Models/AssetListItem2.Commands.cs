@@ -8,6 +8,8 @@ namespace Lorlatro.Common.Models
     {
         partial void ExecuteShareCommand();
 
+        partial void ExecuteDeleteCommand();
+
         partial void ExecuteDownloadCommand();
     }
 }

@@ -68,7 +68,7 @@ namespace Lorlatro.Common.Models
             get
             {
                 return deleteCommand ?? (deleteCommand = new RelayCommand(
-                    () => ExecuteShareCommand(), () => DownloadStatus == DownloadStatus.Downloaded));
+                    () => ExecuteDeleteCommand(), () => DownloadStatus == DownloadStatus.Downloaded));
             }
         }
 
