@@ -109,7 +109,7 @@ DELETE FROM taxongroups;
 		{
 			get
 			{
-				return "INSERT INTO assets (id,\n    version,\n    renditionid,\n    filesize,\n    duration,\n    literaturenumber,\n    basesixtyfourid,\n    hash,\n    metadatahash,\n    assetfiletypeid,\n    title,\n    localeid,\n    revisiondate,\n    thumbnailJPG,\n    thumbnailPNG,\n    url,\n    sortdate,\n    actualsizescale)\nVALUES (:id,\n    :version,\n    :renditionid,\n    :filesize,\n    :duration,\n    :literaturenumber,\n    :basesixtyfourid,\n    :hash,\n    :metadatahash,\n    :assetfiletypeid,\n    :title,\n    :localeid,\n    :revisiondate,\n    :thumbnailJPG,\n    :thumbnailPNG,\n    :url,\n    :sortdate,\n    :actualsizescale)\n";
+				return "INSERT INTO assettypeassets (assetid,assettypeid) VALUES (:assetid,:assettypeid)";
 			}
 		}
 		public static string InsertAssetTypesNamed
