@@ -88,13 +88,15 @@ namespace SurgeonApp.Common.Managers
             this.RemoveTask(url);
 
             // A failed or canceled download may leave a partial file; deleting it keeps the next
-            // call from treating it as a cached copy, though the path is still returned.
+            // call from treating it as a cached copy, and no path is returned.
             if (downloadTask.State == DownloadHelper.DownloadState.Canceled || downloadTask.State == DownloadHelper.DownloadState.Errored)
             {
                 if (this.localFileSystem.Exists(fullPath))
                 {
                     this.localFileSystem.DeleteFile(fullPath);
                 }
+
+                return null;
             }
 
             return fullPath;
