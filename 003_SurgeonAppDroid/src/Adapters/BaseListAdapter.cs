@@ -70,7 +70,8 @@ namespace SurgeonApp.Droid.Adapters
             // duplicate, the first match is removed.
             var i = Items.IndexOf(item);
             Items.Remove(item);
-            NotifyItemRemoved(i);
+            if (i >= 0)
+                NotifyItemRemoved(i);
 
         }
 
