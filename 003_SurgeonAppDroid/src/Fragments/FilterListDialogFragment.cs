@@ -101,8 +101,8 @@ namespace SurgeonApp.Droid.Fragments {
         public override void OnResume() {
             base.OnResume();
             // Filters are reloaded on every resume, so the list reflects changes made while the
-            // dialog was hidden.
-            _viewModel.RefreshData();
+            // dialog was hidden. A dialog the system restored without Init has no view model.
+            _viewModel?.RefreshData();
         }
 
         /// <summary>
@@ -125,7 +125,8 @@ namespace SurgeonApp.Droid.Fragments {
             base.OnViewCreated(view, savedInstanceState);
             okButton = view.FindViewById<Button>(Resource.Id.okButton);
             okButton.Click += OkButton_Click;
-            SetupUI(view);
+            if (_viewModel != null)
+                SetupUI(view);
         }
 
         void SetupUI(View view) {
