@@ -71,7 +71,8 @@ namespace SurgeonApp.Common.ViewModels
 		}
 
 		/// <summary>
-		/// Detaches the base's connectivity handler as well as this view model's own handlers.
+		/// Detaches the base's connectivity handler; like the finalizer, it cannot detach the lambdas
+		/// added in Init.
 		/// </summary>
 		public override void RemoveEventHandlers()
 		{
